@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class BaseCondition : MonoBehaviour {
+    public bool check_condition()
+    {
+        return true;
+    }
+}

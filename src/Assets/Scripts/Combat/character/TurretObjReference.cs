@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TurretObjReference : MonoBehaviour {
+
+	public CharacterBaseBehavior turretObjReference;
+	public TurretObjReference(){}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OVTutMessageSetter : MonoBehaviour
+{
+	public string messageSet;
+
+	public void custom_tutorial_message()
+	{
+		UserData.miscTriggerMessage = messageSet;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class ExitButton : Button {
+
+	public override void OnPointerUp(PointerEventData eventData)
+	{
+        Application.Quit();
+    }
+}

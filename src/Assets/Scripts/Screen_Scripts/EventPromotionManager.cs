@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EventPromotionManager : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+
+}

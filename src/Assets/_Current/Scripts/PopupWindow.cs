@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PopupWindow : MonoBehaviour {
+
+    public Button confirmButton;
+    private PopupCB confirmCB;
+
+    public Button cencelWindow;
+    private PopupCB cancelCB;
+
+    public Text displayMsg;
+
+    public void InitWindow(string msg, PopupCB confirmCBIn, PopupCB cancelCBIn)
+    {
+        gameObject.SetActive(true);
+
+        confirmCB = confirmCBIn;
+        cancelCB = cancelCBIn;
+        displayMsg.text = msg;
+    }
+
+    public void ConfirmOption()
+    {
+        gameObject.SetActive(false);
+        confirmCB();
+    }
+
+    public void CancelOption()
+    {
+        gameObject.SetActive(false);
+        cancelCB();
+    }
+}

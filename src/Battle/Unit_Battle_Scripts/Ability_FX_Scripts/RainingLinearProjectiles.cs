@@ -1,0 +1,44 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class RainingLinearProjectiles : BaseAbilityEffect {
+	public GameObject projectile;
+	private BaseGeneral charScript;
+
+	public int numProjectiles;
+	public float delayBtwnShots;
+
+	public string muzzlesName;
+	private List<GameObject> muzzles;
+	public float offsetRange;
+
+	private float offsetMuzzle;
+
+	public override void install_effect(CharacterBaseBehavior baseCharacterBehavior) {
+		charScript = baseCharacterBehavior.GetComponent<BaseGeneral> ();
+	}
+
+	public override void initialize_effect() {
+		muzzles = charScript.find_muzzle (muzzlesName);
+	}
+
+	public override bool run_effect() {
+
+		for (int i = 0; i < muzzles.Count; i++) {
+			for (int j = 0; j < numProjectiles; j++) {
+				Invoke ("spawn_missiles", Random.Range (0.0f, delayBtwnShots));
+			}
+		}
+
+		return true;
+	}
+
+	private void spawn_missiles()
+	{
+		GameObject tempObj = (GameObject)Instantiate (projectile,
+		                                              new Vector3 (muzzles [0].transform.position.x + Random.Range (-offsetRange, offsetRange), 
+		             muzzles[0].transform.position.y, muzzles [0].transform.position.z + Random.Range (-offsetRange, offsetRange)),
+		                                              muzzles[0].transform.rotation);
+		tempObj.GetComponent<BaseWarhead> ().initialize_projectile (1, charScript, 1.0f);
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AbilityUseEffect : BaseAbilityEffect {
+	public GameObject abilityInitialzeEffect;
+	public Vector3 abilityEffectPosOffset;
+	
+	public override void initialize_effect()
+	{
+		GameObject tempObj = (GameObject)Instantiate(abilityInitialzeEffect, character.transform.position, character.transform.rotation);
+		tempObj.transform.Translate(abilityEffectPosOffset);
+	}
+}
