@@ -19,7 +19,7 @@ public class ServerStatus {
         try {
             string URL = "http://203.0.113.10:80/ArmorBlitzServerService/File%20Backup%20Service";
             //Operate web server communication
-            ArmorBlitzServerServicesClient clientSocket = new ArmorBlitzServerServicesClient(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(URL));
+            ArmorBlitzServerServicesClient clientSocket = new ArmorBlitzServerServicesClient(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(ServerURLSetting.map_url(URL)));
 
             //get server http data input.
             string inputString = clientSocket.GetServerStatus ("MainServer");

@@ -57,7 +57,7 @@ public class PushNotificationSystem : MonoBehaviour {
                 replyAddress = "http://www.service-host.example/ArmorBlitzServerService/File%20Backup%20Service";
             }
 
-            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(replyAddress));
+            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(ServerURLSetting.map_url(replyAddress)));
         }
     }
 
@@ -87,7 +87,7 @@ public class PushNotificationSystem : MonoBehaviour {
                     replyAddress = "http://www.service-host.example/ArmorBlitzServerService/File%20Backup%20Service";
                 }
 
-                ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(replyAddress));
+                ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(ServerURLSetting.map_url(replyAddress)));
                 ep.register_device(UserData.userEmail, AmazonCognitoServices.token);
             }
             catch (Exception ex)
@@ -112,7 +112,7 @@ public class PushNotificationSystem : MonoBehaviour {
                 replyAddress = "http://www.service-host.example/ArmorBlitzServerService/File%20Backup%20Service";
             }
 
-            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(replyAddress));
+            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(ServerURLSetting.map_url(replyAddress)));
 
             for (int i = 0; i < pushDataList.Count; i++)
             {

@@ -43,6 +43,13 @@ public class ServerRequestData
         return this;
     }
 
+    // A JSON value (object or array) sent as itself, not as text.
+    public ServerRequestData SetData(string key, JSONNode data)
+    {
+        jsonData[key] = data;
+        return this;
+    }
+
     public override string ToString()
     {
         return jsonData.ToString();

@@ -56,7 +56,8 @@ public class CombatInitializer : MonoBehaviour
     public CombatAudioController combatAudioController;
 
     //Combat state refers to the outcome of the battle. 0 = Ongoing. 1 = Player1 victory. 2 = Player2 victory.
-    public static int combatState;
+    public enum CombatState { NORMAL = 0 }
+    public static CombatState combatState;
     public static int userToInvade;
 
     public CombatData defaultCombat;

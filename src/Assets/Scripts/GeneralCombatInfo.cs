@@ -5,7 +5,7 @@ public class GeneralCombatInfo : MonoBehaviour
     CharacterBaseBehavior owner;
     Camera uiCam;
 
-    public BarProgress hpDisplay;
+    public CustomBarModifier hpDisplay;
     public TextMesh nameLevelDisplay;
     
     [System.Serializable]

@@ -10,6 +10,7 @@ public class MailBoxData
     public DateTime expDate;
     public string itemContent;
     public string itemQuantity;
+    public int itemType;
 }
 
 public class MailBox : MonoBehaviour
@@ -33,6 +34,17 @@ public class MailBox : MonoBehaviour
     /// <param name="inputData"></param>
     public static void receive_mail(MailBoxData inputData)
     {
+        receive_mail(inputData, false);
+    }
+
+    public static void receive_mail(MailBoxData inputData, bool saveData)
+    {
+        UserData.mailBoxData.Add(inputData);
+
+        if (GameData.unlockAllTiles == false && saveData)
+        {
+            AmazonCognitoServices.SavePlayerData(showSaveFeedback: true);
+        }
     }
 
     /// <summary>

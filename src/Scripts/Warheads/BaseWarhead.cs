@@ -17,6 +17,9 @@ public class BaseWarhead : MonoBehaviour
     public float attackRadius;
     protected int targetRef;
 
+    //The playerOwner an area blast hits.
+    public enum TankTeam { ENEMY_ONLY = 1, ALLY_ONLY = 3 }
+
     public struct ProjectileData
     {
         public float damage;

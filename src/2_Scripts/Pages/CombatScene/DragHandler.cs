@@ -43,6 +43,9 @@ public class DragHandler : MonoBehaviour {
 	private bool dropConfirm = false;
 
 	public TMPro.TextMeshProUGUI costOverflowDisplay;
+
+	//The AI's choices on the lane of the player's last drop (SimpleAILogic).
+	public enum xPosList { half, offset }
 	
 	
 	/********************************************/

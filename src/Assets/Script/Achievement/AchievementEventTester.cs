@@ -72,7 +72,7 @@ public class AchievementEventTester : MonoBehaviour
 	void Start ()
     {
         serviceClient = new ArmorBlitzServerServicesClient(new System.ServiceModel.BasicHttpBinding(), 
-                                                            new System.ServiceModel.EndpointAddress(serverIPAddress));
+                                                            new System.ServiceModel.EndpointAddress(ServerURLSetting.map_url(serverIPAddress)));
 
         test_data_fetching();
 

@@ -93,6 +93,7 @@ public class UserData {
 
     public static List<TankSaveData> tankList = new List<TankSaveData>();
     protected static List<string> tankObtainedHistory = new List<string>();
+    public static List<string> TankObtainedHistory { get { return tankObtainedHistory; } }
     public static int mainDeckNum = 0;
     public static List<GeneralData> generals = new List<GeneralData>();
     static TankSaveData lastObtainedTank;
@@ -430,6 +431,8 @@ public class UserData {
         };
     }
 
+    public static void add_tank_to_collection(TankSaveData inputTankData) { add_tank_to_collection(inputTankData, false, false, false); }
+
     public static void add_tank_to_collection(TankSaveData inputTankData, bool overrideDisplay, bool showAnimation, bool saveRequired)
     {
         if (tankList.Count < 50)
@@ -639,6 +642,13 @@ public class UserData {
         {
             mobilityItems.Add(itemToAdd);
         }
+    }
+
+    public static int add_resource(ResourceType resType, int resourceToAdd, bool save)
+    {
+        int overflow = add_resource(resType, resourceToAdd);
+        if (save) { AmazonCognitoServices.SavePlayerData(true); }
+        return overflow;
     }
 
     public static int add_resource(ResourceType resType, int resourceToAdd)
@@ -926,6 +936,7 @@ public class UserData {
 
             itemContent = saveFileNode["MailBox"][ctr]["Item"].Value,
             itemQuantity = saveFileNode["MailBox"][ctr]["Quantity"].Value,
+            itemType = saveFileNode["MailBox"][ctr]["ItemType"].AsInt,
         };
 
         mailBoxData.Add(newMailBox);
@@ -947,6 +958,7 @@ public class UserData {
             saveFileNode["MailBox"][i]["ExpDate"]["Second"] = mailBoxData[i].expDate.Second.ToString();
             saveFileNode["MailBox"][i]["Item"] = mailBoxData[i].itemContent.ToString();
             saveFileNode["MailBox"][i]["Quantity"] = mailBoxData[i].itemQuantity.ToString();
+            saveFileNode["MailBox"][i]["ItemType"] = mailBoxData[i].itemType.ToString();
         }
     }
 

@@ -13,7 +13,7 @@ public class AnnouncementSystem : MonoBehaviour {
     public bool doNotShowAgain;
     public MapMovementControl mapControl;
 
-    private string cloudfrontURL = "http://announcements.cdn.example/";
+    private string cloudfrontURL = ServerURLSetting.map_url("http://announcements.cdn.example/");
     public static JSONNode jsonFile;
     private string fileName;
 

@@ -25,7 +25,7 @@ public class BriefingScreen : MonoBehaviour {
 
         for (int i = 0; i < combatName.Length; i++)
         {
-            cdArray[i] = AssetBundleLoadManager.bundleManager.load_resource_obj("combat_data", "Assets/Prefabs/InGameObject/CombatData", combatName[i]).GetComponent<CombatData>();
+            cdArray[i] = ((GameObject)AssetBundleLoadManager.bundleManager.load_resource_obj("combat_data", "Assets/Prefabs/InGameObject/CombatData", combatName[i])).GetComponent<CombatData>();
         }
 
         return cdArray;

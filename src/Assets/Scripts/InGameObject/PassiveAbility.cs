@@ -43,6 +43,7 @@ public class PassiveAbility : MonoBehaviour
         EVASION,
         TURNSPEED,
         MOVESPEED,
+        UNINIT,
     };
 
     //This is the data for the stat modification of the character.

@@ -66,7 +66,7 @@ public class DialogueSystem : MonoBehaviour
     //function to check if such an event exists
     public bool check_event_exists(string eventID, int chapterNum)
     {
-        GameObject temp = AssetBundleLoadManager.bundleManager.load_resource_obj(eventID.ToLower(),
+        GameObject temp = (GameObject)AssetBundleLoadManager.bundleManager.load_resource_obj(eventID.ToLower(),
                 "Assets/Prefabs/InGameObject/EventData/Chapter " + chapterNum, eventID);
         if (temp != null)
             return true;
@@ -78,7 +78,7 @@ public class DialogueSystem : MonoBehaviour
     {
         curEventID = eventID;
         //load the dialogue event data and text asset from asset bundle
-        GameObject eventDataObj = AssetBundleLoadManager.bundleManager.load_resource_obj(eventID.ToLower(),
+        GameObject eventDataObj = (GameObject)AssetBundleLoadManager.bundleManager.load_resource_obj(eventID.ToLower(),
                 "Assets/Prefabs/InGameObject/EventData/Chapter "
                 + chapterNum, eventID);
 

@@ -16,15 +16,15 @@ public class ResourceTradeSlot : MonoBehaviour {
 
 	bool check_trade_valid() {
 		switch (from) {
-		case UserData.ResourceType.Oil:
+		case UserData.ResourceType.OIL:
 			return UserData.oil.curResourceCount >= inAmt;
-		case UserData.ResourceType.Metal:
+		case UserData.ResourceType.METAL:
 			return UserData.metal.curResourceCount >= inAmt;
-		case UserData.ResourceType.Currency:
+		case UserData.ResourceType.CURRENCY:
 			return UserData.currency.curResourceCount >= inAmt;
-        case UserData.ResourceType.Cores:
+        case UserData.ResourceType.SUPPLY:
             return UserData.cores.curResourceCount >= inAmt;
-        case UserData.ResourceType.Blueprint:
+        case UserData.ResourceType.BLUEPRINT:
             return UserData.blueprint.curResourceCount >= inAmt;
                 default:
 				break;
@@ -50,11 +50,11 @@ public class ResourceTradeSlot : MonoBehaviour {
 
 	void make_trade() {
 
-        if (to == UserData.ResourceType.Oil)
+        if (to == UserData.ResourceType.OIL)
         {
             ArmorBlitzAnalytics.send_custom_event_analytics("CoreSpendEvent", "buy_oil_event", "x" + outAmt + " oil");
         }
-        else if(to == UserData.ResourceType.Currency)
+        else if(to == UserData.ResourceType.CURRENCY)
         {
             ArmorBlitzAnalytics.send_custom_event_analytics("CoreSpendEvent", "buy_currency_event", "x" + outAmt + " currency");
         }

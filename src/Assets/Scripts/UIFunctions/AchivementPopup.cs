@@ -47,6 +47,14 @@ public class AchievementPopup : MonoBehaviour
         newPopup.desc = desc;
         popupQueue.Enqueue(newPopup);
     }
+    // The reply of a logged daily achievement: a popup when that log completed it.
+    public static void CreatePopup(SimpleJSON.JSONNode logReply)
+    {
+        if (logReply["success"].AsBool && logReply["justCompleted"].AsBool)
+        {
+            create_popup(IconDictionary.CurInstance.GetIcon("achievement_fallback"), logReply["title"], logReply["description"]);
+        }
+    }
     private void assign_display_data()
     {
         Popup printPopup = popupQueue.Dequeue();

@@ -23,6 +23,16 @@ public class PopupManager : MonoBehaviour
         windowDisplaySingle.InitWindow(msg, confirmCB);
     }
 
+    public void DisplayPopup(string msg)
+    {
+        windowDisplaySingle.InitWindow(msg, delegate { });
+    }
+
+    public void DisplayPopup(string msg, PopupCB confirmCB, PopupCB rejectCB, GameObject content)
+    {
+        windowDisplay.InitWindow(msg, confirmCB, rejectCB, content);
+    }
+
     void Start()
     {
         curInstance = this;

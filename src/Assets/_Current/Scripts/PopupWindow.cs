@@ -10,6 +10,7 @@ public class PopupWindow : MonoBehaviour {
     private PopupCB cancelCB;
 
     public Text displayMsg;
+    public GameObject contentHolder;
 
     public void InitWindow(string msg, PopupCB confirmCBIn, PopupCB cancelCBIn)
     {
@@ -18,6 +19,12 @@ public class PopupWindow : MonoBehaviour {
         confirmCB = confirmCBIn;
         cancelCB = cancelCBIn;
         displayMsg.text = msg;
+    }
+
+    public void InitWindow(string msg, PopupCB confirmCBIn, PopupCB cancelCBIn, GameObject content)
+    {
+        InitWindow(msg, confirmCBIn, cancelCBIn);
+        content.transform.SetParent(contentHolder.transform, false);
     }
 
     public void ConfirmOption()

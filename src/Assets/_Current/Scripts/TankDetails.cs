@@ -21,7 +21,7 @@ public class TankDetails : MonoBehaviour {
     private float curXPval;
     private float nextXPval;
 
-    public BarProgress barUpdate;
+    public CustomBarModifier barUpdate;
 
     public Color statColorOriginal;
     public Color statColorModified;

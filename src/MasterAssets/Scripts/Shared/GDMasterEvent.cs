@@ -121,7 +121,8 @@ public class GDEventEntry
 		ITEM,
 		UNKNOWN,
 		RESOURCE,
-		DROPTABLE
+		DROPTABLE,
+		ERROR
 	}
 	public REWARD_TYPE rewardType;
 	public string rewardID;

@@ -5,6 +5,7 @@ using System.Collections;
 public class CombatBaseScript : MonoBehaviour {
 
 	public static GameObject combatObj;
+	public static CombatBaseScript instance;
 
 	public string environmentName;
 	//Player Data----------------------------------------------------------
@@ -199,6 +200,7 @@ public class CombatBaseScript : MonoBehaviour {
 	public void initialize_combat_script(){
 		battleTimer = 300f;
 		combatObj = this.gameObject;
+		instance = this;
 		player1List = new List<CharacterBaseBehavior> ();
 		player2List = new List<CharacterBaseBehavior> ();
 		player3List = new List<CharacterBaseBehavior> ();

@@ -231,11 +231,11 @@ public class WCFServerConnection : MonoBehaviour
             {
                 if(AmazonCognitoServices.developerBuild)
                 {
-                    inputURL = devBuildURL;
+                    inputURL = ServerURLSetting.map_url(devBuildURL);
                 }
                 else
                 {
-                    inputURL = liveBuildURL;
+                    inputURL = ServerURLSetting.map_url(liveBuildURL);
                 }
             }
             catch (Exception anyError)

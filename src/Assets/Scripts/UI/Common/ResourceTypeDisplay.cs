@@ -17,4 +17,10 @@ public class ResourceTypeDisplay : MonoBehaviour
         resourceDisplay.text = resourceCtr.ToString();
     }
 
+    // The player's resource kinds (UserData order; BLUEPRINT is icon 4).
+    public void display_resource (UserData.ResourceType resType, int resourceCtr)
+    {
+        display_resource((ResourceType)(int)resType, resourceCtr);
+    }
+
 }

@@ -33,7 +33,7 @@ public class ExpandCollectionBtn : MonoBehaviour {
 
     void confirm_purchase()
     {
-        UserData.add_resource(UserData.ResourceType.Cores, -coreCost, true);
+        UserData.add_resource(UserData.ResourceType.SUPPLY, -coreCost, true);
         UserData.maxCardLimit += expandAmt;
         AmazonCognitoServices.SavePlayerData(true);   
         reservesText.text = "Reserves: " + UserData.tankList.Count + "/" + UserData.maxCardLimit;

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 
 public class GameData
 {
+    //The playerOwner of each side in combat.
+    public enum playerType { PLAYER1 = 1, AI = 3 }
+
     // general game states
     // develop -> donotuse for everyday stuff
     public static bool unlockAllTiles = false;

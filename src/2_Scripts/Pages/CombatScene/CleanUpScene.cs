@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//Marks the result screen's scene cleaner (CombatResultScreen.sceneCleaner).
+public class CleanUpScene : MonoBehaviour
+{
+}

@@ -1,0 +1,2 @@
+// Callback of a popup window's button
+public delegate void PopupCB();
