@@ -12,5 +12,9 @@ public static class Game
         Engine.Reset();
         Engine.RegisterScene("UserLoadingScene", UserLoadingScene.build);
         Engine.RegisterScene("OverworldScene", OverworldScene.build);
+        Items.register();
+        Units.register();
+        Generals.register();
+        CombatMaps.register();
     }
 }

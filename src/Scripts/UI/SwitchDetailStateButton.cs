@@ -12,12 +12,12 @@ public class SwitchDetailStateButton : Button
 		if (UserData.detailedData)
 		{
 			UserData.detailedData = false;
-			buttonUI.text = "Detailed Info On";
+			buttonUI.text = "Detailed Info Off";
 		}
 		else
 		{
 			UserData.detailedData = true;
-			buttonUI.text = "Detailed Info Off";
+			buttonUI.text = "Detailed Info On";
 		}
 
 		UserData.save_user_option();

@@ -15,6 +15,7 @@ public static class AmazonCognitoServices
 
     public static bool sessionReady = false;    //the session has started: the save is loaded, or the player is new
     public static bool newPlayer = false;       //no save found: the player is still to be created
+    public static int loadProgress = 0;         //how far the start of the session has come (0-100)
 
     // --- Sign-in ---
     //The original signed in with Amazon Cognito, a sign-in service that is not rebuilt here. A plain stand-in
@@ -57,10 +58,12 @@ public static class AmazonCognitoServices
     {
         sessionReady = false;
         newPlayer = false;
+        loadProgress = 0;
         curTime = DateTime.UtcNow;
 
         WCFServerConnection.InitializeServerEP();
         sign_in(null);
+        loadProgress = 10;
 
         WCFServerConnection.LoginPlayer();
         yield return wait_for_tasks("LOGIN_PLAYER");
@@ -70,9 +73,13 @@ public static class AmazonCognitoServices
             yield break;
         }
 
+        loadProgress = 40;
+
         WCFServerConnection.FetchPlayerData();
         yield return wait_for_tasks("LOAD_DATA");
+        loadProgress = 70;
         newPlayer = !load_player_data(WCFServerConnection.FetchedSaveData);
+        loadProgress = 90;
 
         if (!newPlayer)
         {
@@ -87,6 +94,7 @@ public static class AmazonCognitoServices
         }
 
         UserData.loggedIn = true;
+        loadProgress = 100;
         sessionReady = true;
     }
 

@@ -1392,7 +1392,7 @@ public class UserData {
             userName = "Tester";
         }
 
-        maxCardLimit = 15;
+        maxCardLimit = saveFileNode["maxCardLimit"].AsInt;
         tankCostLimit = saveFileNode["tankCostLimit"].AsInt;
         mainDeckNum = saveFileNode["mainDecNum"].AsInt;
 

@@ -17,7 +17,7 @@ public class StatModifierTracker
         public string abilityName;
         public bool forceRemove;
         public float duration;
-        public System.DateTime timeEnd;
+        public float timeEnd;
         public List<PassiveAbility.StatModifier> statList;
     }
 
@@ -193,7 +193,7 @@ public class StatModifierTracker
                 }
             }
         }
-        newData.timeEnd = System.DateTime.Now + new System.TimeSpan(0, 0, (int)data.abilityDuration);
+        newData.timeEnd = Time.time + data.abilityDuration;
         abilityList[data.abilityID].statModData.Add(newData);
     }
 
@@ -208,7 +208,7 @@ public class StatModifierTracker
                     for (int ctr = 0; ctr < abilityList[data.abilityID].statModData.Count; ++ctr)
                     {
                         StatModifierData currentData = abilityList[data.abilityID].statModData[ctr];
-                        currentData.timeEnd = System.DateTime.Now + new System.TimeSpan(0, 0, (int)data.abilityDuration);
+                        currentData.timeEnd = Time.time + data.abilityDuration;
                         abilityList[data.abilityID].statModData[ctr] = currentData;
                     }
                 }
@@ -270,7 +270,7 @@ public class StatModifierTracker
             {
                 for (int ctr2 = 0; ctr2 < abilityTracker[ctr1].statModData.Count; ++ctr2)
                 {
-                    if (abilityTracker[ctr1].statModData[ctr2].timeEnd < System.DateTime.Now || abilityTracker[ctr1].statModData[ctr2].forceRemove)
+                    if (abilityTracker[ctr1].statModData[ctr2].timeEnd < Time.time || abilityTracker[ctr1].statModData[ctr2].forceRemove)
                     {
                         remove_modifier(abilityTracker[ctr1].statModData[ctr2]);
                         abilityTracker[ctr1].statModData.RemoveAt(ctr2);

@@ -24,5 +24,6 @@ public class QualityDetector : MonoBehaviour {
             CustomLogData.add_new_log("Graphic quality set to low");
             QualitySettings.SetQualityLevel(0); //Low
         }
+        SceneManager.LoadScene(levelToLoad);
     }
 }

@@ -49,7 +49,7 @@ public class WCFServerConnection : MonoBehaviour
 
                     Thread tempThread = new Thread(threadList[0]);
                     tempThread.Start();
-                    while (!tempThread.IsAlive) ;
+                    while (tempThread.ThreadState == ThreadState.Unstarted) ;
 
                     DateTime start = DateTime.UtcNow;
                     while (tempThread.IsAlive)

@@ -1,0 +1,196 @@
+// The battle's HUD parts in their plainest working form (art blank): a unit's HP bar, a general's info display, the
+// hand's unit card, the small unit card of the result screen, the range markers and the battle canvas with its
+// library (CanvasBattleLibrary) of the players' info, general ability buttons and card slots.
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using static Units;
+
+public static class CombatHud
+{
+    static Sprite[] blanks(string name, int count)
+    {
+        var s = new Sprite[count];
+        for (int i = 0; i < count; i++) s[i] = Sprite.CreateBlank(name + i);
+        return s;
+    }
+    // A floating text (damage, miss, buff) under its holder, hidden until shown.
+    static EasyFontTextMesh float_text(GameObject parent, string name)
+    {
+        var text = part<EasyFontTextMesh>(child(parent, name + "Holder"), name);
+        text.gameObject.AddComponent<EasyFontTextAlphaFader>();
+        text.gameObject.SetActive(false);
+        return text;
+    }
+    static EasyFontTextMesh[] float_texts(GameObject parent, string name, int count)
+    {
+        var t = new EasyFontTextMesh[count];
+        for (int i = 0; i < count; i++) t[i] = float_text(parent, name + i);
+        return t;
+    }
+    static CustomBarModifier bar(GameObject parent, string name)
+    {
+        var b = part<CustomBarModifier>(parent, name);
+        b.barImage = b.gameObject.AddComponent<Image>();
+        return b;
+    }
+
+    public static GameObject hp_bar()
+    {
+        var go = new GameObject("HPBar");
+        go.AddComponent<SpriteRenderer>();
+        var hp = go.AddComponent<HPBar>();
+        child(go, "HPFill");
+        var energy = child(go, "EnergyFrame");
+        energy.AddComponent<SpriteRenderer>();
+        child(energy, "EnergyFill");
+        child(energy, "BuffFill").SetActive(false);
+        hp.tankTypeDisplay = part<SpriteRenderer>(go, "TankType");
+        hp.tankTypeIcons = blanks("type", 5);
+        hp.levelNameDisplay = part<TextMeshPro>(go, "Label");
+        hp.detailedData = child(go, "Details");
+        hp.damageText = float_texts(go, "Damage", 3);
+        hp.damagePoppers = new ObjectScalePopper[3];
+        for (int i = 0; i < 3; i++) hp.damagePoppers[i] = hp.damageText[i].transform.parent.gameObject.AddComponent<ObjectScalePopper>();
+        hp.buffText = float_texts(go, "Buff", 3);
+        hp.iconHolder = child(go, "Icons").transform;
+        hp.buffDisplayIconPrefab = new GameObject("BuffIcon");
+        hp.buffDisplayIconPrefab.AddComponent<SpriteRenderer>();
+        hp.iconOffset = 1;
+        hp.missColor.topColor = hp.damageColor.topColor = Color.white;
+        return go;
+    }
+
+    public static GameObject general_info()
+    {
+        var go = new GameObject("GeneralInfo");
+        var info = go.AddComponent<GeneralCombatInfo>();
+        info.hpDisplay = bar(go, "HP");
+        info.nameLevelDisplay = part<TextMesh>(go, "Name");
+        info.damageText = float_texts(go, "Damage", 3);
+        info.buffText = float_texts(go, "Buff", 3);
+        return go;
+    }
+
+    // The hand's card: CombatTankCard shows the unit, DragHandler drops it on the field.
+    public static GameObject tank_card()
+    {
+        var go = new GameObject("TankCard") { layer = LayerMask.NameToLayer("UI") };
+        go.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 2);
+        var card = go.AddComponent<CombatTankCard>();
+        card.cardBGDisplay = go.AddComponent<Image>();
+        card.portraitDisplay = part<Image>(go, "Portrait");
+        card.tankTypeDisplay = part<Image>(go, "Type");
+        card.tankPtDisplay = part<Image>(go, "CostIcon");
+        card.tankPtTextDisplay = part<TextMeshProUGUI>(go, "Cost");
+        card.levelDisplay = part<TextMeshProUGUI>(go, "Level");
+        card.rarityDisplay = part<Image>(go, "Rarity");
+        card.tankTypeFrame = part<Image>(go, "Frame");
+        card.generalData = new CombatTankCard.TankCombatGeneralCardData { cardBG = blanks("cardbg", 5), typeIcon = blanks("type", 5), rating = blanks("rating", 5), frameBorder = blanks("frame", 5) };
+        var drag = go.AddComponent<DragHandler>();
+        drag.cooldownImage = part<Image>(go, "Cooldown");
+        drag.popAnimator = go.AddComponent<ObjectScalePopper>();
+        drag.scaleModifier = go.AddComponent<TargetScaleModifier>();
+        drag.costOverflowDisplay = part<TextMeshProUGUI>(go, "CostOverflow");
+        drag.unitSpawnPtTracker = child(go, "SpawnTracker");
+        var particle = part<CardSpawnParticleBehavior>(go, "SpawnParticle");
+        particle.targetPosition = drag.unitSpawnPtTracker.transform;
+        particle.initialMoveSpeed = 10;
+        particle.acceleration = 50;
+        particle.gameObject.SetActive(false);
+        drag.spawnParticle = particle.gameObject;
+        go.AddComponent<UIUnitIconAnimation>();
+        go.AddComponent<ParticleEffectInstantiator>().particleEffect = timed("CardDropEffect", 0.5f);
+        return go;
+    }
+
+    public static GameObject small_card()
+    {
+        var go = new GameObject("SmallCard");
+        var card = go.AddComponent<SmallCardDisplay>();
+        card.unitBGDisplay = go.AddComponent<Image>();
+        card.unitBG = blanks("bg", 5);
+        card.unitFrameDisplay = part<Image>(go, "Frame");
+        card.unitFrame = blanks("frame", 5);
+        card.unitPortraitDisplay = part<Image>(go, "Portrait");
+        card.unitTypeDisplay = part<Image>(go, "Type");
+        card.unitType = blanks("type", 5);
+        card.unitCostTextDisplay = part<TextMeshProUGUI>(go, "Cost");
+        card.levelDisplay = part<TextMeshProUGUI>(go, "Level");
+        card.unitRarityDisplay = part<Image>(go, "Rarity");
+        card.unitRaritySprites = blanks("rating", 5);
+        card.selectedIcon = child(go, "Selected");
+        card.levelUpObj = child(go, "LevelUp");
+        card.levelUpEffect = level_up_effect(card.levelUpObj);
+        card.equippedIndicator = child(go, "Equipped");
+        card.itemIndicators = new[] { part<Image>(go, "Item0"), part<Image>(go, "Item1"), part<Image>(go, "Item2") };
+        card.itemTypeColor = new[] { Color.red, new Color(0, 0, 1, 1), new Color(0, 1, 0, 1) };
+        card.destroyedCard = child(go, "Destroyed");
+        card.timeSpanDisplay = part<TimeSpanDisplay>(card.destroyedCard, "RepairTime");
+        card.timeSpanDisplay.timeDisplay = card.timeSpanDisplay.gameObject.AddComponent<TextMeshProUGUI>();
+        return go;
+    }
+
+    public static SmallCardLevelUpEffect level_up_effect(GameObject parent)
+    {
+        var effect = part<SmallCardLevelUpEffect>(parent, "ExpBar");
+        effect.progressBar = bar(effect.gameObject, "Progress");
+        effect.barChangeRate = 2;
+        effect.levelUpText = child(effect.gameObject, "LevelUpText");
+        effect.expGainDisplay = part<TextMeshProUGUI>(effect.gameObject, "ExpGain");
+        return effect;
+    }
+
+    public static GameObject range_indicator(string name)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<MeshRenderer>();
+        go.AddComponent<TextureAlphaModifier>();
+        return go;
+    }
+
+    static CanvasBattleLibrary.PlayerCanvasInfo player_info(GameObject canvas, string name, bool player)
+    {
+        var root = child(canvas, name);
+        var status = part<GeneralStatusWindow>(root, "GeneralStatus");
+        status.hpBar = bar(status.gameObject, "HP");
+        var info = part<PlayerInfoDisplay>(root, "PlayerInfo");
+        info.enabled = false;
+        info.detailedText = player;
+        info.resourceDisplay = part<TextMeshProUGUI>(info.gameObject, "Resource");
+        info.resourceBarDisplay = bar(info.gameObject, "ResourceBar");
+        info.deckSizeDisplay = part<TextMeshProUGUI>(info.gameObject, "DeckSize");
+        info.generalNameDisplay = part<TextMeshProUGUI>(info.gameObject, "GeneralName");
+        info.barTransform = bar(info.gameObject, "DeckBar");
+        info.popper = info.gameObject.AddComponent<ObjectScalePopper>();
+        info.rpGear = child(info.gameObject, "Gear");
+        return new CanvasBattleLibrary.PlayerCanvasInfo { generalStatus = status, generalImage = part<Image>(root, "Portrait"), playerInfo = info };
+    }
+    static GeneralAbilityUse ability_button(GameObject canvas, int slot)
+    {
+        var button = part<GeneralAbilityUse>(canvas, "Ability" + slot);
+        button.gameObject.layer = LayerMask.NameToLayer("UI");
+        button.gameObject.AddComponent<BoxCollider2D>();
+        button.abilitySlot = slot;
+        button.abilityIcon = button.gameObject.AddComponent<Image>();
+        button.cooldownImage = part<Image>(button.gameObject, "Cooldown");
+        return button;
+    }
+
+    // The battle canvas (CombatInitializer.canvasObjLibrary) with the hand's card slots.
+    public static CanvasBattleLibrary battle_canvas(GameObject screen)
+    {
+        var canvas = child(screen, "BattleCanvas");
+        var lib = canvas.AddComponent<CanvasBattleLibrary>();
+        lib.p1Info = player_info(canvas, "PlayerInfo", true);
+        lib.p3Info = player_info(canvas, "EnemyInfo", false);
+        lib.abilitySlot0 = ability_button(canvas, 0);
+        lib.abilitySlot1 = ability_button(canvas, 1);
+        var hand = child(canvas, "Hand", new Vector3(0, -2, 10));
+        lib.cardSpawnPos = child(hand, "CardSpawn", new Vector3(12, 0, 0));
+        var icons = hand.AddComponent<UIUnitIconController>();
+        icons.iconAnimation = new UIUnitIconController.UIUnitIconTracker[7];
+        for (int i = 0; i < 7; i++) icons.iconAnimation[i].objectHolder = child(hand, "Slot" + i, new Vector3(2.2f * i - 6, 0, 0));
+        return lib;
+    }
+}
