@@ -12,6 +12,8 @@ public static class Game
         Engine.Reset();
         Engine.RegisterScene("UserLoadingScene", UserLoadingScene.build);
         Engine.RegisterScene("OverworldScene", OverworldScene.build);
+        OverworldStory.register();
+        OverworldAchievements.register();
         Items.register();
         Units.register();
         Generals.register();

@@ -48,6 +48,7 @@ public class OVLoadingSequence : MonoBehaviour {
             newPlayerData.create_user_data();
             nameCreationWindow.gameObject.SetActive(true);
         }
+        AchievementData.load_progress();
         generalDictionary.get_general_data(UserData.generals[UserData.mainDeckNum].generalID);
 
         optionsWindow.SetActive(false);

@@ -1,5 +1,5 @@
 // The battle's HUD parts in their plainest working form (art blank): a unit's HP bar, a general's info display, the
-// hand's unit card, the small unit card of the result screen, the range markers and the battle canvas with its
+// hand's unit card, the result screen's small card, the range markers and the battle canvas with its
 // library (CanvasBattleLibrary) of the players' info, general ability buttons and card slots.
 using UnityEngine;
 using UnityEngine.UI;
@@ -104,31 +104,13 @@ public static class CombatHud
         return go;
     }
 
+    // The grids' small card (Cards) with the experience bar the result screen fills
     public static GameObject small_card()
     {
-        var go = new GameObject("SmallCard");
-        var card = go.AddComponent<SmallCardDisplay>();
-        card.unitBGDisplay = go.AddComponent<Image>();
-        card.unitBG = blanks("bg", 5);
-        card.unitFrameDisplay = part<Image>(go, "Frame");
-        card.unitFrame = blanks("frame", 5);
-        card.unitPortraitDisplay = part<Image>(go, "Portrait");
-        card.unitTypeDisplay = part<Image>(go, "Type");
-        card.unitType = blanks("type", 5);
-        card.unitCostTextDisplay = part<TextMeshProUGUI>(go, "Cost");
-        card.levelDisplay = part<TextMeshProUGUI>(go, "Level");
-        card.unitRarityDisplay = part<Image>(go, "Rarity");
-        card.unitRaritySprites = blanks("rating", 5);
-        card.selectedIcon = child(go, "Selected");
-        card.levelUpObj = child(go, "LevelUp");
+        var card = Cards.small_card("SmallCard", null);
+        card.levelUpObj = child(card.gameObject, "LevelUp");
         card.levelUpEffect = level_up_effect(card.levelUpObj);
-        card.equippedIndicator = child(go, "Equipped");
-        card.itemIndicators = new[] { part<Image>(go, "Item0"), part<Image>(go, "Item1"), part<Image>(go, "Item2") };
-        card.itemTypeColor = new[] { Color.red, new Color(0, 0, 1, 1), new Color(0, 1, 0, 1) };
-        card.destroyedCard = child(go, "Destroyed");
-        card.timeSpanDisplay = part<TimeSpanDisplay>(card.destroyedCard, "RepairTime");
-        card.timeSpanDisplay.timeDisplay = card.timeSpanDisplay.gameObject.AddComponent<TextMeshProUGUI>();
-        return go;
+        return card.gameObject;
     }
 
     public static SmallCardLevelUpEffect level_up_effect(GameObject parent)

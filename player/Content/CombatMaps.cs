@@ -9,6 +9,7 @@ using static Units;
 public static class CombatMaps
 {
     public const string mapPackage = "combatmap", mapName = "Map_Plains", environmentName = "Env_Plains";
+    public static CombatData firstBattle;   // the combat screen's default battle
 
     // Tile, chapter, and its battles: name, title, enemy general, its level, its units
     static readonly object[][] battles =
@@ -82,8 +83,9 @@ public static class CombatMaps
         cb.p3SpawnZone = spawn(go, "P3Spawn", -57, 0);
         cb.p1TurretHolder = child(go, "P1Turrets");
         turret(cb.p1TurretHolder, new Vector3(10, 0, 24), 180);
+        turret(cb.p1TurretHolder, new Vector3(-10, 0, 24), 180);
         cb.p3TurretHolder = child(go, "P3Turrets");
-        turret(cb.p3TurretHolder, new Vector3(-10, 0, -50), 0);
+        turret(cb.p3TurretHolder, new Vector3(-6, 0, -38), 0);
         mine(cb.p3TurretHolder, new Vector3(4, 0, -20));
 
         var hpBar = CombatHud.hp_bar();
@@ -175,6 +177,7 @@ public static class CombatMaps
                 decks.Add(deck("Enemy_" + name, (string)b[4], (int)b[5], (string[])b[6]).gameObject);
                 var data = combat_data(name, (string)b[3], chapter, i, "Enemy_" + name);
                 combats.Add(data.gameObject);
+                if (i == 0) firstBattle = data;
                 Resources.Register("CombatData/Zone " + chapter + "/" + name, data.gameObject);
                 if (!tiles.ContainsKey(tile))
                 {

@@ -153,6 +153,7 @@ public static class CombatScreen
             library.unitDictionary = init.unitDictionary = core.GetComponent<UnitDictionary>();
             library.genDictionary = core.GetComponent<GeneralDictionary>();
             init.itemDictionary = core.GetComponent<ItemDictionary>();
+            init.defaultCombat = CombatMaps.firstBattle;
 
             var mainCam = camera(screen, "BattleCamera", new Vector3(0, 80, -13), new Vector3(90, 0, 0));
             mainCam.tag = "MainCamera";

@@ -61,6 +61,10 @@ public static class Generals
                 data.GeneralFullBodySprite = Sprite.CreateBlank(ids[i] + "_full");
                 data.generalObject = model.gameObject;
                 data.abilityList = abilities(i);
+                var shared = abilities((i + 1) % 3);    // and three of the others': five to choose from (AbilityEquipWindow),
+                shared.Add(abilities((i + 2) % 3)[0]);  // with two charges a battle (more are bought: AbilityBuyWindow)
+                shared.ForEach(a => a.abilityUseLimit = 2);
+                data.abilityList.AddRange(shared);
                 AssetBundle.Register(ids[i], data.gameObject);
             }
             return 0;

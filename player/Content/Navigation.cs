@@ -2,7 +2,8 @@
 // and the map camera that OverworldScene builds: the screens' templates (prefabs) the navigator makes each screen
 // from, the overworld's menu whose buttons open them (OVMenuGroupActivator), the map control (MapMovementControl:
 // drag, glide, bounds; Escape opens the exit menu) and the popups (PopupManager) shown over every screen.
-// Each screen has its builder below: a placeholder (a back button to the overworld) for the screen's content.
+// The card, shop, scouting and research screens are built by their content files (ArmyScreens, ShopScreen,
+// ScoutingScreen, ResearchScreen); the others have their builder below: a placeholder (a back button to the overworld).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,40 +16,27 @@ public static class Navigation
     public static void build(UIScreenSwapper swapper, Camera mapCamera)
     {
         var acc = swapper.GetComponent<SceneObjectSwapperAccScript>();
-        swapper.armyScreen = build_army_screen(acc);
-        swapper.rmtScreen = build_shop_screen(acc);
+        swapper.armyScreen = ArmyScreens.build_army_screen(acc);
+        swapper.rmtScreen = ShopScreen.build_shop_screen(acc);
         swapper.factoryScreen = build_factory_screen(acc);
-        swapper.combatScreen = build_combat_screen(acc);
-        swapper.upgradeScreen = build_upgrade_screen(acc);
-        swapper.collectionScreen = build_collection_screen(acc);
-        swapper.recycleScreen = build_recycle_screen(acc);
+        swapper.combatScreen = CombatScreen.build(swapper, OverworldScene.core);
+        swapper.upgradeScreen = ArmyScreens.build_upgrade_screen(acc);
+        swapper.collectionScreen = ArmyScreens.build_collection_screen(acc);
+        swapper.recycleScreen = ArmyScreens.build_recycle_screen(acc);
         swapper.friendScreen = build_friend_screen(acc);
-        swapper.scoutingScreen = build_scouting_screen(acc);
-        swapper.researchScreen = build_research_screen(acc);
+        swapper.scoutingScreen = ScoutingScreen.build_scouting_screen(acc);
+        swapper.researchScreen = ResearchScreen.build_research_screen(acc);
 
         Transform overworld = swapper.overworldScreen.transform;
         menu = build_menu(overworld, acc);
         build_map(overworld, mapCamera);
         build_popups(swapper.transform.parent);
+        Cards.new_card_screen(swapper.transform.parent);
     }
 
-    public static GameObject build_army_screen(SceneObjectSwapperAccScript acc) { return screen("ArmyScreen", acc); }
     public static GameObject build_factory_screen(SceneObjectSwapperAccScript acc) { return screen("FactoryScreen", acc); }
     public static GameObject build_combat_screen(SceneObjectSwapperAccScript acc) { return screen("CombatScreen", acc); }
-    public static GameObject build_upgrade_screen(SceneObjectSwapperAccScript acc) { return screen("UpgradeScreen", acc); }
-    public static GameObject build_collection_screen(SceneObjectSwapperAccScript acc) { return screen("CollectionScreen", acc); }
-    public static GameObject build_recycle_screen(SceneObjectSwapperAccScript acc) { return screen("RecycleScreen", acc); }
-    public static GameObject build_friend_screen(SceneObjectSwapperAccScript acc) { return screen("FriendScreen", acc); }
-    public static GameObject build_scouting_screen(SceneObjectSwapperAccScript acc) { return screen("ScoutingScreen", acc); }
-    public static GameObject build_research_screen(SceneObjectSwapperAccScript acc) { return screen("ResearchScreen", acc); }
-
-    // The shop (RMT), its windows hidden until asked for
-    public static GameObject build_shop_screen(SceneObjectSwapperAccScript acc)
-    {
-        GameObject shop = screen("ShopScreen", acc);
-        Engine.BuildAsset(() => child(shopWindow, shop.transform)).SetActive(false);
-        return shop;
-    }
+    public static GameObject build_friend_screen(SceneObjectSwapperAccScript acc) { return OverworldSocial.friend_screen(acc); }
 
     static GameObject screen(string name, SceneObjectSwapperAccScript acc)
     {

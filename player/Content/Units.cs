@@ -89,6 +89,8 @@ public static class Units
         var muzzle = child(go, "muzzle", new Vector3(0, 1, 1.5f));
         child(go, "effect_glowplane").AddComponent<MeshRenderer>();
         var cb = go.AddComponent<C>();
+        go.GetComponent<CharacterAnimator>().animationRef = anim;   // as set on the prefab (the scouting journal plays it before Start)
+        go.AddComponent<SelectTargetTrigger>();
         go.AddComponent<DamageCalculator>();
         cb.movementNode = new Movement();
         cb.attackNode = new BasicAttack { muzzle = muzzle, projectile = projectile, additionalMuzzle = new List<GameObject>() };
@@ -118,7 +120,8 @@ public static class Units
             spriteDataName = id + "_Sprites", unitScalingStat = stat_table(go, s[0] * r, s[1] * r, s[2] * r),
             attackSpd = s[3], range = s[4], searchRadius = s[4], accuracy = (int)s[5], evasion = s[6], moveSpeed = s[7], turnSpeed = 180,
             armorPen = s[8], critRate = s[9], critHit = s[10], blastRadius = s[11], repairCostCredit = 100 * rarity, repairCostMetal = 50 * rarity,
-            unitObjectNameList = new List<string> { id + "_Model" }, variableAttackList = new List<UnitData.AttackInfo>()
+            unitObjectNameList = new List<string> { id + "_Model" }, variableAttackList = new List<UnitData.AttackInfo>(),
+            dialogueData = Resources.Load<TextAsset>("Dialogue/Secretary")
         };
         return data;
     }
@@ -190,6 +193,7 @@ public static class Units
 
     public static void register()
     {
+        // The project's layers the battle looks up by name (the drop ground, ability indicators, the camera's bounds)
         LayerMask.SetLayerName(8, "Ground");
         LayerMask.SetLayerName(9, "COMBAT_UI1");
         LayerMask.SetLayerName(10, "COMBAT_UI2");

@@ -25,9 +25,16 @@ public static class OverworldScene
         build_loading_screen();
         overworld = new GameObject("Overworld");
         overworld.SetActive(false);
+        sceneCam.transform.SetParent(overworld.transform);    // off with the overworld while a screen (the battle's camera) shows
         swapper.overworldScreen = overworld;
-        swapper.combatScreen = CombatScreen.build(swapper, core);
         Navigation.build(swapper, sceneCam);
+        var acc = swapper.GetComponent<SceneObjectSwapperAccScript>();
+        OverworldBattle.build(overworld.transform, core, acc);
+        AbilityWindows.build(OverworldBattle.prep);
+        OverworldMap.build(overworld.transform, OverworldBattle.briefing);
+        OverworldStory.build(overworld.transform, mainCanvas.transform, core);
+        OverworldSocial.build(overworld.transform, mainCanvas.transform, acc);
+        OverworldAchievements.build(mainCanvas.transform, core);
         optionsWindow = SessionWindows.build_options_window(mainCanvas.transform);
         nameCreationWindow = SessionWindows.build_name_creation_window(mainCanvas.transform);
         build_loader();

@@ -27,6 +27,7 @@ public class ServerStatus {
 
             //start resolving.
             JSONNode serverObj = JSON.Parse(inputString);
+            AnnouncementSystem.jsonFile = serverObj;
             patchURL = serverObj ["patchURL"].Value;
             MinApkVer = serverObj ["MinApkVer"].AsInt;
             ServerUp = serverObj ["ServerUp"].AsBool;

@@ -12,11 +12,17 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
 
-        /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
+        /// <summary>The first enabled camera tagged "MainCamera" on an active object (kept while it stays so, as Unity caches it).</summary>
         public static Camera main
         {
-            get { return Physics.Live<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
+            get
+            {
+                if (!(cached && cached.enabled && cached.CompareTag("MainCamera") && cached.gameObject.activeInHierarchy))
+                    cached = Physics.Live<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+                return cached;
+            }
         }
+        static Camera cached;
 
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }

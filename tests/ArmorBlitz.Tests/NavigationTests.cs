@@ -16,6 +16,9 @@ public class NavigationTests
         Game.setup();
         MapMovementControl.camPos = Vector3.zero;
         Engine.LoadScene("OverworldScene");
+        OverworldScene.core.GetComponent<UnitDictionary>().initialize_game_loading();
+        OverworldScene.core.GetComponent<TempUserDataGenerator>().create_user_data();
+        WCFServerConnection.InitializeServerEP();
         GameObject.Find("OverworldLoader").SetActive(false);
         OverworldScene.optionsWindow.SetActive(false);
         OverworldScene.mainCanvas.SetActive(true);
@@ -85,9 +88,9 @@ public class NavigationTests
         Click(Navigation.menu.armyButton);
         Click(Navigation.menu.shopButton);
         Assert.True(Engine.RunUntil(() => swapper.curScreen != null, 30));
-        Engine.RunFrames(60);
+        Assert.False(UIScreenSwapper.loadingComplete);
         Assert.True(swapper.loadingScreen.closed);
-        UIScreenSwapper.loadingComplete = true;
+        Assert.True(Engine.RunUntil(() => UIScreenSwapper.loadingComplete, 60));
         Assert.True(Engine.RunUntil(() => !swapper.loadingScreen.closed, 60));
         Engine.RunFrames(30);
         Assert.Equal("ArmyScreen(Clone)", swapper.curScreen.name);

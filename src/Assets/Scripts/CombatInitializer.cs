@@ -77,15 +77,15 @@ public class CombatInitializer : MonoBehaviour
             unitDictionary.initialize_game_loading();
         }
 
-        string previousName = curData.gameObject.name;
-        curData = (Instantiate(curData.gameObject)).GetComponent<CombatData>();
-        curData.name = previousName;
-        curData.transform.SetParent(this.transform.parent);
-
         if(curData == null)
         {
             curData = defaultCombat;
         }
+
+        string previousName = curData.gameObject.name;
+        curData = (Instantiate(curData.gameObject)).GetComponent<CombatData>();
+        curData.name = previousName;
+        curData.transform.SetParent(this.transform.parent);
 
         canvasResult.curCombatData = curData;
     }

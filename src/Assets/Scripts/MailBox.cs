@@ -134,14 +134,14 @@ public class MailBox : MonoBehaviour
 
         for (int i = 0; i < UserData.mailBoxData.Count; i++)
         {
-            if (showGift == !string.IsNullOrEmpty(UserData.mailBoxData[i].itemContent) && check_valid_item(UserData.mailBoxData[i].itemContent))
+            if (showGift == (!string.IsNullOrEmpty(UserData.mailBoxData[i].itemContent) && check_valid_item(UserData.mailBoxData[i].itemContent)))
             {
                 Debug.Log("Mailbox obj created!");
                 GameObject newObj = Instantiate(mailBoxGiftSlotObj);
                 newObj.transform.SetParent(mailBoxWindowHolder.transform);
                 newObj.transform.localScale = new Vector3(1, 1, 1);
                 newObj.transform.position = new Vector3(0, 0, 0);
-                giftIcon.SetActive(true);
+                (showGift ? giftIcon : messageIcon).SetActive(true);
                 slotDisplayCtr++;
                 newObj.GetComponent<MailBoxGiftSlotObj>().initialize_gift_slot(i, UserData.mailBoxData[i], this);
             }
@@ -149,7 +149,7 @@ public class MailBox : MonoBehaviour
 
         if (showGift)
         {
-            messageIcon.SetActive(false);
+            messageIcon.SetActive(UserData.mailBoxData.Count - slotDisplayCtr > 0);
         }
         else
         {

@@ -44,6 +44,19 @@ public static class AchievementData
     //Run-time data: one entry per AchieveType, in its order
     public static List<Achievements> achievementRTD = new List<Achievements>();
 
+    //After the player's data loads: each type's total from the lifetime data, the tiers it reached counted as cleared
+    public static void load_progress()
+    {
+        int level = UserData.generals.Count > UserData.mainDeckNum ? UserData.generals[UserData.mainDeckNum].level : 0;
+        int[] totals = { UserData.totalBattleVictory, level, UserData.totalUnitCollectionCount, UserData.totalItemCollectionCount,
+            UserData.totalUpgradeCount, UserData.totalOilCollected, UserData.totalMetalCollected, UserData.totalCurrencyCollected };
+        for (int i = 0; i < achievementRTD.Count && i < totals.Length; i++)
+        {
+            achievementRTD[i].totalDataCount = totals[i];
+            achievementRTD[i].playerProgress = achievementRTD[i].tiers.FindAll(t => t.requirement <= totals[i]).Count;
+        }
+    }
+
     public static void update_achievement(AchieveType type, int value)
     {
         if ((int)type >= achievementRTD.Count)

@@ -10,7 +10,7 @@ public class UserData {
     //General
     public static bool maginotCleared = false;
     public static string lastLoginTime = string.Empty;
-    public static string miscTriggerMessage = string.Empty;
+    public static string miscTriggerMessage { get { return OVTutorialSystem.tutorialSystemMessage; } set { OVTutorialSystem.tutorialSystemMessage = value; } }
     public static string userEmail = "player@mail.example";
     public static string userName = string.Empty;
     public static bool gameStartSignal = false;
@@ -452,7 +452,7 @@ public class UserData {
         }
         else
         {
-            MailBox.receive_mail("Tank Collection Overflow", string.Empty, inputTankData.tankID, 1, saveRequired);
+            MailBox.receive_mail("Tank Collection Overflow", string.Empty, inputTankData.tankID, inputTankData.level, saveRequired);
         }
 
         if (saveRequired)

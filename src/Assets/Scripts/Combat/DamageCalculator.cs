@@ -76,8 +76,8 @@ public class DamageCalculator : MonoBehaviour {
            //Miss
             if(warheadData.missEffect != null) {
                 Instantiate(warheadData.missEffect, transform.position,Quaternion.identity);
-                characterBehavior.damageTaken = -1;
             }
+            characterBehavior.damageTaken = -1;
         }
 
     }

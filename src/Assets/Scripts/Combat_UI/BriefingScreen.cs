@@ -35,6 +35,8 @@ public class BriefingScreen : MonoBehaviour {
     public void initialize_briefing_screen(TileData tileReference, int tilePregress, string tileName)
     {
         transform.parent.gameObject.SetActive(true);
+        gameObject.SetActive(true);
+        StartCoroutine(window_open_effect(tileReference.transform.position));
         List<CombatData> combatDataList = new List<CombatData>();
         combatDataList = new List<CombatData>(get_combat_data(tileReference.tileChapter - 1, tileReference.combatDataNameList.ToArray()));
 
@@ -140,7 +142,7 @@ public class BriefingScreen : MonoBehaviour {
     public void window_disable_effect()
     {
         secretaryImage.transform.position = secretaryImage.GetComponent<TransformSlider>().originalPos;
-        gameObject.SetActive(false);
+        StartCoroutine(window_close_effect());
     }
     IEnumerator window_close_effect()
     {

@@ -78,6 +78,7 @@ public class FriendTankRentWindow : MonoBehaviour
 
         CombatResultScreen.battleName = CombatInitializer.curData.name;
         sceneSwapper.switch_to_combat_scene();
+        gameObject.SetActive(false);
     }
 
     public void skip_friend_select()

@@ -146,6 +146,7 @@ public class ScoutingJournal : MonoBehaviour
         // remove the first element once we reach more than the max we can write
         if (journalEntries.Count >= 20)
         {
+            Destroy(journalEntries[0]);
             journalEntries.RemoveAt(0);
         }
     }
@@ -156,7 +157,7 @@ public class ScoutingJournal : MonoBehaviour
 
         GameObject newJournal = Instantiate<GameObject>(journalEntryPrefab);
 
-        newJournal.GetComponent<TextMeshProUGUI>().text = "<color=#FBB03B>" + System.String.Format("{0:DD\\:hh\\:mm}", newEvent.timeStamp) + "</color> - " + newEvent.content.text;
+        newJournal.GetComponent<TextMeshProUGUI>().text = "<color=#FBB03B>" + System.String.Format("{0:dd\\:hh\\:mm}", newEvent.timeStamp) + "</color> - " + newEvent.content.text;
 
         if (newEvent.content.eventType == 0)
         {

@@ -56,13 +56,36 @@ public class AbilityBuyWindow : MonoBehaviour {
 
     public void confirm_purchase_supply()
     {
+        UserData.add_resource(UserData.ResourceType.SUPPLY, -abilitySupplyReq);
+        add_charges();
     }
 
     public void confirm_purchase_currency()
     {
+        UserData.add_resource(UserData.ResourceType.CURRENCY, -abilityCurrencyReq);
+        add_charges();
     }
 
+    // The bought charges are the general's ability's uses in battle
+    void add_charges()
+    {
+        GeneralDictionary.genDictAcc.get_general_data(UserData.generals[UserData.mainDeckNum].generalID).abilityList[curAbilityRef].abilityUseLimit += curAbilityCount;
+        update_slider(abilityBuySlider.value);
+        AmazonCognitoServices.SavePlayerData(true);
+    }
+
+    // A charge is priced by the ability's cooldown (the cost AbilityGetPopup shows): that many credits, or a core per 10
     public void initialize_ability_buy_window(string abilityID, AimActivationAbility abilityInfo)
     {
+        curAbilityRef = GeneralDictionary.genDictAcc.get_general_data(UserData.generals[UserData.mainDeckNum].generalID).abilityList.FindIndex(x => x.abilityID == abilityID);
+        abilityCurrencyCost = (int)abilityInfo.abilityCD;
+        abilitySupplyCost = Mathf.CeilToInt(abilityInfo.abilityCD / 10f);
+        maxAbilityCount = 10;
+        abilityIcon1.sprite = abilityInfo.abilityIcon;
+        abilityIcon2.sprite = abilityInfo.abilityIcon;
+        currencyReqDisplay.text = abilityCurrencyCost.ToString();
+        supplyReqDisplay.text = abilitySupplyCost.ToString();
+        gameObject.SetActive(true);
+        abilityBuySlider.set_value(1f / maxAbilityCount);
     }
 }

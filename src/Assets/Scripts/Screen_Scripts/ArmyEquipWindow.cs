@@ -138,7 +138,7 @@ public class ArmyEquipWindow : CardManageWindow
 		if (slotRef < UserData.generals[UserData.mainDeckNum].equippedSaveData.Count)
 		{
 			armyPopupWindow.SetActive(true);
-			armyPopupWindow.GetComponent<EquipPopupWindow>().initialize_pop_up(UserData.generals[UserData.mainDeckNum].equippedSaveData[slotRef], slotRef, UserData.mainDeckNum);
+			armyPopupWindow.GetComponent<EquipPopupWindow>().initialize_pop_up(UserData.generals[UserData.mainDeckNum].equippedSaveData[slotRef], slotRef, UserData.mainDeckNum, 1, sceneSwapperAcc);
 		}
 		else
 		{

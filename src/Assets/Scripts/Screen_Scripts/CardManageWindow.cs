@@ -15,6 +15,12 @@ public class CardManageWindow : MonoBehaviour
     // -1 list order, 0 level (highest first), 1 rarity (highest first, then level), 2 name (A to Z)
     public int sortOption = -1;
 
+    // A sort button's choice; the button then has the screen list its cards again
+    public void set_sort_option(int mode)
+    {
+        sortOption = mode;
+    }
+
     public List<CardStorageEntry> sort_card_list(List<UserData.TankSaveData> tankList, int mode)
     {
         List<CardStorageEntry> entries = new List<CardStorageEntry>();

@@ -352,7 +352,6 @@ public class TankDetails : MonoBehaviour {
             }
 
             tankSave.items[equipSlotRef] = ItemMenu.itemIcon.remove_item_reference();
-            tankSave.items[equipSlotRef] = ItemMenu.itemIcon.remove_item_reference();
 
             itemMenu.initialize_item_window(0);
             initialize_window(deckRefSave, cardRefSave);

@@ -475,7 +475,7 @@ public class CharacterBaseBehavior : MonoBehaviour {
      * Description: if the correct conditions are met, AI will be able to use it's abilities. This function is used only
      * for unit handling (need to check the condition AND begin the ability). */
     public virtual void ai_unit_ability_activation() {
-        if (unitAbility != null && unitAbility.update_ability() && AIAbilityUse.ability_condition_met(this, abilityCondition)) {
+        if (unitAbility != null && abilityUseReady && AIAbilityUse.ability_condition_met(this, abilityCondition)) {
             if (SimpleAILogic.aiUnitBuffActiveList.Contains(unitAbility.abilityID)) {
                 return;
             }

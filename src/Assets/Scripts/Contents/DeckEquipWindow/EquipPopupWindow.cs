@@ -52,9 +52,9 @@ public class EquipPopupWindow : MonoBehaviour {
 
       metalRepairCost.SetActive(tankData.tankDestroyed);
       currencyRepairCost.SetActive(tankData.tankDestroyed);
-      metalRepairCost.GetComponentInChildren<TextMeshProUGUI>().text =
+      metalRepairCost.GetComponentInChildren<TextMeshProUGUI>(true).text =
         metalCost.ToString();
-      currencyRepairCost.GetComponentInChildren<TextMeshProUGUI>().text =
+      currencyRepairCost.GetComponentInChildren<TextMeshProUGUI>(true).text =
         currencyCost.ToString();
     }
   }

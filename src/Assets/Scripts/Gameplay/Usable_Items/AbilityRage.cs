@@ -69,7 +69,7 @@ public class AbilityRage : AOEBlast {
 					DamageCalculator dmgCalc = rageList [iter].GetComponent<DamageCalculator> ();
 
 					if (dmgCalc != null) {
-						statMod1.floatStatVal = 0.2f * rageList[iter].combatData.reloadTime;
+						statMod1.floatStatVal = -0.2f * rageList[iter].combatData.reloadTime;
 						statMod2.int32StatVal = (int)(rageList [iter].combatData.damage * 0.5f);
 						tempMod.statList = new List<PassiveAbility.StatModifier> ();
 						tempMod.statList.Add (statMod1);

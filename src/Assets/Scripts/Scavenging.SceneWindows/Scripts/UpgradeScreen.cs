@@ -189,7 +189,7 @@ public class UpgradeScreen : CardManageWindow {
         int totalExp = 0;
         for (int i = 0; i < UserData.tankList[cardCtr].level; i++) {
             UnitData getUnitData = UnitDictionary.unitDictionaryRef.get_unit_data(UserData.tankList[cardCtr].tankID);
-            totalExp += BaseUnitStat.get_exp_value(UserData.tankList[cardCtr].level, getUnitData.myData.rarity);
+            totalExp += BaseUnitStat.get_exp_value(i, getUnitData.myData.rarity);
         }
         return (int)Mathf.Floor(totalExp * 0.1f + (Mathf.Pow (UnitDictionary.unitDictionaryRef.get_unit_data(UserData.tankList[cardCtr].tankID).myData.rarity, 2) * 100));
     }
@@ -215,6 +215,7 @@ public class UpgradeScreen : CardManageWindow {
                 }
             }
             UserData.tankList = leftoverTanks;
+            if (deckSlot < 0) cardSlot -= tanksToDelete.FindAll(x => x < cardSlot).Count;
             tanksToDelete.Clear();
 
             //Update the smallcard grid

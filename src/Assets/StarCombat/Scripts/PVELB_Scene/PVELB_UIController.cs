@@ -57,7 +57,7 @@ public class PVELB_UIController : MonoBehaviour
 	{
 		WCFServerConnection.PVELB_GetPlayerData();
 		WCFServerConnection.PVELB_GetRemainingTime();
-		while(WCFServerConnection.PVELB_retData == null)
+		while(WCFServerConnection.PVELB_retData == null || WCFServerConnection.PVELB_getRemainingTime)
 		{
 			yield return null;
 		}

@@ -155,7 +155,7 @@ public class GameData
     public static List<ProjectileTracker.ProjectileGenerationData> frameProjectileData;
 
     // SECRETARY USAGE DURING TUTORIAL
-    public static List<SecretaryMessage> messageList;
+    public static List<SecretaryMessage> messageList = new List<SecretaryMessage>();
     // ABILITY USE TRACKING 
 
     public static float get_actual_dis(GameObject obj1, GameObject obj2)
