@@ -12,7 +12,7 @@ public static class Game
         Engine.Reset();
         Engine.RegisterScene("UserLoadingScene", UserLoadingScene.build);
         Engine.RegisterScene("OverworldScene", OverworldScene.build);
-        OverworldStory.register();
+        OverworldStory.register();          // also the game's Resources folder, which Units reads
         OverworldAchievements.register();
         Items.register();
         Units.register();

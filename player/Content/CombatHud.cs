@@ -1,6 +1,7 @@
 // The battle's HUD parts in their plainest working form (art blank): a unit's HP bar, a general's info display, the
-// hand's unit card, the result screen's small card, the range markers and the battle canvas with its
-// library (CanvasBattleLibrary) of the players' info, general ability buttons and card slots.
+// hand's unit card, the result screen's small card, the range markers, the heal box and the battle canvas with its
+// library (CanvasBattleLibrary) of the players' info, general ability buttons and card slots, the battle timer, the
+// ability cut-in (AbilityAnimation) and the pause menu. The UI camera (orthographic, 5 high) sees the canvas at z 10.
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -86,6 +87,7 @@ public static class CombatHud
         card.levelDisplay = part<TextMeshProUGUI>(go, "Level");
         card.rarityDisplay = part<Image>(go, "Rarity");
         card.tankTypeFrame = part<Image>(go, "Frame");
+        card.grayColorMod = new Color(0.5f, 0.5f, 0.5f, 1);
         card.generalData = new CombatTankCard.TankCombatGeneralCardData { cardBG = blanks("cardbg", 5), typeIcon = blanks("type", 5), rating = blanks("rating", 5), frameBorder = blanks("frame", 5) };
         var drag = go.AddComponent<DragHandler>();
         drag.cooldownImage = part<Image>(go, "Cooldown");
@@ -131,11 +133,35 @@ public static class CombatHud
         return go;
     }
 
+    // A box on the field: a tap heals the player's units by healAmount %.
+    public static void heal_box(GameObject map, Vector3 pos)
+    {
+        var box = part<HealBox>(map, "HealBox");
+        box.transform.localPosition = pos;
+        box.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+        box.healAmount = 30;
+        box.healEffect = timed("HealEffect", 1);
+    }
+
+    // A circle on the ground (SelectTargetTrigger: the unit's range while a target is chosen, the chosen target)
+    public static GameObject circle(string name)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<MeshRenderer>();
+        return go;
+    }
+
     static CanvasBattleLibrary.PlayerCanvasInfo player_info(GameObject canvas, string name, bool player)
     {
         var root = child(canvas, name);
         var status = part<GeneralStatusWindow>(root, "GeneralStatus");
         status.hpBar = bar(status.gameObject, "HP");
+        var flash = part<Image>(status.gameObject, "DamageFlash");
+        flash.color = new Color(1, 0, 0, 0);
+        status.fadeInEffect = flash.gameObject.AddComponent<ImageAlphaModifier>();
+        status.fadeOutEffect = flash.gameObject.AddComponent<ImageAlphaModifier>();
+        status.fadeOutEffect.initialAlpha = 1;
+        status.fadeOutEffect.targetAlpha = 0;
         var info = part<PlayerInfoDisplay>(root, "PlayerInfo");
         info.enabled = false;
         info.detailedText = player;
@@ -151,6 +177,7 @@ public static class CombatHud
     static GeneralAbilityUse ability_button(GameObject canvas, int slot)
     {
         var button = part<GeneralAbilityUse>(canvas, "Ability" + slot);
+        button.transform.localPosition = new Vector3(7.5f, 3.5f - 1.5f * slot, 10);
         button.gameObject.layer = LayerMask.NameToLayer("UI");
         button.gameObject.AddComponent<BoxCollider2D>();
         button.abilitySlot = slot;
@@ -169,10 +196,48 @@ public static class CombatHud
         lib.abilitySlot0 = ability_button(canvas, 0);
         lib.abilitySlot1 = ability_button(canvas, 1);
         var hand = child(canvas, "Hand", new Vector3(0, -2, 10));
-        lib.cardSpawnPos = child(hand, "CardSpawn", new Vector3(12, 0, 0));
+        lib.cardSpawnPos = child(hand, "CardSpawn", new Vector3(-12, 0, 0));
         var icons = hand.AddComponent<UIUnitIconController>();
         icons.iconAnimation = new UIUnitIconController.UIUnitIconTracker[7];
         for (int i = 0; i < 7; i++) icons.iconAnimation[i].objectHolder = child(hand, "Slot" + i, new Vector3(2.2f * i - 6, 0, 0));
+        part<TextMeshProUGUI>(canvas, "BattleTimer").gameObject.AddComponent<CombatTimerDisplay>();
+        cut_in(canvas);
+        pause_menu(canvas);
         return lib;
+    }
+
+    // The cut-in over the battle when the player's unit uses its ability: portrait and name slide across in three stages.
+    static void cut_in(GameObject canvas)
+    {
+        var go = child(canvas, "AbilityCutIn", new Vector3(0, 1, 10));
+        var a = go.AddComponent<AbilityAnimation>();
+        a.backGround = part<Image>(go, "Background");
+        a.spriteMover = child(go, "Portrait");
+        a.characterPortrait = a.spriteMover.AddComponent<Image>();
+        a.descriptionMover = child(go, "Description");
+        a.abilityText = part<Text>(a.descriptionMover, "AbilityName");
+        a.unitNameText = part<Text>(a.descriptionMover, "UnitName");
+        a.unitParticle = child(go, "PortraitParticle");
+        a.unitParticle.AddComponent<ParticleSystemRenderer>();
+        a.specialParticleAnimation = child(go, "SpecialParticle");
+        float[] x = { -12, -1, 1, 12 };
+        var stages = new Transform[4];
+        for (int i = 0; i < 4; i++) stages[i] = child(go, "Stage" + (i + 1), new Vector3(x[i], 0, 0)).transform;
+        a.stage1Pos = stages[0]; a.stage2Pos = stages[1]; a.stage3Pos = stages[2]; a.stage4Pos = stages[3];
+        a.initStage1Vel = 40; a.stage1TimeDuration = 0.3f;
+        a.initStage2Vel = 2; a.stage2TimeDuration = 0.8f;
+        a.initStage3Vel = 5; a.stage3TimeDuration = 0.3f;
+        foreach (var g in new[] { a.backGround.gameObject, a.spriteMover, a.descriptionMover, a.unitParticle, a.specialParticleAnimation }) g.SetActive(false);
+    }
+
+    // The pause button and its menu (resume, exit to the overworld)
+    static void pause_menu(GameObject canvas)
+    {
+        var pause = part<PauseButton>(canvas, "PauseButton");
+        pause.pauseMenu = child(canvas, "PauseMenu");
+        var panel = child(pause.pauseMenu, "Panel");
+        part<ResumeButton>(panel, "Resume");
+        part<ExitBattleButton>(panel, "Exit");
+        pause.pauseMenu.SetActive(false);
     }
 }

@@ -8,7 +8,7 @@ using static Units;
 
 public static class CombatMaps
 {
-    public const string mapPackage = "combatmap", mapName = "Map_Plains", environmentName = "Env_Plains";
+    public const string mapPackage = "combatmap", mapName = "Map_Plains", environmentName = "Env_Plains", tutorialMapName = "Map_Tutorial";
     public static CombatData firstBattle;   // the combat screen's default battle
 
     // Tile, chapter, and its battles: name, title, enemy general, its level, its units
@@ -68,9 +68,10 @@ public static class CombatMaps
         return go;
     }
 
-    static GameObject map()
+    // tutorial: the first battles' map, without the player's turrets (the drop tutorial waits for the player's first unit)
+    static GameObject map(bool tutorial)
     {
-        var go = new GameObject(mapName) { layer = 2 };
+        var go = new GameObject(tutorial ? tutorialMapName : mapName) { layer = 2 };
         var box = go.AddComponent<BoxCollider>();
         box.center = new Vector3(0, -0.5f, -13);
         box.size = new Vector3(40, 1, 100);
@@ -82,8 +83,12 @@ public static class CombatMaps
         cb.p1SpawnZone = spawn(go, "P1Spawn", 31, 180);
         cb.p3SpawnZone = spawn(go, "P3Spawn", -57, 0);
         cb.p1TurretHolder = child(go, "P1Turrets");
-        turret(cb.p1TurretHolder, new Vector3(10, 0, 24), 180);
-        turret(cb.p1TurretHolder, new Vector3(-10, 0, 24), 180);
+        if (!tutorial)
+        {
+            turret(cb.p1TurretHolder, new Vector3(10, 0, 24), 180);
+            turret(cb.p1TurretHolder, new Vector3(-10, 0, 24), 180);
+        }
+        CombatHud.heal_box(go, new Vector3(-17, 0, 26));
         cb.p3TurretHolder = child(go, "P3Turrets");
         turret(cb.p3TurretHolder, new Vector3(-6, 0, -38), 0);
         mine(cb.p3TurretHolder, new Vector3(4, 0, -20));
@@ -165,7 +170,7 @@ public static class CombatMaps
     {
         Engine.BuildAsset(() =>
         {
-            AssetBundle.Register(mapPackage, map(), environment());
+            AssetBundle.Register(mapPackage, map(false), map(true), environment());
             var decks = new List<Object> { deck("PlayerDeck", "General_USA", 1, new[] { "M4_Sherman", "M5_Stuart", "KV_1" }).gameObject };
             var combats = new List<Object>();
             var tiles = new Dictionary<string, TileData>();
@@ -188,6 +193,14 @@ public static class CombatMaps
                     Resources.Register("MapTileData/" + tile, tiles[tile].gameObject);
                 }
                 tiles[tile].combatData.Add(data);
+            }
+            for (int i = 0; i < 3; i++)     // the tutorial's battles (named as the tutorial checks them), on no tile
+            {
+                string name = "0_Tutorial Battle_" + i;
+                decks.Add(deck("Enemy_" + name, "General_USSR", 1, new[] { "BT_7", "M5_Stuart" }).gameObject);
+                var data = combat_data(name, "Training " + (i + 1), 1, i, "Enemy_" + name);
+                data.mapObjectName = tutorialMapName;
+                combats.Add(data.gameObject);
             }
             AssetBundle.Register("deckdata", decks.ToArray());
             AssetBundle.Register("combat_data", combats.ToArray());

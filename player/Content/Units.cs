@@ -56,9 +56,10 @@ public static class Units
         go.AddComponent<ObjectTimeKill>().timeBeforeDeath = life;
         return go;
     }
+    // An area effect, on "Ignore Raycast" (taps go through it to the units)
     public static B blast<B>(string name, float duration) where B : AOEBlast
     {
-        var go = new GameObject(name);
+        var go = new GameObject(name) { layer = 2 };
         go.AddComponent<SphereCollider>().radius = 1f;
         var b = go.AddComponent<B>();
         b.duration = duration;
@@ -90,7 +91,9 @@ public static class Units
         child(go, "effect_glowplane").AddComponent<MeshRenderer>();
         var cb = go.AddComponent<C>();
         go.GetComponent<CharacterAnimator>().animationRef = anim;   // as set on the prefab (the scouting journal plays it before Start)
-        go.AddComponent<SelectTargetTrigger>();
+        var select = go.AddComponent<SelectTargetTrigger>();
+        select.selectionCirclePrefab = CombatHud.circle("SelectionCircle");
+        select.targetCirclePrefab = CombatHud.circle("TargetCircle");
         go.AddComponent<DamageCalculator>();
         cb.movementNode = new Movement();
         cb.attackNode = new BasicAttack { muzzle = muzzle, projectile = projectile, additionalMuzzle = new List<GameObject>() };
@@ -136,12 +139,16 @@ public static class Units
         return go;
     }
 
-    // The indicators a unit's ability shows over it (AbilityIndicator, tapped on the COMBAT_UI1 layer) when it is ready.
+    // The indicators a unit's ability shows over it (AbilityIndicator, tapped on the COMBAT_UI1 layer) when it is ready:
+    // the bubble and its collider are off until then.
     static void indicators(BaseAbility ability)
     {
         var ind = new GameObject("AbilityIndicator") { layer = LayerMask.NameToLayer("COMBAT_UI1") };
-        ind.AddComponent<BoxCollider>().size = new Vector3(2, 2, 0.1f);
+        var box = ind.AddComponent<BoxCollider>();
+        box.size = new Vector3(2, 2, 0.1f);
+        box.enabled = false;
         var tracker = child(ind, "bubble");
+        tracker.SetActive(false);
         tracker.AddComponent<SpriteRenderer>();
         child(tracker, "vein").AddComponent<SpriteRenderer>();
         ind.AddComponent<AbilityIndicator>().trackerObject = tracker;
@@ -167,7 +174,7 @@ public static class Units
 
         var medium = ability<TimeBasedAbility>("Rally", "RALLY", 15, 6);
         medium.gameObject.AddComponent<AbilityEffectAttackBuff>().attackBuff = 130;
-        var field = new GameObject("RallyField");
+        var field = new GameObject("RallyField") { layer = 2 };
         field.AddComponent<SphereCollider>().radius = 1f;
         var aoe = medium.gameObject.AddComponent<AOEBuffAbilityEffect>();
         aoe.modifierField = field.AddComponent<AOEStatModifier>();

@@ -380,6 +380,7 @@ public class HPBar : MonoBehaviour
 				if (owner.statModifiedTracker.requiresUpdate)
 				{
 					update_buff_state();
+					owner.statModifiedTracker.requiresUpdate = false;
 				}
 			}
 		}

@@ -56,9 +56,21 @@ public class GameSession : IDisposable
 
     public void Dispose()
     {
+        end_request_threads();
         WCFServerConnection.clean_up_threads();
         ((IList)typeof(WCFServerConnection).GetField("threadList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         server.Stop();
-        Directory.Delete(dataPath, true);
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+
+    // MainNetworkManager's request threads loop forever; a request in flight when the server stops would throw on its thread
+    static void end_request_threads()
+    {
+        var handlers = (object)MainNetworkManager.networkManager == null ? null : (IList)typeof(MainNetworkManager)
+            .GetField("networkHandleList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainNetworkManager.networkManager);
+        if (handlers == null) return;
+        foreach (var h in handlers)
+            ((Thread)h.GetType().GetField("requestHandleThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(h)).Abort();
+        handlers.Clear();
     }
 }

@@ -117,7 +117,17 @@ public class OverworldTests : IDisposable
 
         tap_tile("Tile_zone1_city_1");
         Assert.Equal("Tile_zone1_city_1", GameData.curTileID);
-        Assert.True(OverworldBattle.briefing.gameObject.activeInHierarchy);
+        BriefingScreen briefing = OverworldBattle.briefing;
+        Assert.True(briefing.gameObject.activeInHierarchy && !briefing.mapControl.enabled);
+        Engine.RunSeconds(0.5f);
+        Assert.Equal(Vector3.one, briefing.transform.localScale);
+        click(briefing, "CloseButton");
+        Engine.RunSeconds(0.5f);
+        Assert.False(briefing.gameObject.activeSelf);
+        Assert.True(briefing.mapControl.enabled);
+        tap_tile("Tile_zone1_mine_2");
+        Assert.True(briefing.gameObject.activeInHierarchy);
+        Assert.Equal("Open Field", briefing.mapConfirmButtons[0].combatNameDisplay.text);
     }
 
     // One step a UTC day (the server's calendar), seven days round; a second visit the same day gives nothing

@@ -83,7 +83,7 @@ public class ScoutingTests
             Assert.Equal(new[] { oil + found[0], metal + found[1], credits + found[2] }, new[] { UserData.oil.curResourceCount, UserData.metal.curResourceCount, UserData.currency.curResourceCount });
             Assert.Equal(1, UserData.scoutingList[0].state);
             var rewards = screen.GetComponentInChildren<ScoutingGetRewards>();
-            Engine.RunSeconds(4);
+            Engine.RunSeconds(6);   // the numbers count up a step a frame, at most 100 steps
             Assert.Equal(found[2].ToString(), rewards.currencyNum.text);
             rewards.close_rewards();
             Engine.RunSeconds(2);

@@ -43,6 +43,11 @@ public class GeneralStatusWindow : MonoBehaviour
 				hpRemaining = 1.0f;
 			}
 			hpBar.update_bar(hpRemaining);
+			if (generalAcc.combatData.hp < previousGeneralHP && !combatFlickerActive)
+			{
+				StartCoroutine(combat_red_flicker());
+			}
+			previousGeneralHP = generalAcc.combatData.hp;
 		}
 	}
 

@@ -124,7 +124,7 @@ public class CameraControls : MonoBehaviour {
 			}
 			else if(residueMoveSpeed > 0){
 				residueMoveSpeed -= decelerationRate * Time.deltaTime;
-				transform.Translate (moveDirStore.normalized * residueMoveSpeed * Time.deltaTime);
+				cameraAcc.Translate (moveDirStore.normalized * residueMoveSpeed * Time.deltaTime);
 			}
 
 			update_limits ();

@@ -282,7 +282,7 @@ public class PlayerLogic : BasePlayerLogic {
     }
 
     public void update_hands() {
-        if (deckList.Count > 0 && handList.Count <= 7 && timeTracker <= 0) {
+        if (deckList.Count > 0 && handList.Count < cardHandLimit && timeTracker <= 0) {
             if (!firstCardPulled) {
                 add_card(deckList[0]);
                 deckList.RemoveAt(0);
@@ -408,6 +408,11 @@ public class PlayerLogic : BasePlayerLogic {
 
                     if (button != null && button.isPlayerUnit == true) {
                         button.activate_ability();
+                        targetTriggerScript = button.GetComponent<SelectTargetTrigger>();
+                        if (targetTriggerScript != null) {
+                            targetTriggerScript.initialize_selection_circle();
+                            cameraControlEnabled = false;
+                        }
                     }
 
                     if (boxButton != null) {

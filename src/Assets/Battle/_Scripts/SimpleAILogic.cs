@@ -28,7 +28,7 @@ public class SimpleAILogic : BasePlayerLogic {
     public GameObject meteorPrefab;
 
     public void update_hands() {
-        if (deckList.Count > 0 && handList.Count <= 7 && timeTracker <= 0) {
+        if (deckList.Count > 0 && handList.Count < cardHandLimit && timeTracker <= 0) {
             int randCard = UnityEngine.Random.Range(0, deckList.Count);
             handList.Add(deckList[randCard]);
             deckList.RemoveAt(randCard);

@@ -291,8 +291,8 @@ public class CharacterBaseBehavior : MonoBehaviour {
             Item.calculate_item_stat(ref combatData, itemList[i]);
         }
 
-        if(tankUnitData.myData.abilityData != null && CombatResultScreen.battleName != "0_Tutorial Battle_0"
-            && CombatResultScreen.battleName != "0_Tutorial Battle_1") {
+        if(tankUnitData.myData.abilityData != null && UserData.combatNameRef != "0_Tutorial Battle_0"
+            && UserData.combatNameRef != "0_Tutorial Battle_1") {
             GameObject abilityClone = Instantiate(tankUnitData.myData.abilityData.gameObject);
             abilityClone.transform.parent = this.transform;
             unitAbility = abilityClone.GetComponent<BaseAbility>();
@@ -452,7 +452,7 @@ public class CharacterBaseBehavior : MonoBehaviour {
      */
     public void activate_ability() {
         if(unitAbility != null && abilityUseReady) {
-            if(UserData.tutorialActive && UserData.unitAbilityTutorialPlayed && UserData.combatNameRef == "Tutorial 3"
+            if(UserData.tutorialActive && UserData.unitAbilityTutorialPlayed && UserData.combatNameRef == "0_Tutorial Battle_2"
                 && UserData.unitAbilityTutorialEnd == false) {
                 GlobalSystemMessage.add_message("COMBAT_TUTORIAL", "UNIT_ABILITY_USED");
                 UserData.unitAbilityTutorialEnd = true;

@@ -23,6 +23,7 @@ public class CombatTankCard : MonoBehaviour
         if (!disabled)
         {
             disabled = true;
+            cardBGDisplay.color = portraitDisplay.color = grayColorMod;
         } 
     }
     public void enable_card()
@@ -30,6 +31,7 @@ public class CombatTankCard : MonoBehaviour
         if (disabled)
         {
             disabled = false;
+            cardBGDisplay.color = portraitDisplay.color = Color.white;
         }
     }
 
