@@ -18,7 +18,6 @@ public class NavigationTests
         Engine.LoadScene("OverworldScene");
         OverworldScene.core.GetComponent<UnitDictionary>().initialize_game_loading();
         OverworldScene.core.GetComponent<TempUserDataGenerator>().create_user_data();
-        WCFServerConnection.InitializeServerEP();
         GameObject.Find("OverworldLoader").SetActive(false);
         OverworldScene.optionsWindow.SetActive(false);
         OverworldScene.mainCanvas.SetActive(true);
@@ -45,7 +44,10 @@ public class NavigationTests
     [Fact]
     public void Menu_buttons_open_their_screens_behind_the_doors_and_back_buttons_return_to_the_overworld()
     {
+        using (new GameSession())   // the research lab asks the server for its tanks
+        {
         UIScreenSwapper swapper = LoadedOverworld();
+        WCFServerConnection.InitializeServerEP();
         var acc = swapper.GetComponent<SceneObjectSwapperAccScript>();
         OVMenuGroupActivator menu = Navigation.menu;
         var buttons = new[] { menu.armyButton, menu.collectionButton, menu.factoryButton, menu.shopButton, menu.friendButton,
@@ -79,6 +81,7 @@ public class NavigationTests
         Swap(swapper, () => acc.switch_to_combat_scene());
         Assert.Equal("CombatScreen(Clone)", swapper.curScreen.name);
         Assert.Empty(Engine.scriptExceptions);
+        }
     }
 
     [Fact]
