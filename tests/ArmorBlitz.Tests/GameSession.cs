@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using GameServer;
@@ -56,21 +58,24 @@ public class GameSession : IDisposable
 
     public void Dispose()
     {
-        end_request_threads();
+        settle_requests();
         WCFServerConnection.clean_up_threads();
         ((IList)typeof(WCFServerConnection).GetField("threadList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         server.Stop();
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 
-    // MainNetworkManager's request threads loop forever; a request in flight when the server stops would throw on its thread
-    static void end_request_threads()
+    // Lets the game's requests in flight end before the server stops (a request meeting a stopped server retries
+    // itself or throws on its thread), then drops the answers nobody collected (a request thread waits for that)
+    static void settle_requests()
     {
-        var handlers = (object)MainNetworkManager.networkManager == null ? null : (IList)typeof(MainNetworkManager)
-            .GetField("networkHandleList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainNetworkManager.networkManager);
-        if (handlers == null) return;
-        foreach (var h in handlers)
-            ((Thread)h.GetType().GetField("requestHandleThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(h)).Abort();
-        handlers.Clear();
+        var managers = (IList)typeof(WCFServerConnection).GetField("threadList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var handlers = (object)MainNetworkManager.networkManager == null ? new List<MainNetworkManager.NetworkHandler>()
+            : (List<MainNetworkManager.NetworkHandler>)typeof(MainNetworkManager).GetField("networkHandleList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainNetworkManager.networkManager);
+        var clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < 10 && (managers.Cast<WCFServerConnection.ThreadManager>().Any(m => m.thread_remaining()) || handlers.Any(h => h.RequestActive())))
+            Thread.Sleep(20);
+        var answers = (IDictionary)typeof(MainNetworkManager).GetField("retValueDictionary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        answers?.Clear();
     }
 }
