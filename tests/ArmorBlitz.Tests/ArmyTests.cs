@@ -9,6 +9,8 @@ using Xunit;
 // buttons clicked as the player clicks them; and the rules they rest on (sort orders, repair cost, XP to level).
 public class ArmyTests
 {
+    public ArmyTests() { GameSession.new_game(); }
+
     // The loaded overworld with a new player's data, as the loading sequence makes them (unit dictionary,
     // TempUserDataGenerator), tutorial over
     internal static UIScreenSwapper NewPlayer()

@@ -9,6 +9,8 @@ using Xunit;
 // player starts them (CombatTests), with Input set as a touch sets it; and the rules they rest on.
 public class BattleUITests
 {
+    public BattleUITests() { GameSession.new_game(); }
+
     static CombatBaseScript cb;
     static PlayerLogic p1;
 

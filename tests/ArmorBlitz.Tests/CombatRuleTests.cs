@@ -7,6 +7,8 @@ using Xunit;
 // the abilities, turrets and mines, the AI's card choice, how a battle is lost, experience and level-ups.
 public class CombatRuleTests
 {
+    public CombatRuleTests() { GameSession.new_game(); }
+
     static BasePlayerLogic[] sides;
 
     // The bundles' units placed as CombatBaseScript.spawn_unit places them (stats from their level, nodes installed)

@@ -8,13 +8,14 @@ using Xunit;
 // tile set, the combat screen made by the screen navigator from its template), run through the frame loop.
 public class CombatTests
 {
+    public CombatTests() { GameSession.new_game(); }
+
     internal static GameObject core;
     internal static UIScreenSwapper swapper;
 
     // The game core (bundles, dictionaries) as the loading leaves it, a player with a deck, and the overworld's navigator
     internal static void start_game(int level, params string[] deck)
     {
-        System.Environment.SetEnvironmentVariable("ARMORBLITZ_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ab-combat"));
         Game.setup();
         core = new GameObject("GameCore");
         core.AddComponent<AssetBundleLoadManager>();

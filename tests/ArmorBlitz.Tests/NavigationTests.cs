@@ -8,12 +8,14 @@ using Xunit;
 // the map control and QualityDetector, through the overworld scene as the player's builders make it.
 public class NavigationTests
 {
+    public NavigationTests() { GameSession.new_game(); }
+
     // The overworld scene as its loading ends (OVLoadingSequence; the session start itself is the session tests'):
-    // options window off, canvas and camera on, loading screen off, overworld active
+    // the server's address set, options window off, canvas and camera on, loading screen off, overworld active
     internal static UIScreenSwapper LoadedOverworld()
     {
-        Environment.SetEnvironmentVariable("ARMORBLITZ_DATA_PATH", Path.Combine(Path.GetTempPath(), "ab-navigation"));
         Game.setup();
+        WCFServerConnection.InitializeServerEP();
         MapMovementControl.camPos = Vector3.zero;
         Engine.LoadScene("OverworldScene");
         OverworldScene.core.GetComponent<UnitDictionary>().initialize_game_loading();
@@ -47,7 +49,6 @@ public class NavigationTests
         using (new GameSession())   // the research lab asks the server for its tanks
         {
         UIScreenSwapper swapper = LoadedOverworld();
-        WCFServerConnection.InitializeServerEP();
         var acc = swapper.GetComponent<SceneObjectSwapperAccScript>();
         OVMenuGroupActivator menu = Navigation.menu;
         var buttons = new[] { menu.armyButton, menu.collectionButton, menu.factoryButton, menu.shopButton, menu.friendButton,
@@ -146,7 +147,6 @@ public class NavigationTests
     [Fact]
     public void Quality_detector_sets_the_limits_from_the_device_memory()
     {
-        Environment.SetEnvironmentVariable("ARMORBLITZ_DATA_PATH", Path.Combine(Path.GetTempPath(), "ab-navigation"));
         Game.setup();
         UIScreenSwapper.maxSceneLoad = 0;
         UnitDictionary.maxUnitLoadLimit = 0;

@@ -9,6 +9,8 @@ using static ArmyTests;
 // stand-in server; and the scouting journal's replay from the saved deploy time.
 public class ScoutingTests
 {
+    public ScoutingTests() { GameSession.new_game(); }
+
     static ScoutingUnitHandler Slot(Transform screen, int i) { return screen.Find("Slots").GetChild(i).GetComponent<ScoutingUnitHandler>(); }
 
     // Time passes for the scout: its saved times move back (UtcNow is the clock the scouting reads)

@@ -8,7 +8,7 @@ using Xunit;
 // PopupHandler, UIAnimatorQueue, ShineAnimator, Exploder, ShootAtObject, CutsceneHandler.
 public class UIComponentTests
 {
-    public UIComponentTests() { Engine.Reset(); }
+    public UIComponentTests() { GameSession.new_game(); Engine.Reset(); }
 
     static int Count(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
 

@@ -9,7 +9,7 @@ using Xunit;
 // Job 38: the visual-effect components, run over frames as the scenes hold them.
 public class VisualEffectTests
 {
-    public VisualEffectTests() { Engine.Reset(); }
+    public VisualEffectTests() { GameSession.new_game(); Engine.Reset(); }
 
     [Fact]
     public void Oscillation_and_sin_curve_keep_their_objects_moving()
