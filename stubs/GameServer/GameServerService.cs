@@ -376,6 +376,7 @@ namespace GameServer
             return Run(() =>
             {
                 player(gameUserID).deviceToken = deviceRegistrationID;
+                record("device", new JObject { ["userID"] = gameUserID, ["token"] = deviceRegistrationID });
                 return "device/" + gameUserID + "/" + deviceRegistrationID;
             });
         }

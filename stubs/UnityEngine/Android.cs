@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's AndroidJavaClass and AndroidJNI (Unity engine API), written for this project.
-// The game reaches these only when Application.platform is Android, which it never is here: they return defaults.
+// The game reaches them for the Android version (android.os.Build) and the push token (registerGcm): they return defaults.
 using System;
 
 namespace UnityEngine

@@ -196,7 +196,6 @@ public class OverworldTests : IDisposable
         Assert.Equal((before + GameData.MAX_METAL_WELL_STORAGE).ToString(), save["curMetalCount"].Value);
         Assert.Equal(gain.endTime.hour.ToString(), save["tileResources"][1]["endTime"]["hour"].Value);
 
-        PushNotificationSystem.push_notification_to_server();
         var push = game.server.Service.state.pushQueue.FindLast(p => (string)p["pushNotificationKey"] == UserData.userEmail + "_RESOURCE_FULL");
         Assert.Equal(full, (DateTime)push["timeStamp"], TimeSpan.FromSeconds(2));
     }

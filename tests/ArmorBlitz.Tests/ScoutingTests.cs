@@ -116,6 +116,30 @@ public class ScoutingTests
         Assert.Equal(slots[0].displayList.Select(e => e.content.text), slots[1].displayList.Select(e => e.content.text));
     }
 
+    // A scout out for days falls; its revival costs 100 credits an hour of its trip, or a core per 10 credits, and it
+    // comes back in a fifth of that trip
+    [Fact]
+    public void A_fallen_scout_is_revived_for_credits_or_cores_and_refused_when_short()
+    {
+        UIScreenSwapper swapper = NewPlayer();
+        UserData.scoutingList[0] = new UserData.ScoutSaveData { state = 3, tankData = UserData.create_new_tank("Tiger_I", 1),
+            dateDeployed = CustomTimer.convert_to_my_structure(DateTime.UtcNow.AddDays(-7)) };
+        ScoutingUnitHandler slot = Slot(Open(swapper, () => swapper.initialize_scouting_scene_swap(), "ScoutingScreen"), 0);
+        Assert.Equal(6, UserData.scoutingList[0].state);
+        Click(slot.deployButton.gameObject);
+        int cost = int.Parse(slot.reviveCostText.text);
+        Assert.InRange(cost, slot.minutesToDeath * 100 / 60 - 1, slot.minutesToDeath * 100 / 60);
+        UserData.cores.curResourceCount = cost / 10 - 1;
+        Click(slot.reviveWindow.transform, "ReviveWithCoresButton");
+        Assert.Equal(6, UserData.scoutingList[0].state);
+        UserData.cores.curResourceCount = cost / 10;
+        Click(slot.reviveWindow.transform, "ReviveWithCoresButton");
+        Assert.Equal(0, UserData.cores.curResourceCount);
+        Assert.Equal(4, UserData.scoutingList[0].state);
+        TimeSpan back = CustomTimer.convert_to_system_struct(UserData.scoutingList[0].dateReturn) - DateTime.UtcNow;
+        Assert.InRange(back.TotalMinutes, slot.minutesToDeath / 5 - 1, slot.minutesToDeath / 5);
+    }
+
     [Fact]
     public void Job26_the_research_lab_lists_the_servers_tanks_and_buys_one_for_blueprints()
     {

@@ -182,14 +182,15 @@ public class ServerTests : IDisposable
     }
 
     [Fact]
-    public void Job37_the_device_is_registered_and_a_push_queued()
+    public void Job37_the_session_registers_the_device_and_a_save_sends_the_queued_push()
     {
-        PushNotificationSystem.register_device("sender");
-        Assert.True(game.server.Service.state.players.ContainsKey("ace@mail.example"));
+        Assert.True(game.start());
+        Assert.Contains(game.server.Service.state.records, r => (string)r["kind"] == "device" && (string)r["userID"] == "ace@mail.example");
 
+        play_as("ace@mail.example", "Ace");     // a named player's pushes are sent
         DateTime full = DateTime.UtcNow.AddHours(3);
         PushNotificationSystem.set_notification("RESOURCE_FULL", full, "General, all of your resource collectors are full!");
-        PushNotificationSystem.push_notification_to_server();
+        AmazonCognitoServices.SavePlayerData(true);
         var push = game.server.Service.state.pushQueue.Find(p => (string)p["pushNotificationKey"] == "ace@mail.example_RESOURCE_FULL");
         Assert.Equal("General, all of your resource collectors are full!", (string)push["msg"]);
         Assert.Equal(full, (DateTime)push["timeStamp"], TimeSpan.FromSeconds(1));

@@ -11,6 +11,7 @@ public static class AmazonCognitoServices
     public static bool developerBuild = false;          //development server, no costs, no analytics
     public static DateTime curTime = DateTime.UtcNow;   //start of the current session
     public static string token { get; set; }            //this device's push notification token
+    public static string pushSenderID = "";             //the Google project number the device registers its pushes under
     public static List<string> blackList = new List<string>();  //accounts kept out of analytics (testers)
 
     public static bool sessionReady = false;    //the session has started: the save is loaded, or the player is new
@@ -73,6 +74,7 @@ public static class AmazonCognitoServices
             yield break;
         }
 
+        PushNotificationSystem.register_device(pushSenderID);
         loadProgress = 40;
 
         WCFServerConnection.FetchPlayerData();
@@ -142,5 +144,6 @@ public static class AmazonCognitoServices
             SaveNetworkBlocker.blockerActive = true;
         }
         WCFServerConnection.SavePlayerData();
+        PushNotificationSystem.push_notification_to_server();   //the pushes queued so far (set_notification) go with the save
     }
 }

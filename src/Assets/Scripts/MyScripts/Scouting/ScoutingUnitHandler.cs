@@ -360,8 +360,13 @@ public class ScoutingUnitHandler : MonoBehaviour {
         retrieve_card();
     }
 
+    // The revival paid in cores: a core per 10 credits of its cost (the rate of AbilityBuyWindow's charges)
     public void revive_with_cores()
     {
+        if (UserData.cores.curResourceCount < coinCost / 10) return;
+		reviveWindow.GetComponent<TargetScaleModifier> ().toggle_popup ();
+		UserData.add_resource (UserData.ResourceType.SUPPLY, -coinCost / 10);
+        retrieve_card();
     }
 
     public void get_rewards()
