@@ -188,11 +188,11 @@ public class ServerTests : IDisposable
         Assert.Contains(game.server.Service.state.records, r => (string)r["kind"] == "device" && (string)r["userID"] == "ace@mail.example");
 
         play_as("ace@mail.example", "Ace");     // a named player's pushes are sent
-        DateTime full = DateTime.UtcNow.AddHours(3);
-        PushNotificationSystem.set_notification("RESOURCE_FULL", full, "General, all of your resource collectors are full!");
+        Engine.RunFrames(5);                    // the overworld's collectors queue theirs
         AmazonCognitoServices.SavePlayerData(true);
+        tasks_done("SAVE_DATA");
         var push = game.server.Service.state.pushQueue.Find(p => (string)p["pushNotificationKey"] == "ace@mail.example_RESOURCE_FULL");
         Assert.Equal("General, all of your resource collectors are full!", (string)push["msg"]);
-        Assert.Equal(full, (DateTime)push["timeStamp"], TimeSpan.FromSeconds(1));
+        Assert.Equal(ResourceData.maxTimeStamp, (DateTime)push["timeStamp"], TimeSpan.FromSeconds(1));
     }
 }

@@ -144,6 +144,6 @@ public static class AmazonCognitoServices
             SaveNetworkBlocker.blockerActive = true;
         }
         WCFServerConnection.SavePlayerData();
-        PushNotificationSystem.push_notification_to_server();   //the pushes queued so far (set_notification) go with the save
+        WCFServerConnection.add_task_list("SAVE_DATA", PushNotificationSystem.push_notification_to_server, 15);  //the pushes queued so far go with the save
     }
 }
