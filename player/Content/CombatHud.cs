@@ -9,12 +9,6 @@ using static Units;
 
 public static class CombatHud
 {
-    static Sprite[] blanks(string name, int count)
-    {
-        var s = new Sprite[count];
-        for (int i = 0; i < count; i++) s[i] = Sprite.CreateBlank(name + i);
-        return s;
-    }
     // A floating text (damage, miss, buff) under its holder, hidden until shown.
     static EasyFontTextMesh float_text(GameObject parent, string name)
     {
@@ -29,12 +23,6 @@ public static class CombatHud
         for (int i = 0; i < count; i++) t[i] = float_text(parent, name + i);
         return t;
     }
-    static CustomBarModifier bar(GameObject parent, string name)
-    {
-        var b = part<CustomBarModifier>(parent, name);
-        b.barImage = b.gameObject.AddComponent<Image>();
-        return b;
-    }
 
     public static GameObject hp_bar()
     {
@@ -47,7 +35,7 @@ public static class CombatHud
         child(energy, "EnergyFill");
         child(energy, "BuffFill").SetActive(false);
         hp.tankTypeDisplay = part<SpriteRenderer>(go, "TankType");
-        hp.tankTypeIcons = blanks("type", 5);
+        hp.tankTypeIcons = Ui.sprites("type", 5);
         hp.levelNameDisplay = part<TextMeshPro>(go, "Label");
         hp.detailedData = child(go, "Details");
         hp.damageText = float_texts(go, "Damage", 3);
@@ -66,7 +54,7 @@ public static class CombatHud
     {
         var go = new GameObject("GeneralInfo");
         var info = go.AddComponent<GeneralCombatInfo>();
-        info.hpDisplay = bar(go, "HP");
+        info.hpDisplay = Ui.bar("HP", go);
         info.nameLevelDisplay = part<TextMesh>(go, "Name");
         info.damageText = float_texts(go, "Damage", 3);
         info.buffText = float_texts(go, "Buff", 3);
@@ -88,7 +76,7 @@ public static class CombatHud
         card.rarityDisplay = part<Image>(go, "Rarity");
         card.tankTypeFrame = part<Image>(go, "Frame");
         card.grayColorMod = new Color(0.5f, 0.5f, 0.5f, 1);
-        card.generalData = new CombatTankCard.TankCombatGeneralCardData { cardBG = blanks("cardbg", 5), typeIcon = blanks("type", 5), rating = blanks("rating", 5), frameBorder = blanks("frame", 5) };
+        card.generalData = new CombatTankCard.TankCombatGeneralCardData { cardBG = Ui.sprites("cardbg", 5), typeIcon = Ui.sprites("type", 5), rating = Ui.sprites("rating", 5), frameBorder = Ui.sprites("frame", 5) };
         var drag = go.AddComponent<DragHandler>();
         drag.cooldownImage = part<Image>(go, "Cooldown");
         drag.popAnimator = go.AddComponent<ObjectScalePopper>();
@@ -118,7 +106,7 @@ public static class CombatHud
     public static SmallCardLevelUpEffect level_up_effect(GameObject parent)
     {
         var effect = part<SmallCardLevelUpEffect>(parent, "ExpBar");
-        effect.progressBar = bar(effect.gameObject, "Progress");
+        effect.progressBar = Ui.bar("Progress", effect.gameObject);
         effect.barChangeRate = 2;
         effect.levelUpText = child(effect.gameObject, "LevelUpText");
         effect.expGainDisplay = part<TextMeshProUGUI>(effect.gameObject, "ExpGain");
@@ -155,7 +143,7 @@ public static class CombatHud
     {
         var root = child(canvas, name);
         var status = part<GeneralStatusWindow>(root, "GeneralStatus");
-        status.hpBar = bar(status.gameObject, "HP");
+        status.hpBar = Ui.bar("HP", status.gameObject);
         var flash = part<Image>(status.gameObject, "DamageFlash");
         flash.color = new Color(1, 0, 0, 0);
         status.fadeInEffect = flash.gameObject.AddComponent<ImageAlphaModifier>();
@@ -166,10 +154,10 @@ public static class CombatHud
         info.enabled = false;
         info.detailedText = player;
         info.resourceDisplay = part<TextMeshProUGUI>(info.gameObject, "Resource");
-        info.resourceBarDisplay = bar(info.gameObject, "ResourceBar");
+        info.resourceBarDisplay = Ui.bar("ResourceBar", info.gameObject);
         info.deckSizeDisplay = part<TextMeshProUGUI>(info.gameObject, "DeckSize");
         info.generalNameDisplay = part<TextMeshProUGUI>(info.gameObject, "GeneralName");
-        info.barTransform = bar(info.gameObject, "DeckBar");
+        info.barTransform = Ui.bar("DeckBar", info.gameObject);
         info.popper = info.gameObject.AddComponent<ObjectScalePopper>();
         info.rpGear = child(info.gameObject, "Gear");
         return new CanvasBattleLibrary.PlayerCanvasInfo { generalStatus = status, generalImage = part<Image>(root, "Portrait"), playerInfo = info };

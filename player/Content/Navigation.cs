@@ -6,6 +6,7 @@
 // ScoutingScreen, ResearchScreen); the others have their builder below: a placeholder (a back button to the overworld).
 using UnityEngine;
 using UnityEngine.UI;
+using static OverworldParts;
 
 public static class Navigation
 {
@@ -100,23 +101,5 @@ public static class Navigation
         one.gameObject.SetActive(false);
         manager.windowDisplay = two;
         manager.windowDisplaySingle = one;
-    }
-
-    static GameObject child(string name, Transform parent)
-    {
-        var g = new GameObject(name);
-        g.transform.SetParent(parent);
-        return g;
-    }
-
-    // A button whose click calls target's method (with the argument, if one is given)
-    static Button button(string name, Transform parent, Object target, string method, object argument = null)
-    {
-        GameObject g = child(name, parent);
-        g.AddComponent<Image>();
-        var b = g.AddComponent<Button>();
-        if (target != null && argument != null) b.onClick.AddPersistentListener(target, method, argument);
-        else if (target != null) b.onClick.AddPersistentListener(target, method);
-        return b;
     }
 }

@@ -99,8 +99,8 @@ public static class OverworldAchievements
         button("CloseButton", t, window, "SetActive", false);
 
         var open = Navigation.menu.achievementButton.GetComponent<Button>();
-        listen(open, window, "SetActive", true);
-        listen(open, daily, "DisplayDailyAchievement");
+        Ui.on(open, window, "SetActive", true);
+        Ui.on(open, daily, "DisplayDailyAchievement");
     }
 
     // The event: its manager fetches the event when the window first opens; the tab shows its levels and the score

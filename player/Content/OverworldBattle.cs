@@ -29,7 +29,7 @@ public static class OverworldBattle
         briefing.duration = 0.25f;
         briefing.secretaryImage = image("SecretaryImage", t);
         slider(briefing.secretaryImage.gameObject);
-        var colors = sprites("BattleButton", 3);
+        var colors = Ui.sprites("BattleButton", 3);
         briefing.mapConfirmButtons = new MapConfirmButton[5];
         for (int i = 0; i < 5; i++)
         {
@@ -44,7 +44,7 @@ public static class OverworldBattle
             b.gameObject.SetActive(false);
         }
         var close = button("CloseButton", t, briefing, "window_disable_effect");
-        listen(close, map, "set_enabled", true);
+        Ui.on(close, map, "set_enabled", true);
     }
 
     static void build_prep(Transform overworld, GameObject core, SceneObjectSwapperAccScript acc)
@@ -132,16 +132,16 @@ public static class OverworldBattle
         var card = part<SmallCardDisplay>("SmallCard", parent);
         Transform t = card.transform;
         card.unitBGDisplay = image("Background", t);
-        card.unitBG = sprites("CardBG", 5);
+        card.unitBG = Ui.sprites("CardBG", 5);
         card.unitFrameDisplay = image("Frame", t);
-        card.unitFrame = sprites("CardFrame", 5);
+        card.unitFrame = Ui.sprites("CardFrame", 5);
         card.unitPortraitDisplay = image("Portrait", t);
         card.unitTypeDisplay = image("Type", t);
-        card.unitType = sprites("UnitType", 5);
+        card.unitType = Ui.sprites("UnitType", 5);
         card.unitCostTextDisplay = label("Cost", t);
         card.levelDisplay = label("Level", t);
         card.unitRarityDisplay = image("Rarity", t);
-        card.unitRaritySprites = sprites("Rarity", 5);
+        card.unitRaritySprites = Ui.sprites("Rarity", 5);
         card.selectedIcon = child("Selected", t, false);
         card.levelUpObj = child("LevelUp", t, false);
         card.equippedIndicator = child("Equipped", t, false);

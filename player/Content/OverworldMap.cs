@@ -96,7 +96,7 @@ public static class OverworldMap
             var entry = new GameObject("AnnouncementEntry").AddComponent<AnnouncementEntry>();
             entry.imageRef = entry.gameObject.AddComponent<RawImage>();
             entry.url = entry.gameObject.AddComponent<URLRedirector>();
-            listen(entry.gameObject.AddComponent<Button>(), entry.url, "open_url");
+            Ui.on(entry.gameObject.AddComponent<Button>(), entry.url, "open_url");
             return entry.gameObject;
         });
         button("DoNotShowToggle", window.transform, announcements, "toggle_checkbox");
@@ -148,7 +148,7 @@ public static class OverworldMap
 
         var first = step(steps, "CollectStep", "RES_COLLECT", "SELECT_BATTLE");
         first.tutorialPrimaryButton = collect;
-        listen(collect, first, "end_tutorial");
+        Ui.on(collect, first, "end_tutorial");
         var second = step(steps, "BattleStep", "SELECT_BATTLE", "");
         tutorial = new[] { first, second };
     }

@@ -1,5 +1,6 @@
-// Small builders the overworld's content (Overworld*.cs) makes its objects with: a child object, UI parts with
-// blank art, and buttons whose clicks call the game's methods as the scene's persistent calls do.
+// Small builders the overworld scene and its content (OverworldScene, Navigation, SessionWindows, Overworld*.cs) make
+// their objects with: a child object (keeping its world position), UI parts with blank art, and buttons whose clicks
+// call the game's methods as the scene's persistent calls do (Ui.on).
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,26 +26,12 @@ public static class OverworldParts
 
     public static TextMeshProUGUI label(string name, Transform parent) { return part<TextMeshProUGUI>(name, parent); }
 
-    public static Sprite[] sprites(string name, int count)
-    {
-        var s = new Sprite[count];
-        for (int i = 0; i < count; i++) s[i] = Sprite.CreateBlank(name + i);
-        return s;
-    }
-
     // A button whose click calls target's method (with the argument, if one is given)
     public static Button button(string name, Transform parent, Object target = null, string method = null, object argument = null)
     {
         var b = child(name, parent).AddComponent<Button>();
         b.gameObject.AddComponent<Image>();
-        if (target != null) listen(b, target, method, argument);
-        return b;
-    }
-
-    public static Button listen(Button b, Object target, string method, object argument = null)
-    {
-        if (argument != null) b.onClick.AddPersistentListener(target, method, argument);
-        else b.onClick.AddPersistentListener(target, method);
+        if (target != null) Ui.on(b, target, method, argument);
         return b;
     }
 

@@ -51,8 +51,8 @@ public static class OverworldSocial
 
         var mail = Navigation.menu.mailButton;
         var open = mail.GetComponent<Button>();
-        listen(open, mailBox.gameObject, "SetActive", true);
-        listen(open, mailBox, "initialize_mailbox");
+        Ui.on(open, mailBox.gameObject, "SetActive", true);
+        Ui.on(open, mailBox, "initialize_mailbox");
         mail.AddComponent<MailBoxIconDisplay>().iconDisplay = image("Badge", mail.transform).gameObject;
     }
 
@@ -96,7 +96,7 @@ public static class OverworldSocial
 
             button("FriendsTab", t, friends, "initialize_friend_data");
             var requests = button("RequestsTab", t, pending.gameObject, "SetActive", true);
-            listen(requests, pending, "initialize_request_window");
+            Ui.on(requests, pending, "initialize_request_window");
             return friends.gameObject;
         });
     }

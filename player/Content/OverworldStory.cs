@@ -93,7 +93,7 @@ public static class OverworldStory
         secretary.onScreenPos = onScreen;
         secretary.offScreenPos = offScreen;
         secretary.secretaryPortrait = image("Portrait", t);
-        listen(secretary.secretaryPortrait.gameObject.AddComponent<Button>(), secretary, "touch_detected");
+        Ui.on(secretary.secretaryPortrait.gameObject.AddComponent<Button>(), secretary, "touch_detected");
         secretary.dialogueTextDisplay = part<Text>("DialogueText", t);
         secretary.bubbleImg = new[] { image("Bubble", t), image("BubbleTip", t) };
         foreach (var b in secretary.bubbleImg) { b.enabled = false; b.color = new Color(1, 1, 1, 0); }
@@ -119,6 +119,6 @@ public static class OverworldStory
         toggle.slideOutImage = Sprite.CreateBlank("SecretaryOut");
         var b2 = button("ToggleButton", toggle.transform, secretary.gameObject, "SetActive", true);
         toggle.buttonImageToggle = b2.GetComponent<Image>();
-        listen(b2, toggle, "enable_toggle");
+        Ui.on(b2, toggle, "enable_toggle");
     }
 }

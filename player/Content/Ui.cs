@@ -1,5 +1,6 @@
-// Building helpers for the screens' objects (the army, card, shop, scouting and research screens): plain objects,
-// texts, images and buttons whose clicks call a method as the editor's onClick would; art blank.
+// Building helpers for the screens' objects (the army, card, shop, scouting and research screens; the overworld's and
+// the battle HUD's builders take their sprites, bars and click calls from here too): plain objects, texts, images and
+// buttons whose clicks call a method as the editor's onClick would; art blank.
 using System.Linq;
 using TMPro;
 using UnityEngine;

@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static OverworldParts;
 
 public static class OverworldScene
 {
@@ -123,24 +124,9 @@ public static class OverworldScene
         loader.AddComponent<OverworldStarter>().overworldObj = overworld;
     }
 
-    public static GameObject child(string name, Transform parent)
-    {
-        var g = new GameObject(name);
-        g.transform.SetParent(parent);
-        return g;
-    }
-
     static GameObject point(string name, Transform parent, float y)
     {
         var g = child(name, parent);
         g.transform.position = new Vector3(0, y, 0);
         return g;
-    }
-
-    static Image image(string name, Transform parent)
-    {
-        var img = child(name, parent).AddComponent<Image>();
-        img.sprite = Sprite.CreateBlank(name);
-        return img;
-    }
-}
+    }}
