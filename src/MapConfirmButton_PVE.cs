@@ -146,6 +146,7 @@ public class MapConfirmButton : Button
             UserData.miscTriggerMessage = "BATTLE_SELECT_END";
 
            
+            BattleStartButton.leaderboardBattle = false;
             prepCanvas.gameObject.SetActive(true);
             prepCanvas.initialize_battle_prep(curCombatData);
 

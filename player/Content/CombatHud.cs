@@ -218,14 +218,14 @@ public static class CombatHud
         foreach (var g in new[] { a.backGround.gameObject, a.spriteMover, a.descriptionMover, a.unitParticle, a.specialParticleAnimation }) g.SetActive(false);
     }
 
-    // The pause button and its menu (resume, exit to the overworld)
+    // The pause button and its menu (resume, exit: the battle ends as a defeat)
     static void pause_menu(GameObject canvas)
     {
         var pause = part<PauseButton>(canvas, "PauseButton");
         pause.pauseMenu = child(canvas, "PauseMenu");
         var panel = child(pause.pauseMenu, "Panel");
         part<ResumeButton>(panel, "Resume");
-        part<ExitBattleButton>(panel, "Exit");
+        part<Button>(panel, "Exit");        // the battle's exit (ExitCombatFunction, CombatScreen)
         pause.pauseMenu.SetActive(false);
     }
 }

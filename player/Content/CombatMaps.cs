@@ -1,7 +1,7 @@
 // The battles' data the game loads from bundles: the battle map ("combatmap": the battle prefab with CombatBaseScript,
 // both players' logic, spawn points, turrets and a mine, and its environment with the ground), the decks ("deckdata"),
-// the battles (CombatData in "combat_data", also under Resources "CombatData/Zone N" for the level editor's tools)
-// and their tiles (TileData under Resources "MapTileData"). The player's side is +z, the enemy's -z.
+// the battles (CombatData in "combat_data", also under Resources "CombatData/Zone N" or "CombatData/Tutorial" for the
+// level editor's tools) and their tiles (TileData under Resources "MapTileData"). The player's side is +z, the enemy's -z.
 using System.Collections.Generic;
 using UnityEngine;
 using static Units;
@@ -9,6 +9,7 @@ using static Units;
 public static class CombatMaps
 {
     public const string mapPackage = "combatmap", mapName = "Map_Plains", environmentName = "Env_Plains", tutorialMapName = "Map_Tutorial";
+    public const string tutorialTile = "training_0", ladderDeckName = "Enemy_PortalOfChaos";
     public static CombatData firstBattle;   // the combat screen's default battle
 
     // Tile, chapter, and its battles: name, title, enemy general, its level, its units
@@ -171,7 +172,8 @@ public static class CombatMaps
         Engine.BuildAsset(() =>
         {
             AssetBundle.Register(mapPackage, map(false), map(true), environment());
-            var decks = new List<Object> { deck("PlayerDeck", "General_USA", 1, new[] { "M4_Sherman", "M5_Stuart", "KV_1" }).gameObject };
+            var decks = new List<Object> { deck("PlayerDeck", "General_USA", 1, new[] { "M4_Sherman", "M5_Stuart", "KV_1" }).gameObject,
+                deck(ladderDeckName, "General_USSR", 1, new string[0]).gameObject };     // the ladder's, filled by CombatInitializer
             var combats = new List<Object>();
             var tiles = new Dictionary<string, TileData>();
             for (int i = 0; i < battles.Length; i++)
@@ -194,13 +196,14 @@ public static class CombatMaps
                 }
                 tiles[tile].combatData.Add(data);
             }
-            for (int i = 0; i < 3; i++)     // the tutorial's battles (named as the tutorial checks them), on no tile
+            for (int i = 0; i < 3; i++)     // the tutorial's battles (named as the tutorial checks them), on the tile of zone 0
             {
                 string name = "0_Tutorial Battle_" + i;
                 decks.Add(deck("Enemy_" + name, "General_USSR", 1, new[] { "BT_7", "M5_Stuart" }).gameObject);
                 var data = combat_data(name, "Training " + (i + 1), 1, i, "Enemy_" + name);
                 data.mapObjectName = tutorialMapName;
                 combats.Add(data.gameObject);
+                Resources.Register("CombatData/Tutorial/" + name, data.gameObject);
             }
             AssetBundle.Register("deckdata", decks.ToArray());
             AssetBundle.Register("combat_data", combats.ToArray());
@@ -213,6 +216,7 @@ public static class CombatMaps
     {
         var names = new List<string>();
         foreach (var b in battles) if ((string)b[0] == tile) names.Add((string)b[2]);
+        if (tile == tutorialTile) for (int i = 0; i < 3; i++) names.Add("0_Tutorial Battle_" + i);
         return names;
     }
 }

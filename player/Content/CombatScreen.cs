@@ -154,6 +154,7 @@ public static class CombatScreen
             library.genDictionary = core.GetComponent<GeneralDictionary>();
             init.itemDictionary = core.GetComponent<ItemDictionary>();
             init.defaultCombat = CombatMaps.firstBattle;
+            init.tankTierList = tank_tiers();
 
             var mainCam = camera(screen, "BattleCamera", new Vector3(0, 80, -13), new Vector3(90, 0, 0));
             mainCam.tag = "MainCamera";
@@ -188,6 +189,7 @@ public static class CombatScreen
             music.audioRefs = new[] { sound(music.gameObject, "BattleBGM", 120, true), sound(music.gameObject, "LadderBGM", 120, true) };
             init.combatAudioController = music;
             init.exitCombat = part<ExitCombatFunction>(screen, "ExitCombat");
+            Ui.on(init.canvasObjLibrary.transform.Find("PauseMenu/Panel/Exit").GetComponent<Button>(), init.exitCombat, "exit_combat");
             init.combatPrepAnimation = intro(screen, library.genDictionary, init.combat1Tutorial);
             init.canvasResult = result_screen(screen, init.canvasObjLibrary.gameObject, music, core);
             return screen;

@@ -1,8 +1,8 @@
 // The overworld's map and what greets the player on it: TileController on the map (taps on tiles; enabled once the
-// login popups are done) with the tiles (TileData, their battles from CombatMaps; a resource collector, ResourceData,
-// on each, filling over eight hours, collected by a tap), the login popups (LoginPopupSequencer: announcements with
-// the server status, the daily login calendar through the DROPTABLE request, the clouds parting) and the overworld
-// tutorial's steps (OVTutorialSystem). Art blank.
+// login popups are done) with the tiles (TileData, their battles from CombatMaps, the tutorial's on zone 0's; a
+// resource collector, ResourceData, on each other, filling over eight hours, collected by a tap), the login popups
+// (LoginPopupSequencer: announcements with the server status, the daily login calendar through the DROPTABLE request,
+// the clouds parting) and the overworld tutorial's steps (OVTutorialSystem). Art blank.
 using UnityEngine;
 using UnityEngine.UI;
 using static OverworldParts;
@@ -13,12 +13,13 @@ public static class OverworldMap
     public static LoginPopupSequencer loginPopups;
     public static OVTutorialSystem[] tutorial;
 
-    // Map ID, CombatMaps tile of its battles (none: a plain oil field), chapter, oil per battle, collector, position
+    // Map ID, CombatMaps tile of its battles (none: a plain oil field), chapter, oil per battle, collector (NONE: none), position
     static readonly object[][] tiles =
     {
         new object[] { "Tile_zone1_city_1", "city_1", 1, 10, ResourceData.ResourceType.CURRENCY, new Vector3(-3, 1, 0) },
         new object[] { "Tile_zone1_mine_2", "plains_2", 2, 15, ResourceData.ResourceType.METAL, new Vector3(3, -1, 0) },
         new object[] { "Tile_zone1_oil_3", null, 1, 0, ResourceData.ResourceType.OIL, new Vector3(0, 3, 0) },
+        new object[] { "Tile_zone0_training_0", CombatMaps.tutorialTile, 0, 5, ResourceData.ResourceType.NONE, new Vector3(-3, -3, 0) },
     };
 
     public static void build(Transform overworld, BriefingScreen briefing)
@@ -44,7 +45,7 @@ public static class OverworldMap
         data.briefingScreen = briefing;
         data.combatDataNameList = t[1] == null ? new System.Collections.Generic.List<string>() : CombatMaps.tile_battles((string)t[1]);
         if (t[1] != null) data.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
-        collector(data.transform);
+        if (data.resourceType != ResourceData.ResourceType.NONE) collector(data.transform);
     }
 
     // The tile's resource collector: its display, fill bar, time left, icon and the amount collected rising from it

@@ -161,7 +161,7 @@ public static class OverworldSocial
             c.mapPackageName = CombatMaps.mapPackage;
             c.currentBattleEventID = c.postBattleEventID = "";
             c.playerDeckName = "PlayerDeck";
-            c.enemyDeckName = "Enemy_1 Zone_battle_0_1";
+            c.enemyDeckName = CombatMaps.ladderDeckName;
             return c;
         });
     }

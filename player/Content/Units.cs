@@ -3,6 +3,7 @@
 // ability), its combat prefab (ID + "_Model": CharacterBaseBehavior with its behaviour-tree nodes) and its card sprites
 // (ID + "_Sprites", blank). Also the warheads and hit effects the units and generals fire.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using T = UnitData.TankTypes;
 
@@ -248,5 +249,19 @@ public static class Units
         foreach (var u in list)
             dict.unitDataMapper.Add(new UnitDictionary.UnitDataMapper { unitID = (string)u[0], unitName = (string)u[1], normalName = (string)u[1], tankType = (T)u[2], rarity = (int)u[3] });
         return dict;
+    }
+
+    // The ladder's five tiers (CombatInitializer.tankTierList): in each, for each type, its units of the tier's rarity
+    // (tier 1 the commonest), or of the nearest rarity the type has
+    public static List<CombatInitializer.TankTierOrg> tank_tiers()
+    {
+        System.Func<T, int, List<string>> units = (type, rarity) =>
+        {
+            var ofType = list.Where(u => (T)u[2] == type).ToList();
+            int nearest = ofType.Min(u => System.Math.Abs((int)u[3] - rarity));
+            return ofType.Where(u => System.Math.Abs((int)u[3] - rarity) == nearest).Select(u => (string)u[0]).ToList();
+        };
+        return Enumerable.Range(1, 5).Select(r => new CombatInitializer.TankTierOrg { lightTankList = units(T.LIGHT_TANK, r), mediumTankList = units(T.MEDIUM_TANK, r),
+            heavyTankList = units(T.HEAVY_TANK, r), tdList = units(T.TANK_DESTROYER, r), artyList = units(T.ARTILLERY, r) }).ToList();
     }
 }

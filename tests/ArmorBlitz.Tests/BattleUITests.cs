@@ -71,6 +71,63 @@ public class BattleUITests
         cards_in_hand();
     }
 
+    // A new player's battle chosen on the overworld as the player chooses it: the tile, the briefing's battle, the start
+    // (no friends: no tank to rent), the intro's tap
+    internal static void overworld_battle(GameSession game, string tile, int index)
+    {
+        OverworldTests.reset();
+        OverworldTests.play(game, "Cadet");
+        OverworldTests.tap_tile(tile);
+        OverworldTests.press(OverworldBattle.briefing.mapConfirmButtons[index]);
+        OverworldBattle.prep.battleStartButton.OnPointerUp(null);
+        Assert.True(GameSession.run_until(() => OverworldScene.swapper.curScreen != null));
+        var init = OverworldScene.swapper.curScreen.GetComponentInChildren<CombatInitializer>();
+        Assert.True(Engine.RunUntil(() => init.combatPrepAnimation.loadingSequence1Ended, 120));
+        CombatTests.tap();
+        cb = CombatInitializer.combatScript;
+        p1 = (PlayerLogic)cb.p1Logic;
+    }
+
+    [Fact]
+    public void Job29_pause_holds_the_battle_resume_goes_on_and_exit_ends_it_as_a_defeat_that_keeps_the_oil_and_tanks_lost()
+    {
+        using (var game = new GameSession())
+        {
+            overworld_battle(game, "Tile_zone1_city_1", 0);
+            Assert.True(Engine.RunUntil(() => cb.currentGameState == CombatBaseScript.GameState.COMBAT, 300));
+            var pause = Object.FindObjectOfType<PauseButton>();
+            pause.OnPointerUp(null);
+            Engine.RunSeconds(1);
+            Assert.True(pause.pauseMenu.activeSelf);
+            Assert.Equal(300, CombatBaseScript.battleTimer);
+            pause.pauseMenu.GetComponentInChildren<ResumeButton>().OnPointerUp(null);
+            Engine.RunSeconds(1);
+            Assert.False(pause.pauseMenu.activeSelf);
+            Assert.InRange(CombatBaseScript.battleTimer, 298.9f, 299.1f);
+
+            cards_in_hand();
+            var unit = deploy("M5_Stuart", 5);
+            unit.combatData.hp = 0;
+            Assert.True(Engine.RunUntil(() => UserData.generals[0].equippedSaveData[unit.unitCtr].tankDestroyed, 60));
+            pause.OnPointerUp(null);
+            OverworldTests.click(pause.pauseMenu.transform, "Panel/Exit");
+            var r = CombatTests.result(cb, 120);
+            Assert.True(r.defeatDisplay.activeSelf);
+            Assert.True(GameSession.tasks_done("SAVE_DATA"));
+            r.exitButton.OnPointerClick(null);
+            Assert.True(GameSession.run_until(() => GameSession.in_overworld() && OverworldScene.swapper.curScreen == null));
+            Assert.Empty(Object.FindObjectsOfType<CharacterBaseBehavior>());
+            Assert.Equal("OverworldCamera", Camera.main.name);
+
+            UserData.load_save_file_JSON("{}");     // the game started again
+            OverworldTests.reset();
+            Assert.True(game.start());
+            Assert.Equal(490, UserData.oil.curResourceCount);
+            Assert.True(UserData.generals[0].equippedSaveData[unit.unitCtr].tankDestroyed);
+            Assert.Empty(Engine.scriptExceptions);
+        }
+    }
+
     [Fact]
     public void Job29_a_card_dragged_onto_the_ground_deploys_its_unit_on_the_spawn_line_for_its_cost_and_one_not_affordable_is_refused()
     {
@@ -173,34 +230,6 @@ public class BattleUITests
     }
 
     [Fact]
-    public void Job29_pause_holds_the_battle_resume_goes_on_and_exit_leads_back_to_the_overworld()
-    {
-        using (var game = new GameSession())
-        {
-            Assert.True(game.start());
-            CombatTests.swapper = OverworldScene.swapper;
-            cb = CombatTests.fight("city_1", 0);
-            var pause = Object.FindObjectOfType<PauseButton>();
-            pause.OnPointerUp(null);
-            Engine.RunSeconds(1);
-            Assert.True(pause.pauseMenu.activeSelf);
-            Assert.Equal(300, CombatBaseScript.battleTimer);
-            pause.pauseMenu.GetComponentInChildren<ResumeButton>().OnPointerUp(null);
-            Engine.RunSeconds(1);
-            Assert.False(pause.pauseMenu.activeSelf);
-            Assert.InRange(CombatBaseScript.battleTimer, 298.9f, 299.1f);
-
-            pause.OnPointerUp(null);
-            var screen = CombatTests.swapper.curScreen;
-            pause.pauseMenu.GetComponentInChildren<ExitBattleButton>().OnPointerUp(null);
-            Assert.True(GameSession.run_until(() => GameSession.in_overworld() && screen == null));
-            Assert.Empty(Object.FindObjectsOfType<CharacterBaseBehavior>());
-            Assert.Equal("OverworldCamera", Camera.main.name);
-            Assert.Empty(Engine.scriptExceptions);
-        }
-    }
-
-    [Fact]
     public void Job31_the_HUD_follows_the_battle_bars_numbers_buffs_generals_resources_timer_cards_and_the_ability_cut_in()
     {
         fight("M4_Sherman", "M5_Stuart", "KV_1");
@@ -259,36 +288,41 @@ public class BattleUITests
     }
 
     [Fact]
-    public void Job33_the_first_battle_explains_resources_then_lets_only_a_card_drop_until_the_first_unit_is_down()
+    public void Job33_a_new_player_chooses_the_first_tutorial_battle_on_its_tile_which_explains_resources_then_lets_only_a_card_drop()
     {
-        CombatTests.start_game(1, "M4_Sherman", "M5_Stuart");
-        UserData.tutorialActive = true;
-        CombatResultScreen.battleName = null;
-        tutorial_battle(0);
-        var tutorial = Object.FindObjectOfType<TutorialSystem>();
-        var rp = Object.FindObjectOfType<Combat1Tutorial>().rpTutorialWindow;
-        Engine.RunFrame();
-        Assert.True(UserData.gamePaused);
-        Assert.True(rp.activeSelf);
-        press(on_ui(card("M4_Sherman")));
-        Engine.RunSeconds(1);
-        Assert.Equal(300, CombatBaseScript.battleTimer);
-        Assert.False(p1.playerDropProcessActive);
-        release();                                  // the tap closes the explanation, the drop step begins
-        Engine.RunFrame();
-        Assert.False(UserData.gamePaused || rp.activeSelf);
-        Assert.True(tutorial.dropTutorialIndicators.activeSelf);
+        using (var game = new GameSession())
+        {
+            UserData.tutorialActive = true;
+            overworld_battle(game, "Tile_zone0_training_0", 0);
+            Assert.Equal(new[] { "Training 1", "Training 2", "Training 3" }, OverworldBattle.briefing.mapConfirmButtons.Take(3).Select(b => b.combatNameDisplay.text));
+            Assert.Equal("0_Tutorial Battle_0", UserData.combatNameRef);
+            Assert.True(Engine.RunUntil(() => p1.handList.Count == 3, 120));
+            cards_in_hand();
+            var tutorial = Object.FindObjectOfType<TutorialSystem>();
+            var rp = Object.FindObjectOfType<Combat1Tutorial>().rpTutorialWindow;
+            Engine.RunFrame();
+            Assert.True(UserData.gamePaused);
+            Assert.True(rp.activeSelf);
+            press(on_ui(card("M4_Sherman")));
+            Engine.RunSeconds(1);
+            Assert.Equal(300, CombatBaseScript.battleTimer);
+            Assert.False(p1.playerDropProcessActive);
+            release();                                  // the tap closes the explanation, the drop step begins
+            Engine.RunFrame();
+            Assert.False(UserData.gamePaused || rp.activeSelf);
+            Assert.True(tutorial.dropTutorialIndicators.activeSelf);
 
-        var box = Object.FindObjectOfType<HealBox>();
-        tap(on_field(box.transform.position));      // only the drop is open
-        Assert.True(box != null);
-        var unit = deploy("M4_Sherman", 0);
-        Engine.RunFrame();
-        Assert.False(tutorial.dropTutorialIndicators.activeSelf);
-        Assert.Null(unit.unitAbility);              // no unit abilities in the first battles
-        tap(on_field(box.transform.position));
-        Assert.True(box == null);
-        Assert.Empty(Engine.scriptExceptions);
+            var box = Object.FindObjectOfType<HealBox>();
+            tap(on_field(box.transform.position));      // only the drop is open
+            Assert.True(box != null);
+            var unit = deploy("M4_Sherman", 0);
+            Engine.RunFrame();
+            Assert.False(tutorial.dropTutorialIndicators.activeSelf);
+            Assert.Null(unit.unitAbility);              // no unit abilities in the first battles
+            tap(on_field(box.transform.position));
+            Assert.True(box == null);
+            Assert.Empty(Engine.scriptExceptions);
+        }
     }
 
     [Fact]

@@ -290,8 +290,8 @@ public class CombatTests
         start_game(1);
         var tools = new GameObject("LevelEditor");
         var battles = tools.AddComponent<CombatDataConversionTool>().update_map_name_storage();
-        Assert.Equal(CombatMaps.tile_battles("city_1").Concat(CombatMaps.tile_battles("plains_2")), battles.Select(c => c.name));
-        Assert.Equal(new[] { 1, 1, 1, 2, 2 }, battles.Select(c => c.chapterNum));
+        Assert.Equal(CombatMaps.tile_battles(CombatMaps.tutorialTile).Concat(CombatMaps.tile_battles("city_1")).Concat(CombatMaps.tile_battles("plains_2")), battles.Select(c => c.name));
+        Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 2, 2 }, battles.Select(c => c.chapterNum));
         var tiles = tools.AddComponent<TileDataModifierTool>().convert_all_tile_data().Select(o => ((GameObject)o).GetComponent<TileData>()).ToList();
         Assert.Equal(new[] { "city_1", "plains_2" }, tiles.Select(t => t.name));
         Assert.All(tiles, t => Assert.Equal(CombatMaps.tile_battles(t.name), t.combatDataNameList));

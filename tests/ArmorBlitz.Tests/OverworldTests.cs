@@ -25,6 +25,7 @@ public class OverworldTests : IDisposable
         ResourceData.maxTimeStamp = DateTime.UtcNow;
         MapMovementControl.camPos = Vector3.zero;
         PlayerLogic.friendTankData = null;
+        PlayerLogic.autoDeplayUnit = false;
         GameData.resourceToUse = 0;
         GlobalMessageObjectDisabler.g_globalMessage = null;
     }

@@ -233,6 +233,63 @@ public class SocialTests : IDisposable
         Assert.Equal("Ann", shown()[0]);
     }
 
+    // The ladder's enemy deck comes from the tiers at the player's deck and the portal's level (a new player: tier 1)
+    [Fact]
+    public void Job15_a_ladder_battle_fights_a_deck_built_from_the_tiers_and_its_win_is_posted_saved_and_shown_by_the_portal()
+    {
+        play(game, "Ace");
+        click(open_portal().transform.Find("StartBattleButton").gameObject);
+        OverworldBattle.prep.battleStartButton.OnPointerUp(null);
+        Assert.True(Engine.RunUntil(() => OverworldScene.swapper.curScreen != null, 200));
+        var init = OverworldScene.swapper.curScreen.GetComponentInChildren<CombatInitializer>();
+        Assert.True(Engine.RunUntil(() => init.combatPrepAnimation.loadingSequence1Ended, 120));
+        CombatTests.tap();
+        var cb = CombatInitializer.combatScript;
+        Assert.True(Engine.RunUntil(() => cb.currentGameState == CombatBaseScript.GameState.COMBAT, 300));
+        var enemy = CombatInitializer.curData.EnemyDeck.GetComponent<DeckData>().modifiedDeckData.unitIDList.Select(u => u.unitID).ToList();
+        Assert.All(enemy.Take(3), id => Assert.Contains(id, new[] { "M5_Stuart", "BT_7" }));
+        Assert.Equal(Enumerable.Repeat("KV_1", 8).Concat(Enumerable.Repeat("SU_100", 3)).Concat(new[] { "Wespe" }), enemy.Skip(3));
+        Assert.Equal(15, cb.p3Logic.deckSize + cb.p3Logic.handList.Count);
+        Assert.Equal(3, cb.p1Logic.deckSize + cb.p1Logic.handList.Count);
+        Assert.Equal(4, CombatTests.battle("city_1", 0).EnemyDeck.GetComponent<DeckData>().modifiedDeckData.unitIDList.Count);
+
+        int blueprints = UserData.blueprint.curResourceCount;
+        cb.p3General.combatData.hp = 0;
+        var result = CombatTests.result(cb, 120);
+        Assert.True(result.victoryDisplay.activeSelf);
+        Assert.True(GameSession.tasks_done("PVELB_UPDATE_DATA") && GameSession.tasks_done("SAVE_DATA"));
+        Assert.Equal(GameData.PVELB_GetClearPt(2), server.state.leaderboard["Ace"].userPt);
+        Assert.Equal((blueprints + 2).ToString(), JSON.Parse(server.state.players[UserData.userEmail].saveData)["curBlueprintCount"].Value);
+        result.exitButton.OnPointerClick(null);
+        Assert.True(GameSession.run_until(() => GameSession.in_overworld() && OverworldScene.swapper.curScreen == null));
+
+        var portal = OverworldSocial.leaderboard;
+        click(OverworldMap.tileController.transform.Find("PortalOfChaos").gameObject);
+        Assert.True(GameSession.run_until(() => portal.levelDisplay.text == "Portal of Chaos #2"));
+        Assert.Equal("Current Score: " + GameData.PVELB_GetClearPt(2), portal.scoreDisplay.text);
+        Assert.Equal("Rank No: 1", portal.rankDisplay.text);
+        Assert.Empty(Engine.scriptExceptions);
+    }
+
+    // Leaving the ladder's preparation for a tile's battle: the tile's enemy level and the friend rental
+    [Fact]
+    public void A_tiles_battle_chosen_after_the_ladders_preparation_is_closed_is_an_ordinary_battle()
+    {
+        play(game, "Ace");
+        click(open_portal().transform.Find("StartBattleButton").gameObject);
+        CombatPrepWindow prep = OverworldBattle.prep;
+        click(prep.transform.Find("CloseButton").gameObject);
+        Assert.True(GameSession.run_until(() => !prep.gameObject.activeSelf));
+
+        tap_tile("Tile_zone1_city_1");
+        press(OverworldBattle.briefing.mapConfirmButtons[0]);
+        Assert.Equal("Lv.1", prep.enemyGeneralLevel.text);
+        prep.battleStartButton.OnPointerUp(null);
+        Assert.True(prep.friendWindow.activeSelf);
+        Assert.True(Engine.RunUntil(() => OverworldScene.swapper.curScreen != null, 200));
+        Assert.Equal("1 Zone_battle_0_1", CombatInitializer.curData.name);
+    }
+
     // The window fetches today's list and the event (their requests end before the test does)
     static GameObject open_achievements()
     {

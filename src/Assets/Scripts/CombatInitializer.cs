@@ -56,7 +56,7 @@ public class CombatInitializer : MonoBehaviour
     public CombatAudioController combatAudioController;
 
     //Combat state refers to the outcome of the battle. 0 = Ongoing. 1 = Player1 victory. 2 = Player2 victory.
-    public enum CombatState { NORMAL = 0 }
+    public enum CombatState { NORMAL = 0, LADDER }
     public static CombatState combatState;
     public static int userToInvade;
 
@@ -399,7 +399,7 @@ public class CombatInitializer : MonoBehaviour
                     indivDeckAvg += indivTankTier;
                 }
 
-                combatState = 0;
+                combatState = CombatState.LADDER;
                 aiLogic.testDeckData = enemyDeck;
 
                 //Copy enemy deck general to enemy general ID
