@@ -184,7 +184,7 @@ public static class CombatMaps
                 decks.Add(deck("Enemy_" + name, (string)b[4], (int)b[5], (string[])b[6]).gameObject);
                 var data = combat_data(name, (string)b[3], chapter, i, "Enemy_" + name);
                 combats.Add(data.gameObject);
-                if (i == 0) firstBattle = data;
+                if (i == 0) { firstBattle = data; data.postBattleEventID = "STORY1_1"; }    // the story the game ships (OverworldStory)
                 Resources.Register("CombatData/Zone " + chapter + "/" + name, data.gameObject);
                 if (!tiles.ContainsKey(tile))
                 {

@@ -78,21 +78,22 @@ public static class OverworldStory
         button("TouchArea", t, dialogue, "touch_detected");
     }
 
-    // The secretary's panel shows when her toggle first slides her in; a tap on her adds a bubble
+    // The secretary's panel shows when her toggle first slides her in; a tap on her adds a bubble. Her messages are in a
+    // box of their own under her (SecretaryDialogueSystem moves its own object as they come and go).
     static void build_secretary(Transform overworld, UnitDictionary units)
     {
         var toggle = part<SecretaryToggle>("SecretaryToggle", overworld);
         var onScreen = child("SecretaryOnScreen", overworld).transform;
         var offScreen = child("SecretaryOffScreen", overworld).transform;
         offScreen.position = new Vector3(-800, 0, 0);
-        secretary = child("Secretary", overworld, false).AddComponent<SecretaryDialogueSystem>();
-        secretary.transform.position = offScreen.position;
+        var panel = child("Secretary", overworld, false);
+        secretary = child("MessageBox", panel.transform).AddComponent<SecretaryDialogueSystem>();
         Transform t = secretary.transform;
         secretary.dialogueData = secretary.gameObject.AddComponent<SecretaryDialogueData>();
         secretary.unitDictionary = units;
         secretary.onScreenPos = onScreen;
         secretary.offScreenPos = offScreen;
-        secretary.secretaryPortrait = image("Portrait", t);
+        secretary.secretaryPortrait = image("Portrait", panel.transform);
         Ui.on(secretary.secretaryPortrait.gameObject.AddComponent<Button>(), secretary, "touch_detected");
         secretary.dialogueTextDisplay = part<Text>("DialogueText", t);
         secretary.bubbleImg = new[] { image("Bubble", t), image("BubbleTip", t) };
@@ -109,15 +110,16 @@ public static class OverworldStory
             return msg;
         });
 
+        panel.transform.position = offScreen.position;     // her parts with her
         toggle.slideInEffect = part<UIObjMoveToTarget>("SlideIn", toggle.transform);
-        toggle.slideInEffect.objectToMove = secretary.gameObject;
+        toggle.slideInEffect.objectToMove = panel;
         toggle.slideInEffect.target = onScreen;
         toggle.slideOutEffect = part<UIObjMoveToTarget>("SlideOut", toggle.transform);
-        toggle.slideOutEffect.objectToMove = secretary.gameObject;
+        toggle.slideOutEffect.objectToMove = panel;
         toggle.slideOutEffect.target = offScreen;
         toggle.slideInImage = Sprite.CreateBlank("SecretaryIn");
         toggle.slideOutImage = Sprite.CreateBlank("SecretaryOut");
-        var b2 = button("ToggleButton", toggle.transform, secretary.gameObject, "SetActive", true);
+        var b2 = button("ToggleButton", toggle.transform, panel, "SetActive", true);
         toggle.buttonImageToggle = b2.GetComponent<Image>();
         Ui.on(b2, toggle, "enable_toggle");
     }

@@ -1,5 +1,6 @@
 // Stand-in for the Armor Blitz game server (absent), written for this project: hosts GameServerService with Mono's
-// ServiceHost (BasicHttpBinding, SOAP 1.1, no security) on 127.0.0.1 at the path the game's URLs name.
+// ServiceHost (BasicHttpBinding, SOAP 1.1, no security) on 127.0.0.1 at the path the game's URLs name, and, as the
+// image host (CDN) the game reads the announcements' images from, the files of cdn/ beside the exe at its root.
 // Usage: mono GameServer.exe [port|0|free] [--state FILE] [--data FILE]
 using System;
 using System.IO;
@@ -17,6 +18,7 @@ namespace GameServer
         public GameServerService Service { get; private set; }
         public string BaseURL { get; private set; }
         ServiceHost host;
+        HttpListener files;
 
         // dataFile defaults to serverdata.json beside the exe; stateFile (optional) keeps what the server stores.
         public GameServerHost(string dataFile = null, string stateFile = null)
@@ -40,7 +42,34 @@ namespace GameServer
             host = new ServiceHost(Service);
             host.AddServiceEndpoint(typeof(IArmorBlitzServerServices), binding, new Uri(BaseURL + ServicePath));
             host.Open();
+            files = new HttpListener();
+            files.Prefixes.Add(BaseURL + "/");
+            files.Start();
+            new Thread(serve_files) { IsBackground = true }.Start(files);
             return BaseURL;
+        }
+
+        // A GET of /<name> answers the file cdn/<name>, or 404
+        static void serve_files(object listener)
+        {
+            var files = (HttpListener)listener;
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "cdn");
+            while (files.IsListening)
+            {
+                HttpListenerContext c;
+                try { c = files.GetContext(); }
+                catch (Exception) { return; }
+                string file = Path.Combine(folder, Path.GetFileName(Uri.UnescapeDataString(c.Request.Url.AbsolutePath)));
+                if (File.Exists(file))
+                {
+                    byte[] data = File.ReadAllBytes(file);
+                    c.Response.ContentType = "image/png";
+                    c.Response.OutputStream.Write(data, 0, data.Length);
+                }
+                else
+                    c.Response.StatusCode = 404;
+                c.Response.Close();
+            }
         }
 
         public void Stop()
@@ -48,6 +77,9 @@ namespace GameServer
             if (host != null)
                 host.Close();
             host = null;
+            if (files != null)
+                files.Close();
+            files = null;
         }
     }
 

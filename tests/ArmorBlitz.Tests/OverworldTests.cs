@@ -90,14 +90,18 @@ public class OverworldTests : IDisposable
         Assert.False(OverworldMap.loginPopups.announcementObject.activeSelf);   // none before the mine is taken
         Assert.True(OverworldMap.tileController.enabled);
         UserData.tileClearList.Add(new UserData.MapSaveProgress { mapID = "Tile_zone1_mine_2", clearProgress = 2 });
-        game.server.Service.data["servers"]["MainServer"]["announcement"] = Newtonsoft.Json.Linq.JArray.Parse("[{'imageID':'news.png','url':'http://127.0.0.1/news'}]");
         come_back(game);
 
         var news = announcements();
         Assert.True(GameSession.run_until(() => news.announcementsWindow.gameObject.activeSelf));
-        Assert.Equal(0, news.grid.transform.childCount);    // its image is not on the stand-in server: the entry is left out
+        var entries = news.grid.GetComponentsInChildren<AnnouncementEntry>();
+        Assert.Equal(new[] { "https://armorblitz.example/news/portal-of-chaos", "https://armorblitz.example/news/anzac-event" }, Array.ConvertAll(entries, e => e.url.urlLink));
+        Assert.All(entries, e => Assert.Equal(512, e.imageRef.texture.width));
+        click(entries[1].transform);
+        Assert.Equal("https://armorblitz.example/news/anzac-event", Application.openedURLs[Application.openedURLs.Count - 1]);
         Assert.False(news.mapControl.enabled || OverworldMap.tileController.enabled);
         Assert.False(OverworldMap.loginPopups.calendarObject.activeSelf);
+        click(news.announcementsWindow, "DoNotShowToggle");
         click(news.announcementsWindow, "CloseButton");
         Assert.True(news.mapControl.enabled);
 
@@ -129,6 +133,10 @@ public class OverworldTests : IDisposable
         tap_tile("Tile_zone1_mine_2");
         Assert.True(briefing.gameObject.activeInHierarchy);
         Assert.Equal("Open Field", briefing.mapConfirmButtons[0].combatNameDisplay.text);
+
+        come_back(game);        // "do not show" was ticked today
+        Assert.True(GameSession.run_until(() => OverworldMap.tileController.enabled));
+        Assert.False(announcements().announcementsWindow.gameObject.activeSelf);
     }
 
     // One step a UTC day (the server's calendar), seven days round; a second visit the same day gives nothing
@@ -232,13 +240,15 @@ public class OverworldTests : IDisposable
     }
 
     [Fact]
-    public void Job10_a_story_plays_line_by_line_with_its_portraits_and_the_secretarys_bubbles_show_and_fade()
+    public void Job10_the_first_win_of_the_map_tells_its_story_line_by_line_and_the_secretary_chats_and_slides_back_in_place()
     {
-        play(game, "Reader");
-        OVDialogueTrigger.set_dialogue_message("STORY1_1");     // as the result screen posts a won battle's story
-        OVDialogueTrigger.chapterNumber = 1;
+        BattleUITests.overworld_battle(game, "Tile_zone1_city_1", 0);
+        var cb = CombatInitializer.combatScript;
+        Assert.True(Engine.RunUntil(() => cb.currentGameState == CombatBaseScript.GameState.COMBAT, 300));
+        cb.p3General.combatData.hp = 0;
+        CombatTests.result(cb, 120).exitButton.OnPointerClick(null);
         DialogueSystem d = OverworldStory.dialogue;
-        Assert.True(Engine.RunUntil(() => d.gameObject.activeSelf, 5));
+        Assert.True(GameSession.run_until(() => d.gameObject.activeInHierarchy));
         Engine.RunFrames(3);
         Assert.Equal("Gen. Patton", d.nameDisplay.text);
         Assert.InRange(d.textDisplay.text.Length, 1, 20);
@@ -261,9 +271,10 @@ public class OverworldTests : IDisposable
         Assert.False(d.gameObject.activeSelf || d.dialogueBegan);
 
         var secretary = OverworldStory.secretary;
-        click(OverworldScene.overworld.transform.Find("SecretaryToggle/ToggleButton"));
+        Transform toggle = OverworldScene.overworld.transform.Find("SecretaryToggle/ToggleButton"), her = secretary.transform.parent;
+        click(toggle);
         Engine.RunSeconds(0.5f);
-        Assert.Equal(secretary.onScreenPos.position, secretary.transform.position);
+        Assert.Equal(secretary.onScreenPos.position, her.position);
         Assert.Equal(1, secretary.textBoxHolder.childCount);
         Assert.StartsWith("", secretary.textBoxHolder.GetChild(0).GetComponent<Text>().text);
         Assert.Contains(secretary.textBoxHolder.GetChild(0).GetComponent<Text>().text, new[] { "Orders, Commander?", "The tanks are fuelled and ready.", "Check the map: the collectors fill while we wait." });
@@ -274,6 +285,13 @@ public class OverworldTests : IDisposable
         Engine.RunSeconds(4f);
         Assert.Equal(0, secretary.textBoxHolder.childCount);
         Assert.False(secretary.bubbleImg[0].enabled);
+        Assert.Equal(secretary.onScreenPos.position, her.position);
+        click(toggle);
+        Engine.RunSeconds(0.5f);
+        Assert.Equal(secretary.offScreenPos.position, her.position);
+        click(toggle);
+        Engine.RunSeconds(0.5f);
+        Assert.Equal(secretary.onScreenPos.position, her.position);
     }
 
     [Fact]
