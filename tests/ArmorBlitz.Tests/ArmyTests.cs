@@ -417,6 +417,51 @@ public class ArmyTests
         Assert.Empty(Engine.scriptExceptions);
     }
 
+    // The charges are the general's, kept with the save: the game started again (its content made anew) has them
+    [Fact]
+    public void Job22_bought_charges_are_kept_with_the_save_and_offered_by_the_battle_after_a_restart()
+    {
+        using (var game = new GameSession())
+        {
+            OverworldTests.play(game, "Buyer");
+            OverworldTests.tap_tile("Tile_zone1_city_1");
+            OverworldTests.press(OverworldBattle.briefing.mapConfirmButtons[0]);
+            CombatPrepWindow prep = OverworldBattle.prep;
+            AbilityEquipButton slot = prep.abilityEquipButtons[0];
+            var window = prep.GetComponentInChildren<AbilityEquipWindow>(true);
+            var buy = prep.GetComponentInChildren<AbilityBuyWindow>(true);
+            Click(slot.gameObject);
+            Engine.RunFrames(10);
+            Click(window.abilityButtonCollection[2].gameObject);
+            Click(window.confirmButton.gameObject);
+            Engine.RunFrames(10);
+            foreach (string paid in new[] { "BuyWithCurrency", "BuyWithCores" })
+            {
+                Click(slot.gameObject);
+                Engine.RunFrames(10);
+                Click(window.abilityButtonCollection[2].gameObject);
+                Click(window.transform, "BuyButton");
+                buy.abilityBuySlider.set_value(paid == "BuyWithCurrency" ? 0.3f : 0.5f);
+                Click(buy.transform, paid);
+                Click(window.transform, "CloseButton");
+                Engine.RunFrames(10);
+            }
+            Assert.True(GameSession.tasks_done("SAVE_DATA"));
+
+            UserData.load_save_file_JSON("{}");
+            OverworldTests.reset();
+            Game.setup();
+            Assert.True(game.start());
+            Assert.Equal(10, GeneralDictionary.genDictAcc.get_general_data("General_USA").abilityList[2].abilityUseLimit);
+            Assert.True(GameSession.run_until(() => OverworldMap.tileController.enabled));
+            BattleUITests.choose_battle("Tile_zone1_city_1", 0);
+            var general = (BaseGeneral)CombatInitializer.combatScript.p1General;
+            Assert.Equal("MOLOTOV", general.get_general_ability(0).abilityID);
+            Assert.Equal(10, general.get_general_ability(0).AbilityUseCtr);
+            Assert.Empty(Engine.scriptExceptions);
+        }
+    }
+
     [Fact]
     public void Job23_collection_pages_flip_a_new_tank_is_revealed_and_reserves_grow_by_five_for_cores_up_to_the_cap()
     {

@@ -77,6 +77,10 @@ public class BattleUITests
     {
         OverworldTests.reset();
         OverworldTests.play(game, "Cadet");
+        choose_battle(tile, index);
+    }
+    internal static void choose_battle(string tile, int index)
+    {
         OverworldTests.tap_tile(tile);
         OverworldTests.press(OverworldBattle.briefing.mapConfirmButtons[index]);
         OverworldBattle.prep.battleStartButton.OnPointerUp(null);

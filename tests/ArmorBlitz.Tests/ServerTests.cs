@@ -185,7 +185,7 @@ public class ServerTests : IDisposable
     public void Job37_the_session_registers_the_device_and_a_save_sends_the_queued_push()
     {
         Assert.True(game.start());
-        Assert.Contains(game.server.Service.state.records, r => (string)r["kind"] == "device" && (string)r["userID"] == "ace@mail.example");
+        Assert.Contains(game.server.Service.state.records, r => (string)r["kind"] == "device" && (string)r["userID"] == UserData.userEmail);
 
         play_as("ace@mail.example", "Ace");     // a named player's pushes are sent
         Engine.RunFrames(5);                    // the overworld's collectors queue theirs

@@ -104,6 +104,7 @@ public class SessionTests : IDisposable
     public void Job4_options_are_kept_and_loaded_again()
     {
         Assert.True(game.start());
+        Assert.True(OverworldScene.core.GetComponent<AudioSource>().isPlaying);     // the music, on
         var options = open_options();
         Assert.Equal("UserID: " + UserData.userEmail, options.GetComponent<SettingsDisplay>().userIDDisplay.text);
         click(options, "switch_graphic_level_1");
@@ -126,13 +127,14 @@ public class SessionTests : IDisposable
         Assert.Equal(new[] { false, true, false }, display.graphicToggleBtn.Select(t => t.isOn));
         Assert.Equal(new[] { false, true }, display.sfxBtn.Select(t => t.isOn));
         Assert.Equal(new[] { false, true }, display.bgmBtn.Select(t => t.isOn));
+        Assert.False(OverworldScene.core.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(new[] { false, true }, display.pushBtn.Select(t => t.isOn));
         Assert.Equal("Detailed Info Off", OverworldScene.optionsWindow.GetComponentInChildren<SwitchDetailStateButton>().GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal(1, QualitySettings.GetQualityLevel());
     }
 
     [Fact]
-    public void Job4_reset_player_data_starts_over_and_logout_and_exit_quit()
+    public void Job4_reset_player_data_starts_over_and_logout_quits_into_a_new_player_and_exit_quits()
     {
         Assert.True(game.start());
         confirm_name("Veteran");
@@ -146,6 +148,7 @@ public class SessionTests : IDisposable
         Assert.Empty(Engine.scriptExceptions);
 
         Application.quitRequested = false;
+        string account = UserData.userEmail;
         click(open_options(), "LogoutButton");
         Assert.True(Application.quitRequested);
         Assert.False(WCFServerConnection.loggedIn);
@@ -154,6 +157,11 @@ public class SessionTests : IDisposable
         OverworldScene.optionsWindow.GetComponentInChildren<ExitButton>().OnPointerUp(null);
         Assert.True(Application.quitRequested);
         Application.quitRequested = false;
+
+        Assert.True(game.start());      // the next start: a new player, the account logged out keeps its save
+        Assert.True(AmazonCognitoServices.newPlayer && OverworldScene.nameCreationWindow.activeInHierarchy);
+        Assert.NotEqual(account, UserData.userEmail);
+        Assert.Contains("Veteran", game.server.Service.state.players[account].saveData);
     }
 
     [Fact]

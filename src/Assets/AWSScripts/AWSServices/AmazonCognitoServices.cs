@@ -20,7 +20,7 @@ public static class AmazonCognitoServices
 
     // --- Sign-in ---
     //The original signed in with Amazon Cognito, a sign-in service that is not rebuilt here. A plain stand-in
-    //identity takes its place: the player's email, kept on the device.
+    //identity takes its place: the player's email, kept on the device; a device that keeps none gets a new guest one.
     static string identityPath { get { return Application.persistentDataPath + "/identity.txt"; } }
 
     //Signs in with the given email, or (null) with the one kept on the device
@@ -28,7 +28,7 @@ public static class AmazonCognitoServices
     {
         if (string.IsNullOrEmpty(email))
         {
-            email = File.Exists(identityPath) ? File.ReadAllText(identityPath).Trim() : UserData.userEmail;
+            email = File.Exists(identityPath) ? File.ReadAllText(identityPath).Trim() : "guest-" + Guid.NewGuid().ToString("N");
         }
         File.WriteAllText(identityPath, email);
         UserData.userEmail = email;

@@ -68,6 +68,7 @@ public class UserData {
         public int experience;
         public List<TankSaveData> equippedSaveData;
         public int[] equippedAbilityRef;
+        public List<GeneralAbilityStorageData> abilityStorage;  //charges bought for the general's abilities
     }
 
     //Scouting
@@ -1610,6 +1611,13 @@ public class UserData {
             newDeck.equippedAbilityRef = new int[2];
             newDeck.equippedAbilityRef[0] = saveFileNode["deckList"][ctr]["abilityRef0"].AsInt;
             newDeck.equippedAbilityRef[1] = saveFileNode["deckList"][ctr]["abilityRef1"].AsInt;
+            newDeck.abilityStorage = new List<GeneralAbilityStorageData>();
+            for (int aIndex = 0; !string.IsNullOrEmpty(saveFileNode["deckList"][ctr]["abilityStorage"][aIndex]["abilityID"]); aIndex++)
+            {
+                newDeck.abilityStorage.Add(new GeneralAbilityStorageData {
+                    abilityID = saveFileNode["deckList"][ctr]["abilityStorage"][aIndex]["abilityID"].Value,
+                    currentChargeCount = saveFileNode["deckList"][ctr]["abilityStorage"][aIndex]["currentChargeCount"].AsInt });
+            }
             generals.Add(newDeck);
         }
 
@@ -2063,6 +2071,11 @@ public class UserData {
             }
             saveFileNode["deckList"][i]["abilityRef0"] = generals[i].equippedAbilityRef[0].ToString();
             saveFileNode["deckList"][i]["abilityRef1"] = generals[i].equippedAbilityRef[1].ToString();
+            for (int aIndex = 0; generals[i].abilityStorage != null && aIndex < generals[i].abilityStorage.Count; aIndex++)
+            {
+                saveFileNode["deckList"][i]["abilityStorage"][-1]["abilityID"] = generals[i].abilityStorage[aIndex].abilityID;
+                saveFileNode["deckList"][i]["abilityStorage"][aIndex]["currentChargeCount"] = generals[i].abilityStorage[aIndex].currentChargeCount.ToString();
+            }
         }
 
         //Resource Save Code

@@ -22,6 +22,22 @@ public class GeneralDictionary : MonoBehaviour
             data = generalObj != null ? generalObj.GetComponent<GeneralData>() : null;
             generalDictionary[generalID] = data;
         }
+
+        //The charges bought for its abilities (AbilityBuyWindow), kept with the player's general in the save
+        foreach (UserData.GeneralData general in UserData.generals)
+        {
+            if (data != null && general.generalID == generalID && general.abilityStorage != null)
+            {
+                foreach (UserData.GeneralAbilityStorageData charges in general.abilityStorage)
+                {
+                    BaseAbility ability = data.abilityList.Find(x => x.abilityID == charges.abilityID);
+                    if (ability != null)
+                    {
+                        ability.abilityUseLimit = charges.currentChargeCount;
+                    }
+                }
+            }
+        }
         return data;
     }
 

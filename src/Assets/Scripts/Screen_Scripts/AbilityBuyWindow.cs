@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections.Generic;
 
 public class AbilityBuyWindow : MonoBehaviour {
 
@@ -66,10 +67,19 @@ public class AbilityBuyWindow : MonoBehaviour {
         add_charges();
     }
 
-    // The bought charges are the general's ability's uses in battle
+    // The bought charges are the general's ability's uses in battle, kept with the general's data (GeneralDictionary applies them)
     void add_charges()
     {
-        GeneralDictionary.genDictAcc.get_general_data(UserData.generals[UserData.mainDeckNum].generalID).abilityList[curAbilityRef].abilityUseLimit += curAbilityCount;
+        BaseAbility ability = GeneralDictionary.genDictAcc.get_general_data(UserData.generals[UserData.mainDeckNum].generalID).abilityList[curAbilityRef];
+        ability.abilityUseLimit += curAbilityCount;
+        UserData.GeneralData general = UserData.generals[UserData.mainDeckNum];
+        if (general.abilityStorage == null)
+        {
+            general.abilityStorage = new List<UserData.GeneralAbilityStorageData>();
+        }
+        general.abilityStorage.RemoveAll(x => x.abilityID == ability.abilityID);
+        general.abilityStorage.Add(new UserData.GeneralAbilityStorageData { abilityID = ability.abilityID, currentChargeCount = ability.abilityUseLimit });
+        UserData.generals[UserData.mainDeckNum] = general;
         update_slider(abilityBuySlider.value);
         AmazonCognitoServices.SavePlayerData(true);
     }

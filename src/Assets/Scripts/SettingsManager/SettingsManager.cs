@@ -27,6 +27,11 @@ public class SettingsManager : MonoBehaviour
         QualitySettings.SetQualityLevel(graphicsLevel);
     }
 
+    void Start()
+    {
+        SwitchBGMSettings(bgmOn);   //the music as set
+    }
+
     public void SwitchUserGraphics(int level)
     {
         graphicsLevel = level;
