@@ -85,6 +85,11 @@ public class BattleUITests
         OverworldTests.press(OverworldBattle.briefing.mapConfirmButtons[index]);
         OverworldBattle.prep.battleStartButton.OnPointerUp(null);
         Assert.True(GameSession.run_until(() => OverworldScene.swapper.curScreen != null));
+        through_intro();
+    }
+    // The overworld's combat screen open: its intro, and the tap that starts the battle
+    internal static void through_intro()
+    {
         var init = OverworldScene.swapper.curScreen.GetComponentInChildren<CombatInitializer>();
         Assert.True(Engine.RunUntil(() => init.combatPrepAnimation.loadingSequence1Ended, 120));
         CombatTests.tap();

@@ -241,9 +241,7 @@ public class SocialTests : IDisposable
         click(open_portal().transform.Find("StartBattleButton").gameObject);
         OverworldBattle.prep.battleStartButton.OnPointerUp(null);
         Assert.True(Engine.RunUntil(() => OverworldScene.swapper.curScreen != null, 200));
-        var init = OverworldScene.swapper.curScreen.GetComponentInChildren<CombatInitializer>();
-        Assert.True(Engine.RunUntil(() => init.combatPrepAnimation.loadingSequence1Ended, 120));
-        CombatTests.tap();
+        BattleUITests.through_intro();
         var cb = CombatInitializer.combatScript;
         Assert.True(Engine.RunUntil(() => cb.currentGameState == CombatBaseScript.GameState.COMBAT, 300));
         var enemy = CombatInitializer.curData.EnemyDeck.GetComponent<DeckData>().modifiedDeckData.unitIDList.Select(u => u.unitID).ToList();
