@@ -380,9 +380,22 @@ public class ArmyTests
         Assert.Equal(2, UserData.generals[0].equippedAbilityRef[0]);
         Assert.Equal(((AimActivationAbility)general.abilityList[2]).abilityIcon, slot.abilityImage.sprite);
 
-        // charges of it: 20 credits or 2 cores each (its cooldown)
+        // charges of it: 20 credits or 2 cores each (its cooldown); none for Artillery Strike, which has no use limit
         var buy = prep.GetComponentInChildren<AbilityBuyWindow>(true);
         int credits = UserData.currency.curResourceCount, cores = UserData.cores.curResourceCount;
+        Click(slot.gameObject);
+        Engine.RunFrames(10);
+        Click(window.abilityButtonCollection[0].gameObject);
+        Assert.Equal("-1", window.chargeDisplay.text);
+        Click(window.transform, "BuyButton");
+        Assert.Equal("0", buy.numberText.text);
+        buy.abilityBuySlider.set_value(0.5f);
+        Assert.Equal("0", buy.currencyCostText.text);
+        Click(buy.transform, "BuyWithCurrency");
+        Assert.Equal(credits, UserData.currency.curResourceCount);
+        Assert.Equal(-1, general.abilityList[0].abilityUseLimit);
+        Click(window.transform, "CloseButton");
+        Engine.RunFrames(10);
         for (int i = 0; i < 2; i++)
         {
             Click(slot.gameObject);
@@ -404,6 +417,7 @@ public class ArmyTests
 
         UserData.currency.curResourceCount = 50;   // too little for three
         Click(slot.gameObject);
+        Click(window.abilityButtonCollection[2].gameObject);
         Click(window.transform, "BuyButton");
         buy.abilityBuySlider.set_value(0.3f);
         Assert.Equal("60", buy.currencyCostText.text);

@@ -84,13 +84,14 @@ public class AbilityBuyWindow : MonoBehaviour {
         AmazonCognitoServices.SavePlayerData(true);
     }
 
-    // A charge is priced by the ability's cooldown (the cost AbilityGetPopup shows): that many credits, or a core per 10
+    // A charge is priced by the ability's cooldown (the cost AbilityGetPopup shows): that many credits, or a core per 10;
+    // an ability without a use limit (-1) is offered none
     public void initialize_ability_buy_window(string abilityID, AimActivationAbility abilityInfo)
     {
         curAbilityRef = GeneralDictionary.genDictAcc.get_general_data(UserData.generals[UserData.mainDeckNum].generalID).abilityList.FindIndex(x => x.abilityID == abilityID);
         abilityCurrencyCost = (int)abilityInfo.abilityCD;
         abilitySupplyCost = Mathf.CeilToInt(abilityInfo.abilityCD / 10f);
-        maxAbilityCount = 10;
+        maxAbilityCount = abilityInfo.abilityUseLimit == -1 ? 0 : 10;
         abilityIcon1.sprite = abilityInfo.abilityIcon;
         abilityIcon2.sprite = abilityInfo.abilityIcon;
         currencyReqDisplay.text = abilityCurrencyCost.ToString();
