@@ -381,13 +381,9 @@ public class ArmyTests
         Assert.Equal(((AimActivationAbility)general.abilityList[2]).abilityIcon, slot.abilityImage.sprite);
 
         // charges of it: 20 credits or 2 cores each (its cooldown); none for Artillery Strike, which has no use limit
-        var buy = prep.GetComponentInChildren<AbilityBuyWindow>(true);
         int credits = UserData.currency.curResourceCount, cores = UserData.cores.curResourceCount;
-        Click(slot.gameObject);
-        Engine.RunFrames(10);
-        Click(window.abilityButtonCollection[0].gameObject);
+        var buy = open_buy_window(prep, 0);
         Assert.Equal("-1", window.chargeDisplay.text);
-        Click(window.transform, "BuyButton");
         Assert.Equal("0", buy.numberText.text);
         buy.abilityBuySlider.set_value(0.5f);
         Assert.Equal("0", buy.currencyCostText.text);
@@ -398,10 +394,7 @@ public class ArmyTests
         Engine.RunFrames(10);
         for (int i = 0; i < 2; i++)
         {
-            Click(slot.gameObject);
-            Engine.RunFrames(10);
-            Click(window.abilityButtonCollection[2].gameObject);
-            Click(window.transform, "BuyButton");
+            open_buy_window(prep, 2);
             Assert.Equal("1", buy.numberText.text);
             buy.abilityBuySlider.set_value(i == 0 ? 0.3f : 0.5f);
             Click(buy.transform, i == 0 ? "BuyWithCurrency" : "BuyWithCores");
@@ -416,9 +409,7 @@ public class ArmyTests
         Assert.Equal("10", slot.abilityStackCount.text);
 
         UserData.currency.curResourceCount = 50;   // too little for three
-        Click(slot.gameObject);
-        Click(window.abilityButtonCollection[2].gameObject);
-        Click(window.transform, "BuyButton");
+        open_buy_window(prep, 2);
         buy.abilityBuySlider.set_value(0.3f);
         Assert.Equal("60", buy.currencyCostText.text);
         Click(buy.transform, "BuyWithCurrency");
@@ -429,6 +420,17 @@ public class ArmyTests
         info.initialize(3);
         Assert.Equal(general.abilityList[3].abilityName, info.abilityName.text);
         Assert.Empty(Engine.scriptExceptions);
+    }
+
+    // The prep window's first ability slot opened, the ability at this place of its list chosen, and its buy window opened
+    static AbilityBuyWindow open_buy_window(CombatPrepWindow prep, int ability)
+    {
+        var window = prep.GetComponentInChildren<AbilityEquipWindow>(true);
+        Click(prep.abilityEquipButtons[0].gameObject);
+        Engine.RunFrames(10);
+        Click(window.abilityButtonCollection[ability].gameObject);
+        Click(window.transform, "BuyButton");
+        return prep.GetComponentInChildren<AbilityBuyWindow>(true);
     }
 
     // The charges are the general's, kept with the save: the game started again (its content made anew) has them
@@ -443,7 +445,6 @@ public class ArmyTests
             CombatPrepWindow prep = OverworldBattle.prep;
             AbilityEquipButton slot = prep.abilityEquipButtons[0];
             var window = prep.GetComponentInChildren<AbilityEquipWindow>(true);
-            var buy = prep.GetComponentInChildren<AbilityBuyWindow>(true);
             Click(slot.gameObject);
             Engine.RunFrames(10);
             Click(window.abilityButtonCollection[2].gameObject);
@@ -451,10 +452,7 @@ public class ArmyTests
             Engine.RunFrames(10);
             foreach (string paid in new[] { "BuyWithCurrency", "BuyWithCores" })
             {
-                Click(slot.gameObject);
-                Engine.RunFrames(10);
-                Click(window.abilityButtonCollection[2].gameObject);
-                Click(window.transform, "BuyButton");
+                var buy = open_buy_window(prep, 2);
                 buy.abilityBuySlider.set_value(paid == "BuyWithCurrency" ? 0.3f : 0.5f);
                 Click(buy.transform, paid);
                 Click(window.transform, "CloseButton");
