@@ -16,7 +16,7 @@ public class SearchBehavior : BehaviorNode
     {
         while(true)
         {
-            while(baseCharacter.targetQueue.Count < 3)
+            if(baseCharacter.targetQueue.Count < 3)
             {
                 int ctr = 0;
                 while(ctr < baseCharacter.targetListHolder.Count)

@@ -135,6 +135,8 @@ public class VariableAttackBehavior : MonoBehaviour
         StopAllCoroutines();
         validAtkList = new Queue<AttackVariable>();
         characterRef.variableAtkActive = false;
+        if(!attackValid && attackRestTime <= 0)
+            attackRestTime = curAttack.attackInfo.reloadSpd;
     }
 
     public void run_variable_attack_system()

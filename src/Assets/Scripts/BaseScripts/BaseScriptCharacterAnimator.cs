@@ -57,7 +57,7 @@ public class CharacterAnimator : MonoBehaviour {
     {
         if(animatorRef != null)
         {
-            return (animatorRef.GetCurrentAnimatorStateInfo(0).normalizedTime > 1 && !animatorRef.IsInTransition(0));
+            return (animatorRef.GetCurrentAnimatorStateInfo(0).normalizedTime <= 1 || animatorRef.IsInTransition(0));
         }
         else
         {

@@ -131,7 +131,7 @@ public class CharacterBaseBehavior : MonoBehaviour {
 
     [HideInInspector]
     public List<DecisionNode> nonBlockingBehavior;
-    private List<DecisionNode> currentlyActiveBehavior;
+    private List<DecisionNode> currentlyActiveBehavior = new List<DecisionNode>();
 
     [HideInInspector]
     public Movement movementNode;
@@ -386,7 +386,7 @@ public class CharacterBaseBehavior : MonoBehaviour {
             bool checkFailed = false;
 
             //Do not set a behavior if it's already active.
-            if (currentlyActiveBehavior.Contains(nonBlockingBehavior[nonBlockCtr]) == false) {
+            if (nonBlockCtr < nonBlockingBehavior.Count && currentlyActiveBehavior.Contains(nonBlockingBehavior[nonBlockCtr]) == false) {
                 for (int ctr = 0; ctr < nonBlockingBehavior[nonBlockCtr].nodeConditions.Length; ctr++) {
                     if (nonBlockingBehavior[nonBlockCtr].nodeConditions[ctr] == false) {
                         checkFailed = true;
@@ -399,6 +399,9 @@ public class CharacterBaseBehavior : MonoBehaviour {
                     currentlyActiveBehavior.Add(nonBlockingBehavior[nonBlockCtr]);
                 }
             }
+            nonBlockCtr++;
+            if (nonBlockCtr >= nonBlockingBehavior.Count)
+                nonBlockCtr = 0;
             yield return null;
         }
     }
