@@ -78,6 +78,7 @@ public class BasicAttack : BehaviorNode
                 if(projectile == null)
                     Debug.LogError("No projectile in unit: " + baseCharacter.unitData.myData.unitName);
                 Debug.LogError(e);
+                return;
             }
             BaseWarhead myCapsule = clownCar.GetComponent<BaseWarhead>();
             if(baseCharacter.passiveAbility != null)
@@ -160,6 +161,7 @@ public class BasicAttack : BehaviorNode
         base.initialize_node();
         myTarget = baseCharacter.targetLockedOn;
         aimSequenceInitialized = false;
+        resetSequence = false;
         currentAttackPhase = 0;
     }
 

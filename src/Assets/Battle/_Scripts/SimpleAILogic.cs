@@ -163,7 +163,7 @@ public class SimpleAILogic : BasePlayerLogic {
             shard.AddComponent<ObjectTimeKill>().timeBeforeDeath = 4f;
             shard.GetComponent<ObjectScaleModifier>().enabled = true;
             Rigidbody tempRigid = shard.gameObject.AddComponent<Rigidbody>();
-            tempRigid.AddForce(new Vector3(UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(1, 2), UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(6f, 10f), ForceMode.Impulse);
+            tempRigid.AddForce(new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(1f, 2f), UnityEngine.Random.Range(-1f, 1f)) * UnityEngine.Random.Range(6f, 10f), ForceMode.Impulse);
             tempRigid.AddTorque(Vector3.Normalize(destination - shard.transform.position) * UnityEngine.Random.Range(8f, 10f), ForceMode.Impulse);
             yield return 0;
         }

@@ -46,6 +46,9 @@ public class DamageCalculator : MonoBehaviour {
 
             //Calculation for armor
             float armorVal = ((UnitData.get_effective_armor(characterBehavior.combatData) - warheadData.get_projectile_data().armorPen));
+            if (armorVal < 0) {
+                armorVal = 0;
+            }
             float maxArmorVal = (1.0f - (armorVal / 100.0f));
             if(maxArmorVal < 0) {
                 maxArmorVal = 0;
@@ -97,6 +100,9 @@ public class DamageCalculator : MonoBehaviour {
 
             //Calculation for armor
             float armorVal = ((UnitData.get_effective_armor(characterBehavior.combatData) - warheadData.Value.armorPen));
+            if (armorVal < 0) {
+                armorVal = 0;
+            }
             float maxArmorVal = (1.0f - (armorVal / 100.0f));
             if (maxArmorVal < 0) {
                 maxArmorVal = 0;

@@ -17,7 +17,7 @@ public class DamageModel : MonoBehaviour {
 	public virtual void OnCollisionEnter(Collision curCollision)
 	{
 		bool canDamage = true;
-		if (curCollision.collider.gameObject == target.gameObject) {
+		if (target != null && curCollision.collider.gameObject == target.gameObject) {
 			if (canDamage) {
 				float accCap = combatDataStore.accuracy - target.combatData.evasion;
 				float rangeVal = Random.Range (0f, 100f);
