@@ -113,8 +113,8 @@ public class MapConfirmButton : Button
         {
             transform.localScale = transform.localScale / 1.05f;
             buttonExpand = false;
-            this.OnPointerClick(eventData);
             buttonPressed = false;
+            this.OnPointerClick(eventData);
         }
         
         

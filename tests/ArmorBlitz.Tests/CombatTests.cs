@@ -126,6 +126,23 @@ public class CombatTests
         Assert.Empty(Engine.scriptExceptions);
     }
 
+    // A battle map without an environment prefab of its own
+    static void map_without_environment()
+    {
+        ((GameObject)AssetBundleLoadManager.bundleManager.load_resource_obj(CombatMaps.mapPackage, "", CombatMaps.mapName)).GetComponent<CombatBaseScript>().environmentName = "";
+    }
+
+    [Fact]
+    public void Job27_a_map_without_an_environment_of_its_own_starts_all_the_same()
+    {
+        start_game(5, "M4_Sherman");
+        map_without_environment();
+        var cb = fight("city_1", 0);
+        Assert.Null(swapper.curScreen.GetComponentInChildren<CombatInitializer>().environmentObj);
+        Assert.Equal(1, cb.p1Logic.handList.Count);
+        Assert.Empty(Engine.scriptExceptions);
+    }
+
     [Fact]
     public void Job28_units_march_target_and_fire_and_the_enemy_general_falls_to_a_win()
     {
@@ -281,6 +298,19 @@ public class CombatTests
         Engine.RunFrame();
         Assert.True(Engine.RunUntil(() => bench.char1Model.combatData.hp == 1 && bench.char2Model.combatData.hp == 1, 600));
         Assert.Equal(CharacterBaseBehavior.CharacterState.ATTACK, bench.char1Model.myState);
+        Assert.Empty(Engine.scriptExceptions);
+    }
+
+    [Fact]
+    public void Job34_the_offline_combat_tester_starts_a_map_without_an_environment_of_its_own()
+    {
+        start_game(1);
+        map_without_environment();
+        var deck = ((GameObject)AssetBundleLoadManager.bundleManager.load_resource_obj("deckdata", "", "PlayerDeck")).GetComponent<DeckData>();
+        Object.Instantiate(CombatScreen.offline_tester(core, battle("city_1", 0), deck));
+        var tester = Object.FindObjectOfType<OfflineCombatTester>();
+        Assert.True(Engine.RunUntil(() => tester.combatPrepAnimation != null && tester.combatPrepAnimation.loadingSequence1Ended, 120));
+        Assert.Null(tester.environmentObj);
         Assert.Empty(Engine.scriptExceptions);
     }
 

@@ -334,7 +334,10 @@ public class OverworldTests : IDisposable
         Assert.Equal("Border Patrol", battles[0].combatNameDisplay.text);
         Assert.Equal("10", battles[0].oilReqDisplay.text);
 
+        int clicks = 0;
+        battles[0].onClick.AddListener(() => clicks++);
         press(battles[0]);
+        Assert.Equal(1, clicks);        // the release's click, not again the event system's
         CombatPrepWindow prep = OverworldBattle.prep;
         Assert.True(prep.gameObject.activeSelf);
         Assert.Equal("Border Patrol", prep.stageName.text);

@@ -112,5 +112,7 @@ public class VisualEffectTests
         Engine.RunFrames(2);
         Assert.NotEqual(rest, cam.position);
         Assert.Equal(rest.y, cam.position.y);
+        Engine.RunSeconds(0.6f);
+        Assert.Equal(rest, cam.position);       // back where it stood once the shake ends
     }
 }

@@ -113,15 +113,16 @@ public class CombatInitializer : MonoBehaviour
         if (!autoTestMode)
         {
             //Load environment prefab from asset bundle
-            environmentObj = Instantiate((GameObject)AssetBundleLoadManager.bundleManager.load_resource_obj(curData.mapPackageName, "Assets/Prefabs/prefab_mapterrain", combatScript.environmentName)) as GameObject;
+            environmentObj = (GameObject)AssetBundleLoadManager.bundleManager.load_resource_obj(curData.mapPackageName, "Assets/Prefabs/prefab_mapterrain", combatScript.environmentName);
         }
         else 
         {
-            environmentObj = Instantiate(AutomatedBattleTester.combatMap);
+            environmentObj = AutomatedBattleTester.combatMap;
         }
 
         if (environmentObj != null)
         {
+            environmentObj = Instantiate(environmentObj);
             environmentObj.transform.parent = combatScript.transform;
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class CameraControls : MonoBehaviour {
 	//Private components
 	private Vector3 camOffset = new Vector3(0, 0, 0);      //offset value for camera
-	private float sensitivityCheck = Screen.width/10f;	
+	private float sensitivityCheck;	
 	private float previousDist = 0;      //distance between 2 touches
 	private bool offSetCalculated = false;    //bool signaling the off set calculation  is complete
 	private float decelerationRate; 
@@ -20,6 +20,10 @@ public class CameraControls : MonoBehaviour {
 	public float cameraZoomSpeed;    //camera zoom speed
 	public Transform upperRightMapLimit;      //top right corner of the map limit
 	public Transform lowerLeftMapLimit;       //bottom left corner of the map limit
+
+	void Awake(){
+		sensitivityCheck = Screen.width/10f;
+	}
 
 	/**
 	 * @brief Update camera position with move speed applied

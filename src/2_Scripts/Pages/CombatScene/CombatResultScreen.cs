@@ -203,7 +203,7 @@ public class CombatResultScreen : MonoBehaviour
 			string dropDataReceived = dropData.get_drop(); 
 
 			UnitData receivedUnitData = UnitDictionary.unitDictionaryRef.get_unit_data (dropDataReceived);
-			if (receivedUnitData != null && UserData.tankList.Count <= 50) {
+			if (receivedUnitData != null) {
 				tankSaveDataHolder = UserData.create_new_tank (dropDataReceived, 1);
 				UserData.add_tank_to_collection (tankSaveDataHolder);
 
@@ -283,7 +283,7 @@ public class CombatResultScreen : MonoBehaviour
 				(int)(curCombatData.GetEXP(enemyGeneralLevel) * expRatio));
 		
 			//achievement update
-			AchievementData.update_achievement(AchievementData.AchieveType.PLAYERLEVEL, UserData.generals[UserData.mainDeckNum].level);
+			AchievementData.update_achievement(AchievementData.AchieveType.PLAYERLEVEL, tempSaveData.level);
 
 		}else{
 			generalLevelUpEffect.expGainDisplay.text = "Max Lv";

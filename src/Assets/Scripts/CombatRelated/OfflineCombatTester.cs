@@ -74,14 +74,14 @@ public class OfflineCombatTester : MonoBehaviour {
 
             unitDictionary.initialize_game_loading();
         }
+        if (curData == null) {
+            Debug.LogError("Please assign a CombatData into the Test Combat Data variable");
+        }
         string tempName = curData.gameObject.name;
         curData = Instantiate(curData.gameObject).GetComponent<CombatData>();
         curData.name = tempName;
         curData.transform.SetParent(this.transform);
 
-        if (curData == null) {
-            Debug.LogError("Please assign a CombatData into the Test Combat Data variable");
-        }
         canvasResult.curCombatData = curData;
     }
 
@@ -104,10 +104,11 @@ public class OfflineCombatTester : MonoBehaviour {
     //function to load additional environment prefab that the battle needs (e.g. for prefight scene)
     void initialize_environment_prefab()
     {
-        environmentObj = Instantiate((GameObject) AssetBundleLoadManager.bundleManager.load_resource_obj( curData.mapPackageName, "Assets/Prefabs/prefab_mapterrain", combatScript.environmentName )  as GameObject); 
+        environmentObj = (GameObject) AssetBundleLoadManager.bundleManager.load_resource_obj( curData.mapPackageName, "Assets/Prefabs/prefab_mapterrain", combatScript.environmentName ); 
 
         if(environmentObj != null)
         {
+            environmentObj = Instantiate(environmentObj);
             environmentObj.transform.SetParent(combatScript.transform);
         }
     }

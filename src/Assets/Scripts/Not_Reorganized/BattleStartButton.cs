@@ -58,6 +58,7 @@ public class BattleStartButton : Button
 
 	public override void OnPointerUp (PointerEventData eventData)
 	{
+		base.OnPointerUp (eventData);
         bool isUnitDestroyed = check_if_unit_destroyed();
 		if (UserData.oil.curResourceCount < GameData.resourceToUse) {
 			notEnoughOilWindow.SetActive (true);

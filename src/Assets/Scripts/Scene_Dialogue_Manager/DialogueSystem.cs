@@ -150,11 +150,12 @@ public class DialogueSystem : MonoBehaviour
     public void start_dialogue_system(string eventID, int chapterNum)
     {
 
-        if (combatInitializer != null)
-            combatInitializer.enabled = false;
-
         if (check_event_exists(eventID, chapterNum))
         {
+            if (combatInitializer != null)
+                combatInitializer.enabled = false;
+
+            CancelInvoke("deactivate_screen");
             invokeCalled = false;
             curEventProgress = 0;
             dialogueBegan = true;

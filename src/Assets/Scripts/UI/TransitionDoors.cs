@@ -156,7 +156,7 @@ public class TransitionDoors : MonoBehaviour
             x *= magnitude * damper;
             y *= magnitude * damper;
 
-            this.gameObject.transform.position = new Vector3(x, y, originalPos.z);
+            this.gameObject.transform.position = new Vector3(originalPos.x + x, originalPos.y + y, originalPos.z);
 
             yield return null;
         }

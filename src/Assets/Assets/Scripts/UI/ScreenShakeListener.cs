@@ -32,6 +32,7 @@ public class ScreenShakeListener : MonoBehaviour {
     IEnumerator shake() {
 
         float elapsed = 0f;
+        Vector3 originalPos = camTransform.position;
 
         while (elapsed < shakeTime)
         {
@@ -46,7 +47,7 @@ public class ScreenShakeListener : MonoBehaviour {
             x *= shakeMagnitude * damper;
             z *= shakeMagnitude * damper;
 
-            Vector3 currPos = new Vector3 (camTransform.position.x, camTransform.position.y, camTransform.position.z);
+            Vector3 currPos = new Vector3 (originalPos.x, originalPos.y, originalPos.z);
             currPos.x += x;
             currPos.z += z ;
 
@@ -54,7 +55,7 @@ public class ScreenShakeListener : MonoBehaviour {
 
             yield return null;
         }
-
+        camTransform.position = originalPos;
     }
 
 }

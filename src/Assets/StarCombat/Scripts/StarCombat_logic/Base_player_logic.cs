@@ -216,8 +216,6 @@ public class BasePlayerLogic : MonoBehaviour
 			for(int ctr2 = 0; ctr2 < myDeckData.modifiedDeckData.unitIDList[ctr].unitCount; ctr2++)
 			{
 				try{
-					deckCount++;
-
 					GameObject tempChar;
 
 					if(CombatInitializer.curData.mapName != "INFINITE_LADDER")
@@ -226,6 +224,8 @@ public class BasePlayerLogic : MonoBehaviour
 					}else{
 						tempChar = initalize_unit(unitDictionary.get_unit_data(myDeckData.modifiedDeckData.unitIDList[ctr].unitID), PVELB_UIController.enemyLevel);
 					}
+
+					deckCount++;
 				}catch{
 					if(unitDictionary == null)
 					{
@@ -236,6 +236,9 @@ public class BasePlayerLogic : MonoBehaviour
 					}else if(myDeckData.modifiedDeckData.unitIDList == null)
 					{
 						Debug.LogError("unitIDList is null");
+					}else
+					{
+						Debug.LogError("Unit " + myDeckData.modifiedDeckData.unitIDList[ctr].unitID + " could not be created");
 					}
 				}
 			}
