@@ -490,6 +490,11 @@ public class ArmyTests
         Assert.Equal(2, pages.gridRef.transform.childCount);
         Assert.Equal("Page 2/2", pages.pageNumber.text);
         Assert.False(pages.rightFlipButton.activeSelf);
+        Click(pages.leftFlipButton);        // back, and on again before page 1's cards are all made
+        Engine.RunFrames(2);
+        Click(pages.rightFlipButton);
+        Engine.RunFrames(20);
+        Assert.Equal(2, pages.gridRef.transform.childCount);
         Click(pages.leftFlipButton);
         Engine.RunFrames(20);
         Assert.Equal(15, pages.gridRef.transform.childCount);

@@ -207,6 +207,18 @@ public class OverworldTests : IDisposable
 
         var push = game.server.Service.state.pushQueue.FindLast(p => (string)p["pushNotificationKey"] == UserData.userEmail + "_RESOURCE_FULL");
         Assert.Equal(full, (DateTime)push["timeStamp"], TimeSpan.FromSeconds(2));
+
+        // the amount collected floats up and fades; the next collection shows its own again
+        var amount = metal.resourceCountText;
+        Assert.Equal(GameData.MAX_METAL_WELL_STORAGE.ToString(), amount.text);
+        Engine.RunSeconds(5f);
+        Assert.False(amount.gameObject.activeSelf);
+        int i = UserData.tileResources.FindIndex(r => r.tileName == "Tile_zone1_mine_2");
+        set_fill("Tile_zone1_mine_2", 9);
+        metal.initialize_fill_progress(UserData.tileResources[i], i, ResourceData.ResourceType.METAL);
+        UserData.metal.curResourceCount = 0;
+        click(metal, "CollectButton");
+        Assert.True(amount.gameObject.activeSelf && amount.color.a > 0.9f);
     }
 
     // A collector is full after eight hours; what the store cannot take stays in it

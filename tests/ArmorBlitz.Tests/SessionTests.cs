@@ -116,7 +116,13 @@ public class SessionTests : IDisposable
         Assert.False(game.server.Service.GetPlayerNotificationOpt(UserData.userEmail));
         var detail = options.GetComponentInChildren<SwitchDetailStateButton>();
         Assert.True(UserData.detailedData);
-        detail.OnPointerUp(null);
+        detail.OnPointerUp(null);       // released off the button, then pressed while it takes no clicks
+        Assert.True(UserData.detailedData);
+        detail.interactable = false;
+        OverworldTests.press(detail);
+        detail.interactable = true;
+        Assert.True(UserData.detailedData);
+        OverworldTests.press(detail);
         Assert.Equal("Detailed Info Off", detail.GetComponentInChildren<TextMeshProUGUI>().text);
         click(options, "CloseButton");
 
@@ -154,7 +160,13 @@ public class SessionTests : IDisposable
         Assert.False(WCFServerConnection.loggedIn);
         Assert.False(File.Exists(Path.Combine(game.dataPath, "identity.txt")));
         Application.quitRequested = false;
-        OverworldScene.optionsWindow.GetComponentInChildren<ExitButton>().OnPointerUp(null);
+        var exit = OverworldScene.optionsWindow.GetComponentInChildren<ExitButton>();
+        exit.OnPointerUp(null);
+        exit.interactable = false;
+        OverworldTests.press(exit);
+        Assert.False(Application.quitRequested);
+        exit.interactable = true;
+        OverworldTests.press(exit);
         Assert.True(Application.quitRequested);
         Application.quitRequested = false;
 

@@ -7,8 +7,14 @@ public class SwitchDetailStateButton : Button
 {
 	private TextMeshProUGUI buttonUI;
 
-	public override void OnPointerUp (PointerEventData eventData)
+	public override void OnPointerClick (PointerEventData eventData)
 	{
+		if (!this.interactable)
+		{
+			return;
+		}
+		base.OnPointerClick(eventData);
+
 		if (UserData.detailedData)
 		{
 			UserData.detailedData = false;

@@ -4,8 +4,12 @@ using UnityEngine.EventSystems;
 
 public class ExitButton : Button {
 
-	public override void OnPointerUp(PointerEventData eventData)
+	public override void OnPointerClick(PointerEventData eventData)
 	{
-        Application.Quit();
+        if (this.interactable)
+        {
+            base.OnPointerClick(eventData);
+            Application.Quit();
+        }
     }
 }

@@ -175,6 +175,7 @@ public class TankPageDisplay : CardManageWindow {
 
 	public void clear_windows()
 	{
+		StopAllCoroutines();
 		for (int ctr = 0; ctr < gridRef.transform.childCount; ctr++)
 		{
 			GameObject.Destroy(gridRef.transform.GetChild(ctr).gameObject);

@@ -265,6 +265,7 @@ public class ResourceData : MonoBehaviour
     {
         float t = 0.0f;
         Vector3 originalPos = resourceCountText.gameObject.transform.position;
+        Color originalColor = resourceCountText.color;
 
         resourceCountText.text = amount.ToString();
         resourceCountText.gameObject.SetActive(true);
@@ -290,6 +291,7 @@ public class ResourceData : MonoBehaviour
 
         resourceCountText.gameObject.SetActive(false);
         resourceCountText.gameObject.transform.position = originalPos;
+        resourceCountText.color = originalColor;
 
         yield return null;
     }
