@@ -76,12 +76,12 @@ public class AnnouncementSystem : MonoBehaviour {
 
         if (!File.Exists(fileName)) return true;
         int date = System.Convert.ToInt32(File.ReadAllText(fileName));
-        return (date != DateTime.UtcNow.Day);
+        return (date != System.Convert.ToInt32(DateTime.UtcNow.ToString("yyyyMMdd")));
         
     }
 
     void DontShowAgain() {
-        int date = DateTime.UtcNow.Day;
+        int date = System.Convert.ToInt32(DateTime.UtcNow.ToString("yyyyMMdd"));
         File.WriteAllText(fileName, date.ToString());
     }
 

@@ -19,12 +19,12 @@ public class FriendTankRentWindow : MonoBehaviour
 
     public void parse_fr_json_data(string input)
     {
+        friendList = new List<FriendWindow.LocalUserFriendData>();
         if (string.IsNullOrEmpty(input))
         {
             return;
         }
 
-        friendList = new List<FriendWindow.LocalUserFriendData>();
         SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(input);
         int ctr = 0;
         while (!string.IsNullOrEmpty(node["friendList"][ctr]["userID"]))

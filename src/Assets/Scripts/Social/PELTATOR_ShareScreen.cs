@@ -17,10 +17,12 @@ public class PELTATOR_ShareScreen : MonoBehaviour
         screenShot.Apply();
 
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         Texture2D texture= new Texture2D(1, 1);
         texture.LoadImage(bytes);
 
         PELTATOR_SocialSystem.CurInstance.ShareImageDefault(caption, message, texture);
+        Destroy(texture);
     }
 
     private void ScreenShotCaptureSuccessCB()

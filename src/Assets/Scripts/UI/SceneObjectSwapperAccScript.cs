@@ -37,7 +37,7 @@ public class SceneObjectSwapperAccScript : MonoBehaviour {
         AnalyticsScript.CurrentInstance.GALogCurrentScreen("Recycle Screen");
 	}
 	public void loading_screen_switch (bool val) {
-		uiScreenSwapper.loadingScreen.gameObject.SetActive(false);
+		uiScreenSwapper.loadingScreen.gameObject.SetActive(val);
 	}
 	public void switch_to_friend_scene() {
 		uiScreenSwapper.initialize_friend_scene_swap();

@@ -25,6 +25,7 @@ public class OVMenuGroupActivator : MonoBehaviour
     public void check_button_status()
     {
         armyButton.SetActive(activateArmy);
+        collectionButton.SetActive(collection);
         factoryButton.SetActive(activateFactory);
         achievementButton.SetActive(activateAchievement);
         mailButton.SetActive(activateMail);

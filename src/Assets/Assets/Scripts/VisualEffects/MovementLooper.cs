@@ -19,9 +19,9 @@ public class MovementLooper : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        targetMoveObj.transform.position += moveDir * Time.deltaTime;
+        targetMoveObj.transform.position += moveDir * Time.deltaTime / duration;
 
-        distTracker += moveDir.magnitude * Time.deltaTime;
+        distTracker += moveDir.magnitude * Time.deltaTime / duration;
         if (moveMagnitude < distTracker)
         {
             targetMoveObj.transform.position = startPos.transform.position;

@@ -62,6 +62,12 @@ public class AchievementDisplayLink : MonoBehaviour
             displayList[i].rewardIcon.sprite = get_reward_icon(AchievementData.achievementRTD[type].latestRewardID());
             displayList[i].rewardCount.text = AchievementData.achievementRTD[type].latestRewardCount().ToString();
             displayList[i].bar.testVal = (float)AchievementData.achievementRTD[type].totalDataCount / (float)AchievementData.achievementRTD[(int)AchievementData.achievementRTD[type].achievementType].latestRequirement();
+
+            if (displayList[i].playersProgress.text == "Completed")
+            {
+                displayList[i].rewardIcon.color = new Color();
+                displayList[i].rewardCount.text = string.Empty;
+            }
         }
     }
 

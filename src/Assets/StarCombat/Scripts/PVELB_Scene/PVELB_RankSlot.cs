@@ -16,13 +16,13 @@ public class PVELB_RankSlot : MonoBehaviour
 		userNameDisplay.text = playerData.userName;
 
 		rankDisplay.text = playerData.userRank.ToString();
-		if(playerData.userRank == 1)
+		if(playerData.userRank % 10 == 1 && playerData.userRank % 100 != 11)
 		{
 			rankDisplay.text += "st";
-		}else if(playerData.userRank == 2)
+		}else if(playerData.userRank % 10 == 2 && playerData.userRank % 100 != 12)
 		{
 			rankDisplay.text += "nd";
-		}else if(playerData.userRank == 3)
+		}else if(playerData.userRank % 10 == 3 && playerData.userRank % 100 != 13)
 		{
 			rankDisplay.text += "rd";
 		}else{
