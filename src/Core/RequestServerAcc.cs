@@ -1,6 +1,6 @@
 public class RequestServerAcc {
 	public static bool connectionStarted;
-	public static bool connectionAttempedComplete;
+	public static volatile bool connectionAttempedComplete;
 	public static bool connectionSuccess;
 	public static string exceptionMessage;
 
@@ -17,6 +17,9 @@ public class RequestServerAcc {
 		System.Net.IPAddress hostIP;
 		if (!System.Net.IPAddress.TryParse (ipAddressRef, out hostIP)) {
 			UnityEngine.Debug.Log ("Parse Failed!");
+			connectionSuccess = false;
+			connectionAttempedComplete = true;
+			return;
 		}
 
 		clientSocket.BeginConnect (hostIP, portNum, new System.AsyncCallback (RequestServerAcc.connection_success), RequestServerAcc.clientSocket);
@@ -24,8 +27,6 @@ public class RequestServerAcc {
 	}
 
 	public static void connection_success(System.IAsyncResult result) {
-		connectionAttempedComplete = true;
-
 		try {
 			//Store Client Socket for future data transfers
 			RequestServerAcc.clientSocket = (System.Net.Sockets.Socket)result.AsyncState;
@@ -40,6 +41,8 @@ public class RequestServerAcc {
 			exceptionMessage = e.ToString ();
 			RequestServerAcc.connectionSuccess = false;
 		}
+
+		connectionAttempedComplete = true;
 	}
 
 

@@ -16,6 +16,7 @@ public class MainNetworkManager : MonoBehaviour
 
         public string networkID;
         private Thread requestHandleThread;
+        private volatile bool handlerActive = true;
 
         //In the event of spamming request, keep this buffer
         private List<ServerRequestData> currentNetworkRequest;
@@ -33,31 +34,54 @@ public class MainNetworkManager : MonoBehaviour
             requestHandleThread.Abort();
             while (requestHandleThread.IsAlive) ;
         }
+        // Ends the request thread once the requests already queued are sent
+        public void StopHandler()
+        {
+            handlerActive = false;
+        }
         public virtual void AddNetworkRequest(ServerRequestData inputRequest)
         {
-            currentNetworkRequest.Add(inputRequest);
+            lock (currentNetworkRequest)
+            {
+                currentNetworkRequest.Add(inputRequest);
+            }
         }
 
         public virtual void HandleNetworkRequest()
         {
-            while (true)
+            while (handlerActive || RequestActive())
             {
                 if (currentNetworkRequest.Count > 0)
                 {
-                    ServerRequestData request = currentNetworkRequest[0];
+                    ServerRequestData request;
+                    lock (currentNetworkRequest)
+                    {
+                        request = currentNetworkRequest[0];
+                    }
 
-                    string retResponse = serverEP.SendServerRequest(request.ToString());
+                    string retResponse = null;
+                    try
+                    {
+                        retResponse = serverEP.SendServerRequest(request.ToString());
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.LogError(ex);
+                    }
 
                     Debug.Log(retResponse);
 
                     lock(MainNetworkManager.dictionaryWriteLock)
                     {
-                        MainNetworkManager.retValueDictionary[request.GetRequestID()] = new ServerResponseData(retResponse);
+                        MainNetworkManager.retValueDictionary[request.GetRequestID()] = (retResponse != null) ? new ServerResponseData(retResponse) : new ServerResponseData();
                     }
 
-                    currentNetworkRequest.RemoveAt(0);
+                    lock (currentNetworkRequest)
+                    {
+                        currentNetworkRequest.RemoveAt(0);
+                    }
 
-                    while(retValueDictionary.ContainsKey(request.GetRequestID())){}
+                    while(handlerActive && CheckValueInDictionary(request.GetRequestID())){}
                 }
                 Thread.Sleep(250);
             }
@@ -81,11 +105,19 @@ public class MainNetworkManager : MonoBehaviour
         }
     }
 
+    static bool CheckValueInDictionary(string id)
+    {
+        lock(dictionaryWriteLock)
+        {
+            return retValueDictionary.ContainsKey(id);
+        }
+    }
+
     public ServerResponseData GetRequestReturnValue(string reqID)
     {
-        if (retValueDictionary.ContainsKey(reqID))
+        lock (dictionaryWriteLock)
         {
-            lock (dictionaryWriteLock)
+            if (retValueDictionary.ContainsKey(reqID))
             {
                 ServerResponseData retResponse = retValueDictionary[reqID];
                 retValueDictionary.Remove(reqID);
@@ -113,6 +145,7 @@ public class MainNetworkManager : MonoBehaviour
 
     public void RemoveNetworkHandler(string networkID)
     {
+        networkHandleList.Find(x => x.networkID == networkID).StopHandler();
         networkHandleList.RemoveAt(networkHandleList.FindIndex(x => x.networkID == networkID));
     }
 
@@ -170,5 +203,13 @@ public class MainNetworkManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+    }
+
+    void OnDestroy()
+    {
+        for(int i = 0; i < networkHandleList.Count; i++)
+        {
+            networkHandleList[i].StopHandler();
+        }
     }
 }

@@ -85,7 +85,7 @@ public class GameSession : IDisposable
         server.Stop();
     }
 
-    static object field(Type type, string name, object of = null)
+    public static object field(Type type, string name, object of = null)
     {
         return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(of);
     }

@@ -79,7 +79,7 @@ public class ServerTests : IDisposable
     [Fact]
     public void Job6_a_request_goes_to_SendServerRequest_and_its_reply_comes_back()
     {
-        NetworkObjects.build(null);
+        GameObject network = NetworkObjects.build(null);
         Engine.RunFrame();
         MainNetworkManager manager = MainNetworkManager.networkManager;
         Assert.True(manager.InitializeNetworkFeature("DROPTABLE"));
@@ -96,6 +96,25 @@ public class ServerTests : IDisposable
         reply = null;
         Assert.True(GameSession.run_until(() => (reply = reply ?? manager.GetRequestReturnValue("DROPTABLE")) != null, 5));
         Assert.False(reply.GetResponseResult());
+
+        // the server is gone: the request comes back failed; back, the next one is answered
+        game.server.Stop();
+        manager.SendNetworkRequest(new ServerRequestData("DROPTABLE", "TABLE_GET").SetData("tableID", "UNIT5TIER"));
+        reply = null;
+        Assert.True(GameSession.run_until(() => (reply = reply ?? manager.GetRequestReturnValue("DROPTABLE")) != null, 10));
+        Assert.False(reply.GetResponseResult());
+        game.server.Start(new Uri(game.server.BaseURL).Port);
+        manager.SendNetworkRequest(new ServerRequestData("DROPTABLE", "TABLE_GET").SetData("tableID", "UNIT5TIER"));
+        reply = null;
+        Assert.True(GameSession.run_until(() => (reply = reply ?? manager.GetRequestReturnValue("DROPTABLE")) != null, 10));
+        Assert.True(reply.GetResponseResult());
+
+        // the manager destroyed: its request thread ends
+        var handler = ((List<MainNetworkManager.NetworkHandler>)GameSession.field(typeof(MainNetworkManager), "networkHandleList", manager))[0];
+        var thread = (Thread)GameSession.field(typeof(MainNetworkManager.NetworkHandler), "requestHandleThread", handler);
+        UnityEngine.Object.Destroy(network);
+        Engine.RunFrame();
+        Assert.True(thread.Join(5000));
     }
 
     static JSONNode friend_data()
