@@ -187,6 +187,12 @@ public class SessionTests : IDisposable
         Assert.True(bundles.check_bundle_loaded("M4_Sherman"));
         Assert.Equal(2, ItemDictionary.curItemDictionary.find_item_by_ID("Gun_T2").itemTier);
 
+        // a bundle not on the device yet is not taken as loaded; once there, it loads
+        Assert.Null(bundles.load_resource_obj("late_bundle", "", "Late"));
+        Assert.False(bundles.check_bundle_loaded("late_bundle"));
+        AssetBundle.Register("late_bundle", new GameObject("Late"));
+        Assert.Equal("Late", bundles.load_resource_obj("late_bundle", "", "Late").name);
+
         // a new player's general is kept; the other generals' bundles are unloaded with their assets
         GeneralData ussr = GeneralDictionary.genDictAcc.get_general_data("General_USSR");
         Assert.True(bundles.check_bundle_loaded("general_ussr"));

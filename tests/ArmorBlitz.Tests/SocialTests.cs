@@ -367,6 +367,16 @@ public class SocialTests : IDisposable
         Engine.RunFrame();
         Assert.Equal("0/300", mileage.mileageDisplay.text);
         Assert.False(mileage.stage1Btn.interactable);
+
+        // every exclusive unit owned: the server refuses, the screen says so and its buttons still work
+        UserData.TankObtainedHistory.AddRange(new[] { "Tiger_I", "IS_2", "M26_Pershing", "Churchill_VII" });
+        GDMileageSystem.UpdateMileagePt(400);
+        Engine.RunFrame();
+        click(mileage.stage2Btn.gameObject);
+        Text message = PopupManager.CurrentInstance.windowDisplaySingle.msgDisplay;
+        Assert.True(GameSession.run_until(() => message.text == "All unit has been collected!", 10));
+        click(mileage.stage1Btn.gameObject);
+        Assert.True(GameSession.run_until(() => UserData.tankList.Count == tanks + 2, 10));
     }
 
     // A level is reached at its points; a jump over two levels mails both rewards

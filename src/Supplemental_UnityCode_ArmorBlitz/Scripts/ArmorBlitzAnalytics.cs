@@ -102,5 +102,6 @@ public class ArmorBlitzAnalytics : MonoBehaviour
     private void Start()
     {
         currentInstance = this;
+        CurrentInstance = this;
     }
 }

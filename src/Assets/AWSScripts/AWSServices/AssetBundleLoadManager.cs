@@ -40,7 +40,8 @@ public class AssetBundleLoadManager : MonoBehaviour {
                     AssetBundle loadedBundle = AssetBundle.LoadFromFile(Application.dataPath + "/PC AssetBundles/" + bundleName);
 
                     // load asset bundle, 
-                    assetBundleDictionary[bundleName.ToLower()] = loadedBundle;
+                    if (loadedBundle != null)
+                        assetBundleDictionary[bundleName.ToLower()] = loadedBundle;
                 }
                 else
                 {
@@ -70,7 +71,8 @@ public class AssetBundleLoadManager : MonoBehaviour {
         {
             Debug.Log("Loading Bundle: " + bundleName);
             assetBundle = AssetBundle.LoadFromFile(Application.persistentDataPath + "/files/" + bundleName.ToLower());
-            assetBundleDictionary[bundleName.ToLower()] = assetBundle;
+            if (assetBundle != null)
+                assetBundleDictionary[bundleName.ToLower()] = assetBundle;
         }
 
         if (assetBundle != null)
@@ -116,7 +118,8 @@ public class AssetBundleLoadManager : MonoBehaviour {
         if (!assetBundleDictionary.ContainsKey(bundleName.ToLower()))
         {
             assetBundle = AssetBundle.LoadFromFile(Application.persistentDataPath + "/files/" + bundleName);
-            assetBundleDictionary[bundleName.ToLower()] = assetBundle;
+            if (assetBundle != null)
+                assetBundleDictionary[bundleName.ToLower()] = assetBundle;
         }
 
         assetBundle = assetBundleDictionary[bundleName.ToLower()];

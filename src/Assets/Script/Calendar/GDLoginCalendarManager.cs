@@ -70,7 +70,7 @@ public class GDLoginCalendarManager : MonoBehaviour
 
             if (minVal != maxVal)
             {
-                retVal = UnityEngine.Random.Range(minVal, maxVal);
+                retVal = UnityEngine.Random.Range(minVal, maxVal + 1);
             }
             else
             {

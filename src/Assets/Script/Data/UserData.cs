@@ -428,7 +428,7 @@ public class UserData {
             tankDestroyed = input.tankDestroyed,
             tankID = input.tankID,
             experience = input.experience,
-            items = new ItemData[UserData.NUMITEMS]
+            items = (ItemData[])input.items.Clone()
         };
     }
 

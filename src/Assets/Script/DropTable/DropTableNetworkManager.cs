@@ -56,6 +56,7 @@ public class DropTableNetworkManager : MonoBehaviour
         else
         {
             PopupManager.CurrentInstance.DisplayPopup(response.ToString());
+            ResponseCB(response);
         }
     }
 

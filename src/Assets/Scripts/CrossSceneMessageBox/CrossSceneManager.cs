@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class CrossSceneManager : MonoBehaviour {
 
-    public static Queue<string> messageList;
+    public static Queue<string> messageList = new Queue<string>();
 
     private string currentMessage; 
 

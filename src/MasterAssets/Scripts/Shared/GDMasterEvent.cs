@@ -208,7 +208,7 @@ public class GDEventEntry
 			obj ["imageOverride"] = this.imageOverride.ToString ();
 			obj ["quantityOverride"] = this.quantityOverride.ToString ();
 		}
-		else if ((this.rewardType == REWARD_TYPE.RESOURCE) || (this.rewardType == REWARD_TYPE.UNIT))
+		else if ((this.rewardType == REWARD_TYPE.RESOURCE) || (this.rewardType == REWARD_TYPE.UNIT) || (this.rewardType == REWARD_TYPE.ITEM))
 		{
 			obj ["rewardValue"] = this.rewardValue.ToString ();
 		}
