@@ -289,6 +289,7 @@ public class ArmyTests
     {
         UIScreenSwapper swapper = NewPlayer();
         foreach (string id in new[] { "Gun_T1", "Gun_T2", "Armor_T1" }) UserData.add_item(UserData.create_new_item(id));
+        UserData.OffensiveItems[0].itemAttributes.Add(new UserData.ItemAttribute { attributeID = "ROT", stackCount = 1 });
         Transform army = Open(swapper, () => Click(Navigation.menu.armyButton), "ArmyScreen");
         Click(Card(army.Find("Deck"), "M5 Stuart"));
         Click(army, "CardPopup/DetailsButton");
@@ -306,6 +307,7 @@ public class ArmyTests
         Assert.True(int.Parse(details.damage.text) > int.Parse(damage));
         Assert.Equal(details.statColorModified, details.damage.color);
         Assert.Equal(hp, details.hp.text);
+        Assert.Equal("181.5", details.rotation.text);     // 180, and 5/6 % more from its rotation attribute
         Assert.Equal(new[] { "Gun_T2" }, UserData.OffensiveItems.Select(i => i.itemID));
 
         Click(details.equipSlots[0].gameObject);    // the equipped item, then another one in its place

@@ -80,7 +80,7 @@ public class CombatRuleTests
         var u = unit("KV_1", 1, 0);
         Engine.RunFrame();
         int damage = u.combatData.damage;
-        var mod = new PassiveAbility.StatModData { abilityID = "DRILL", abilityName = "Drill", abilityDuration = 2, stackCount = 2,
+        var mod = new PassiveAbility.StatModData { abilityID = "DRILL", abilityName = "Drill", abilityDuration = 2, stackCount = 2, modifierParticle = new GameObject("Glow"),
             statList = new List<PassiveAbility.StatModifier> {
                 new PassiveAbility.StatModifier { statIdentifier = PassiveAbility.StatIdentifier.DAMAGE, int32StatVal = 10 },
                 new PassiveAbility.StatModifier { statIdentifier = PassiveAbility.StatIdentifier.ARMOR, floatStatVal = 5 } } };
@@ -103,6 +103,25 @@ public class CombatRuleTests
         Assert.Equal(damage + 10, u.combatData.damage);
         Engine.RunSeconds(1.5f);
         Assert.Equal(damage, u.combatData.damage);
+        Assert.Null(GameObject.Find("Glow(Clone)"));    // its effect on the unit goes with it
+        mod.stackCount = 2;                     // a stacking one again, after all ran out
+        calc.apply_stat_modifier(mod);
+        Assert.NotNull(GameObject.Find("Glow(Clone)"));
+        Engine.RunSeconds(2.5f);
+        Assert.Null(GameObject.Find("Glow(Clone)"));
+
+        var light = unit("M5_Stuart", 1, 5);    // its rapid fire, given accuracy and penetration, adds them while it lasts
+        var buff = light.unitAbility.GetComponent<AbilityEffectAttackBuff>();
+        buff.accuracyBuff = 10;
+        buff.penetrationBuff = 5;
+        Engine.RunFrame();
+        float accuracy = light.combatData.accuracy, pen = light.combatData.armorPen;
+        light.unitAbility.initialize_ability();
+        Assert.Equal(accuracy + 10, light.combatData.accuracy);
+        Assert.Equal(pen + 5, light.combatData.armorPen);
+        Engine.RunSeconds(5.5f);
+        Assert.Equal(accuracy, light.combatData.accuracy);
+        Assert.Equal(pen, light.combatData.armorPen);
     }
 
     // Fires a general's ability at the point, as BaseGeneral.use_general_ability and its update run it
@@ -192,7 +211,7 @@ public class CombatRuleTests
         ownHp = own.combatData.hp;
         Engine.RunSeconds(1.1f);
         int tick = foeHp - foe.combatData.hp;
-        Assert.True(tick > 0);
+        Assert.Equal((int)(arty.combatData.damage * (1 - UnitData.get_effective_armor(foe.combatData) / 100)), tick);   // once a tick
         Engine.RunSeconds(1);
         Assert.Equal(foeHp - 2 * tick, foe.combatData.hp);
         Assert.Equal(ownHp, own.combatData.hp);

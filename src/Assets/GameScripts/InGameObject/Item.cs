@@ -112,7 +112,7 @@ public class Item : MonoBehaviour {
             }
             else if (itemData.itemAttributes[i].attributeID == "ROT")
             {
-                tankCombatData.turnSpeed *= (1 + GameData.ATTRIBUTE_RNG * itemData.itemAttributes[i].stackCount / 100);
+                tankCombatData.turnSpeed *= (1 + GameData.ATTRIBUTE_ROT * itemData.itemAttributes[i].stackCount / 100);
             }
             else if (itemData.itemAttributes[i].attributeID == "MOVESPD")
             {

@@ -220,6 +220,7 @@ public class StatModifierTracker
                         tmpData.particleEffect = (GameObject)GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
                         tmpData.particleEffect.transform.parent = characterBehavior.transform;
                         abilityList[data.abilityID] = tmpData;
+                        abilityTracker[abilityTracker.FindIndex(x => x.abilityID == data.abilityID)] = tmpData;
                     }
                     add_new_modifier(data);
                 }
@@ -234,6 +235,7 @@ public class StatModifierTracker
                         tmpData.particleEffect = (GameObject)GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
                         tmpData.particleEffect.transform.parent = characterBehavior.transform;
                         abilityList[data.abilityID] = tmpData;
+                        abilityTracker[abilityTracker.FindIndex(x => x.abilityID == data.abilityID)] = tmpData;
                     }
                     requiresUpdate = true;
                 }

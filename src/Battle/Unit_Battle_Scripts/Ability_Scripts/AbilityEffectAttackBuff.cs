@@ -41,7 +41,6 @@ public class AbilityEffectAttackBuff : BaseAbilityEffect {
 		}
 
 		if (accuracyBuff != 0.0f) {
-			character.combatData.accuracy += accuracyBuff;
 			tempMod.statList.Add (new PassiveAbility.StatModifier (){ int32StatVal = accuracyBuff, statIdentifier = PassiveAbility.StatIdentifier.ACCURACY });
 		}
 
@@ -53,8 +52,7 @@ public class AbilityEffectAttackBuff : BaseAbilityEffect {
 		}
 
 		if (penetrationBuff != 0.0f) {
-			character.combatData.armorPen += penetrationBuff;
-			tempMod.statList.Add (new PassiveAbility.StatModifier (){ int32StatVal = penetrationBuff, statIdentifier = PassiveAbility.StatIdentifier.ARMORPEN });
+			tempMod.statList.Add (new PassiveAbility.StatModifier (){ floatStatVal = penetrationBuff, statIdentifier = PassiveAbility.StatIdentifier.ARMORPEN });
 		}
 
 		AOEBuffAbilityEffect aoeEffect = GetComponent<AOEBuffAbilityEffect> ();

@@ -42,7 +42,7 @@ public class AbilityDot : AOEBlast
                 while (ctr < healList.Count)
                 {
                     //check distance from blast object to tracked list
-                    if (GameData.get_actual_dis(this.gameObject, healList[ctr].gameObject) > (gameObject.GetComponent<SphereCollider>().radius * this.transform.localScale.x))
+                    if (healList[ctr] == null || GameData.get_actual_dis(this.gameObject, healList[ctr].gameObject) > (gameObject.GetComponent<SphereCollider>().radius * this.transform.localScale.x))
                     {
                         healList.RemoveAt(ctr);
                         ctr--;
@@ -95,15 +95,8 @@ public class AbilityDot : AOEBlast
                 {
                     CharacterBaseBehavior curChar = blastChecker[i].GetComponent<CharacterBaseBehavior>();
 
-                    if (curChar != null)
-                    {
-                        if (curChar.playerOwner == unitType)
-                        {
-                            Debug.Log("Damage value: " + dmgValue);
-                            curChar.GetComponent<DamageCalculator>().apply_damage(dmgValue);
-                        }
-                    }
-                    else
+                    //Characters of the damaged side are damaged through healList below
+                    if (curChar == null)
                     {
                         blastChecker.RemoveAt(i);
                     }
