@@ -9,6 +9,7 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
     private PassiveAbility.StatModData statModData = new PassiveAbility.StatModData();
     private bool abilityInitialized;
     private TimeBasedAbility masterScript;
+    private bool aiBuffListed;
 
     public override void initialize_effect()
     {
@@ -34,6 +35,7 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
         if (character.playerOwner == 3)
         {
             SimpleAILogic.aiUnitBuffActiveList.Add(masterScript.abilityID);
+            aiBuffListed = true;
         }
 
         Vector3 parentScale = modifierOBJ.transform.localScale;
@@ -72,9 +74,10 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
         {
             int index = SimpleAILogic.aiUnitBuffActiveList.FindIndex(x => x == masterScript.abilityID);
 
-            if (index >= 0)
+            if (index >= 0 && aiBuffListed)
             {
                 SimpleAILogic.aiUnitBuffActiveList.Remove(masterScript.abilityID);
+                aiBuffListed = false;
             }
         }
     }
@@ -85,9 +88,10 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
         {
             int index = SimpleAILogic.aiUnitBuffActiveList.FindIndex(x => x == masterScript.abilityID);
 
-            if(index >= 0)
+            if(index >= 0 && aiBuffListed)
             {
                 SimpleAILogic.aiUnitBuffActiveList.Remove(masterScript.abilityID);
+                aiBuffListed = false;
             }
         }
     }

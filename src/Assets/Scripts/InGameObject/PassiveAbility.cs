@@ -18,6 +18,7 @@ public class PassiveAbility : MonoBehaviour
         return new StatModData()
         {
             spriteRef = abilitySprite,
+            abilityName = abilityName,
             abilityID = abilityID,
             abilityDuration = abilityDuration,
             stackCount = maxStackCount,

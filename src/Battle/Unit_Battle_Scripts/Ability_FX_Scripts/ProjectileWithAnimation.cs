@@ -26,7 +26,7 @@ public class ProjectileWithAnimation : BaseAbilityEffect {
 	}
 
 	public override void initialize_effect() {
-		if (animations [0] != null && currentState == State.IDLE) {
+		if (animations.Count > 0 && animations [0] != null && currentState == State.IDLE) {
 			for (int i = 0; i < animations.Count; i++) {
 				charScript.GetComponent<Animation> ().PlayQueued (animations [i]);
 			}

@@ -13,6 +13,7 @@ public class RainingLinearProjectiles : BaseAbilityEffect {
 	public float offsetRange;
 
 	private float offsetMuzzle;
+	private int spawnCtr;
 
 	public override void install_effect(CharacterBaseBehavior baseCharacterBehavior) {
 		charScript = baseCharacterBehavior.GetComponent<BaseGeneral> ();
@@ -35,10 +36,11 @@ public class RainingLinearProjectiles : BaseAbilityEffect {
 
 	private void spawn_missiles()
 	{
+		GameObject muzzle = muzzles [spawnCtr++ % muzzles.Count];
 		GameObject tempObj = (GameObject)Instantiate (projectile,
-		                                              new Vector3 (muzzles [0].transform.position.x + Random.Range (-offsetRange, offsetRange), 
-		             muzzles[0].transform.position.y, muzzles [0].transform.position.z + Random.Range (-offsetRange, offsetRange)),
-		                                              muzzles[0].transform.rotation);
+		                                              new Vector3 (muzzle.transform.position.x + Random.Range (-offsetRange, offsetRange), 
+		             muzzle.transform.position.y, muzzle.transform.position.z + Random.Range (-offsetRange, offsetRange)),
+		                                              muzzle.transform.rotation);
 		tempObj.GetComponent<BaseWarhead> ().initialize_projectile (1, charScript, 1.0f);
 	}
 }

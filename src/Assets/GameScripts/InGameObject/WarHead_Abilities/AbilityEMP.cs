@@ -77,7 +77,7 @@ public class AbilityEMP : AOEBlast
                 }
                 else
                 {
-                    if (defendList[i].updateReady = true)
+                    if (defendList[i].updateReady == true)
                     {
                         DamageCalculator curCalc = defendList[i].GetComponent<DamageCalculator>();
                         tempMod.statList = new List<PassiveAbility.StatModifier>();

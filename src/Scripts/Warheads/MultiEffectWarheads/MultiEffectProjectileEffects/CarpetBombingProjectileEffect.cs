@@ -32,7 +32,7 @@ public class CarpetBombingProjectileEffect : BaseProjectileEffect
 
                 for (int x = 0; x < muzzleCount; x++)
                 {
-                    GameObject bullet = (GameObject)Instantiate(projectile, muzzlePos[x], muzzleRotations[x]);
+                    GameObject bullet = (GameObject)Instantiate(projectile, owner.HitData.owner.transform.TransformPoint(muzzlePos[x]), owner.HitData.owner.transform.rotation * muzzleRotations[x]);
                     bullet.GetComponent<BaseWarhead>().initialize_projectile(owner.HitData.owner.transform.TransformPoint(tempPositionModifier), owner.HitData.owner, 1.0f);
                     tempPositionModifier += sequentialMuzzleOffset;
                 }
@@ -57,9 +57,9 @@ public class CarpetBombingProjectileEffect : BaseProjectileEffect
 
         for (int x = 0; x < muzzleCount; x++)
         {
-            muzzlePos[x] = owner.HitData.owner.transform.TransformPoint(currentMuzzlePos);
+            muzzlePos[x] = currentMuzzlePos;
             currentMuzzlePos += sequentialMuzzleOffset;
-            muzzleRotations[x] = Quaternion.LookRotation(owner.HitData.owner.transform.TransformDirection(currentMuzzleRotation));
+            muzzleRotations[x] = Quaternion.LookRotation(currentMuzzleRotation);
             currentMuzzleRotation += muzzleRotationOffset;
         }
 

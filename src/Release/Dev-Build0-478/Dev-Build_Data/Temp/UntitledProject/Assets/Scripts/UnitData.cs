@@ -293,7 +293,7 @@ public class UnitData : MonoBehaviour
             
             combat_data.hp = toFiftyUnitStat.hp + (toFiftyUnitStat.hp -toFortyNineUnitStat.hp) * diff * diff;
             combat_data.maxHp = combat_data.hp;
-            combat_data.armor =toFortyNineUnitStat.armor + (toFiftyUnitStat.armor - toFortyNineUnitStat.armor) * diff * diff;
+            combat_data.armor =toFiftyUnitStat.armor + (toFiftyUnitStat.armor - toFortyNineUnitStat.armor) * diff * diff;
             combat_data.damage = unitData.myData.unitScalingStat.unitStatTable[49].damage + (toFiftyUnitStat.damage - toFortyNineUnitStat.damage) * diff *diff;
         }
         return combat_data;
