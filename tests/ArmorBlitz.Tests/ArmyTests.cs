@@ -264,7 +264,7 @@ public class ArmyTests
         Click(recycle, "SellButton");
         Click(recycle, "SellConfirm/ConfirmButton");
         Assert.Equal(currency + 710, UserData.currency.curResourceCount);
-        Assert.InRange(UserData.blueprint.curResourceCount, 353, 456);
+        Assert.InRange(UserData.blueprint.curResourceCount, 353, 457);
         Assert.Equal(new[] { "BT_7" }, UserData.tankList.Select(t => t.tankID));
         Engine.RunFrames(2);
         Assert.Equal(1, cards.childCount);

@@ -77,6 +77,7 @@ public class ItemPopup : MonoBehaviour
 
         tankData = tankRef;
         tankItemSlot = slotRef;
+        itemMenuScreen = null;
 
        
         set_equip_button();

@@ -69,7 +69,10 @@ public class UpgradingAnimation : MonoBehaviour {
     //Determines next course of action
     public void speed_up() {
         if (tapCount == 0) {
-            StartCoroutine(MoveXPBar());
+            if (!barMoving) {
+                barMoving = true;
+                StartCoroutine(MoveXPBar());
+            }
             tapCount++;
         } else if (tapCount > 0 && XPBarMoved) {
             tapCount = 0;

@@ -73,7 +73,7 @@ public class ArmyEquipWindow : CardManageWindow
 			tempCard.transform.localScale = new Vector3(1f, 1f, 1f);
 			CardStorageEntry cardEntry = new CardStorageEntry();
             cardEntry.i_cardRef = 15;
-            cardEntry.tankData = UserData.generals[0].equippedSaveData[0];
+            cardEntry.tankData = new UserData.TankSaveData();
             tempCard.GetComponent<FullCardDisplay>().initialize_empty_card();
 			tempCard.GetComponent<SmallCardEquip>().initialize_card_deck(cardEntry, this);
             

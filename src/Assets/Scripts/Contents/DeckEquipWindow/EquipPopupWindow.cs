@@ -61,30 +61,32 @@ public class EquipPopupWindow : MonoBehaviour {
 
   public void raise_unit_level() {
 
-    UserData.TankSaveData data =
-      UserData.generals[0].equippedSaveData[slot];
+    UserData.TankSaveData data = deck >= 0 ?
+      UserData.generals[deck].equippedSaveData[slot] : UserData.tankList[slot];
     data.level++;
 
     if (data.level > 50) {
       data.level = 50;
     }
-    UserData.generals[0].equippedSaveData[slot] = data;
+    if (deck >= 0) UserData.generals[deck].equippedSaveData[slot] = data;
+    else UserData.tankList[slot] = data;
 
-    initialize_pop_up(data, slot, 0);
+    initialize_pop_up(data, slot, deck);
   }
 
   public void decrease_unit_level() {
 
-    UserData.TankSaveData data =
-      UserData.generals[0].equippedSaveData[slot];
+    UserData.TankSaveData data = deck >= 0 ?
+      UserData.generals[deck].equippedSaveData[slot] : UserData.tankList[slot];
     data.level--;
 
     if (data.level < 1) {
       data.level = 1;
     }
-    UserData.generals[0].equippedSaveData[slot] = data;
+    if (deck >= 0) UserData.generals[deck].equippedSaveData[slot] = data;
+    else UserData.tankList[slot] = data;
 
-    initialize_pop_up(data, slot, 0);
+    initialize_pop_up(data, slot, deck);
   }
 
   public void initialize_pop_up(UserData.TankSaveData tankData, int slotRef,

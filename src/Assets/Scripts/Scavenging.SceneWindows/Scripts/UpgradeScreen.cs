@@ -99,6 +99,7 @@ public class UpgradeScreen : CardManageWindow {
         runningTotal = 0;
         currencyCost = 0;
         currentSelections = 0;
+        tanksToDelete.Clear();
 
         update_popup();
         nextXp = BaseUnitStat.get_exp_value(mainCard.level, dispUnitData.myData.rarity);

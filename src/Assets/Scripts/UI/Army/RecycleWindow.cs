@@ -153,7 +153,7 @@ public class RecycleWindow : CardManageWindow
 
 		UserData.tankList = tempList;
 		UserData.add_resource(UserData.ResourceType.CURRENCY, currencyCount);
-		int gainedBP = UnityEngine.Random.Range(blueprintLower, blueprintUpper);
+		int gainedBP = UnityEngine.Random.Range(blueprintLower, blueprintUpper + 1);
 		blueprintGained.move_text(gainedBP.ToString());
 		UserData.add_resource(UserData.ResourceType.BLUEPRINT, gainedBP);
 		totalBlueprints.text = UserData.blueprint.curResourceCount.ToString();
