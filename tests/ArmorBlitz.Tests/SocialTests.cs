@@ -82,6 +82,18 @@ public class SocialTests : IDisposable
         JSONNode save = JSON.Parse(server.state.players[UserData.userEmail].saveData);
         Assert.Equal("1", save["MailBoxCtr"].Value);
         Assert.Equal("News", save["MailBox"][0]["Title"].Value);
+
+        // a tank had before, collected alone, is shown once its save is done
+        var reveal = OverworldScene.mainCanvas.GetComponentInChildren<NewCardObtainedScreen>();
+        Assert.True(GameSession.run_until(() => reveal.windowActivator.activeSelf && reveal.scaleModifier.animationDone));
+        click(reveal.scaleModifier.gameObject);
+        MailBox.receive_mail(new MailBoxData { msgTitle = "Reinforcements", msgContent = "", expDate = new DateTime(2099, 1, 2), itemContent = "M4_Sherman", itemQuantity = "6" });
+        click(mail.transform.Find("TabButton").gameObject);
+        OverworldTests.click(rows(mail.mailBoxWindowHolder).Single(), "CollectButton");
+        Assert.True(GameSession.tasks_done("SAVE_DATA"));
+        Engine.RunFrames(2);
+        Assert.True(reveal.scaleModifier.gameObject.activeSelf);
+        Assert.Equal("M4 Sherman", reveal.unitName.text);
     }
 
     // Mail shows when it expires (never for gifts); a tank the full collection cannot take comes back by mail

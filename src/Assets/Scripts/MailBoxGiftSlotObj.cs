@@ -91,7 +91,7 @@ public class MailBoxGiftSlotObj : MonoBehaviour
     IEnumerator display_tank_window(int level, bool save)
     {
         remove_reference(false);
-        UserData.add_tank_to_collection(UserData.create_new_tank(itemRef, level), false, true, save);
+        UserData.add_tank_to_collection(UserData.create_new_tank(itemRef, level), false, false, save);
 
         while (WCFServerConnection.SaveInProgress) //Wait for save to be done before triggering animation.
         {
@@ -109,7 +109,7 @@ public class MailBoxGiftSlotObj : MonoBehaviour
 
         if (unitCheck != null)//check if tank
         {
-            StartCoroutine(display_tank_window(itemQuantity, save));
+            parentWindow.StartCoroutine(display_tank_window(itemQuantity, save)); //The window outlives this slot, which its rebuild destroys
         }
         else if (itemCheck != null)//check if item
         {
