@@ -93,6 +93,32 @@ public class ScoutingTests
             LoadSaved(game);
             Assert.Equal(1, UserData.scoutingList[0].state);
             Assert.Single(UserData.tankList);
+
+            // out again from this slot for four minutes, back at once and rewarded; out once more, it writes from its first minute
+            void deploy()
+            {
+                Click(slot.emptyPortraitSelection.gameObject);
+                Engine.RunFrames(5);
+                Click(screen.Find("TankSelection/UnitList/Cards").GetChild(0).gameObject);
+                Click(slot.deployButton.gameObject);
+                Engine.RunFrames(10);
+                Click(slot.deployWindow.transform, "ConfirmButton");
+                Engine.RunFrames(10);
+            }
+            deploy();
+            Pass(4);
+            Engine.RunFrame();
+            Click(slot.deployButton.gameObject);
+            Engine.RunFrames(10);
+            Click(slot.retrieveWindow.transform, "ConfirmButton");
+            Engine.RunFrames(2);
+            Click(slot.deployButton.gameObject);    // Get
+            rewards.close_rewards();
+            Engine.RunSeconds(2);
+            deploy();
+            Pass(1);
+            Engine.RunFrame();
+            Assert.Equal(2, slot.displayList.Count);   // set off, then its first minute
             Assert.Empty(Engine.scriptExceptions);
         }
     }
@@ -103,6 +129,9 @@ public class ScoutingTests
         UIScreenSwapper swapper = NewPlayer();
         UserData.scoutingList[0] = new UserData.ScoutSaveData { state = 3, tankData = UserData.create_new_tank("Tiger_I", 50),
             dateDeployed = CustomTimer.convert_to_my_structure(DateTime.UtcNow.AddMinutes(-45)) };
+        // and back from 24 minutes out: its deploy time gives items at minutes 16 and 18, which fill an artillery's two places, and 22
+        UserData.scoutingList[1] = new UserData.ScoutSaveData { state = 5, tankData = UserData.create_new_tank("Wespe", 1),
+            dateDeployed = CustomTimer.convert_to_my_structure(new DateTime(2024, 1, 1, 0, 2, 49)), dateReturn = CustomTimer.convert_to_my_structure(new DateTime(2024, 1, 1, 0, 26, 49)) };
         ScoutingUnitHandler[] slots = new ScoutingUnitHandler[2];
         for (int i = 0; i < 2; i++)
         {
@@ -114,6 +143,13 @@ public class ScoutingTests
         Assert.Equal(new[] { slots[0].totalOilFound, slots[0].totalMetalFound, slots[0].totalCurrencyFound, slots[0].totalDamageTaken },
             new[] { slots[1].totalOilFound, slots[1].totalMetalFound, slots[1].totalCurrencyFound, slots[1].totalDamageTaken });
         Assert.Equal(slots[0].displayList.Select(e => e.content.text), slots[1].displayList.Select(e => e.content.text));
+
+        ScoutingUnitHandler back = Slot(swapper.curScreen.transform, 1);
+        Click(back.gameObject);
+        string[] items = back.scoutingSystemRef.scoutingJournal.journalEntries().Where(e => e.Contains("spare parts")).ToArray();
+        Assert.Equal(new[] { "00:00:16", "00:00:18", "00:00:22" }, items.Select(e => e.Substring(15, 8)));
+        Assert.Equal(new[] { true, true, false }, items.Select(e => e.EndsWith("+1 item</color>")));
+        Assert.EndsWith("no more room in my bag.", items[2]);
     }
 
     // A scout out for days falls; its revival costs 100 credits an hour of its trip, or a core per 10 credits, and it

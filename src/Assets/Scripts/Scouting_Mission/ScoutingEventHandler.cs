@@ -25,7 +25,7 @@ public class ScoutingEventHandler : MonoBehaviour
         ScoutingEvent tempEvent = new ScoutingEvent();
 
         tempEvent.eventType = 0;
-        tempEvent.amount = 5 + randObj.Next(-2, 2);
+        tempEvent.amount = 5 + randObj.Next(-2, 3);
         tempEvent.text = oilEvents[seed % oilEvents.Length];
 
         return tempEvent;
@@ -37,7 +37,7 @@ public class ScoutingEventHandler : MonoBehaviour
         ScoutingEvent tempEvent = new ScoutingEvent();
 
         tempEvent.eventType = 1;
-        tempEvent.amount = 10 + randObj.Next(-5, 5);
+        tempEvent.amount = 10 + randObj.Next(-5, 6);
         tempEvent.text = metalEvents[seed % metalEvents.Length];
 
         return tempEvent;
@@ -49,7 +49,7 @@ public class ScoutingEventHandler : MonoBehaviour
         ScoutingEvent tempEvent = new ScoutingEvent();
 
         tempEvent.eventType = 2;
-        tempEvent.amount = 20 + randObj.Next(-5, 5);
+        tempEvent.amount = 20 + randObj.Next(-5, 6);
         tempEvent.text = currencyEvents[seed % currencyEvents.Length];
 
         return tempEvent;
@@ -85,7 +85,7 @@ public class ScoutingEventHandler : MonoBehaviour
         ScoutingEvent tempEvent = new ScoutingEvent();
 
         tempEvent.eventType = 5;
-        tempEvent.amount = 25 + randObj.Next(-20, 20);
+        tempEvent.amount = 25 + randObj.Next(-20, 21);
         tempEvent.text = battleEvents[seed % battleEvents.Length];
 
         return tempEvent;
@@ -121,7 +121,7 @@ public class ScoutingEventHandler : MonoBehaviour
         ScoutingEvent tempEvent = new ScoutingEvent();
 
         tempEvent.eventType = 7;
-        tempEvent.amount = 5 + randObj.Next(-3, 3);
+        tempEvent.amount = 5 + randObj.Next(-3, 4);
         tempEvent.text = hurtEvents[seed % hurtEvents.Length];
 
         return tempEvent;

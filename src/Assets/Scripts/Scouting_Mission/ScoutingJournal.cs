@@ -76,7 +76,7 @@ public class ScoutingJournal : MonoBehaviour
         GameObject displayModel = Instantiate(data.get_unit_skin(0));
         displayModel.transform.SetParent(modelParent.transform, false);
         displayModel.transform.position = modelParent.transform.position;
-        displayModel.transform.rotation = new Quaternion(0, 0, 0, 0);
+        displayModel.transform.rotation = Quaternion.identity;
 
         displayModel.GetComponent<CharacterBaseBehavior>().enabled = false;
         displayModel.GetComponent<DamageCalculator>().enabled = false;
@@ -177,7 +177,7 @@ public class ScoutingJournal : MonoBehaviour
         }
         else if (newEvent.content.eventType == 4)
         {
-            if (!check_open_itemslots())
+            if (newEvent.content.amount == 0) //Found with the bag already full
             {
                 newJournal.GetComponent<TextMeshProUGUI>().text += " Unfortunately, I have no more room in my bag.";
             }

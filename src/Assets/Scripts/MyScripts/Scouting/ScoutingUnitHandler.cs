@@ -140,6 +140,7 @@ public class ScoutingUnitHandler : MonoBehaviour {
 		minutesToReturn = -1;
 		returning = (state == 4) ? true : false;
 		minutesSinceDeploy = 0;
+		minuteCounter = 0;
 
 		screenSwapper = reference.gameObject.GetComponent<UIScreenSwapper>();
 
@@ -425,7 +426,7 @@ public class ScoutingUnitHandler : MonoBehaviour {
         return maxItems;
     }
 
-    private void add_event_effect(ScoutingEventHandler.ScoutingEvent scoutEvent)
+    private void add_event_effect(ref ScoutingEventHandler.ScoutingEvent scoutEvent)
     {
         switch(scoutEvent.eventType)
         {
@@ -451,6 +452,10 @@ public class ScoutingUnitHandler : MonoBehaviour {
                 {
                     totalItemsFound++;
                 }
+                else
+                {
+                    scoutEvent.amount = 0; //No room left: the journal tells it
+                }
                 break;
             case 5:
                 totalDamageTaken += scoutEvent.amount;
@@ -468,7 +473,7 @@ public class ScoutingUnitHandler : MonoBehaviour {
     {
         ScoutingEventHandler.ScoutingEvent newEvent = scoutingSystemRef.scoutingEvents.generate_event(tankType, rand.Next(0,scoutingSystemRef.scoutingEvents.MAXROLL), randEvent.Next());
 
-        add_event_effect(newEvent);
+        add_event_effect(ref newEvent);
 
         if (minutesToReturn > 0 && minuteCount >= minutesToReturn)
         {
