@@ -66,13 +66,22 @@ public class ServerTests : IDisposable
         Engine.RunFrame();
         Assert.False(errorPanel.activeSelf);
 
-        // the server is gone: the save gives up after its retries and the error code shows
+        // the server is gone: the save gives up after its retries and the error code shows; so do a login and a fetch of the save
         game.server.Stop();
         AmazonCognitoServices.SavePlayerData(true);
         tasks_done("SAVE_DATA");
         Engine.RunFrame();
         var errorCode = network.GetComponent<ErrorCodeReceiver>();
         Assert.True(errorCode.errorWindow.activeSelf);
+        Assert.Equal("Error Code: 11: Failed to connect to server for data!", errorCode.errorMessageDisp.text);
+        WCFServerConnection.LoginPlayer();
+        tasks_done("LOGIN_PLAYER");
+        Engine.RunFrame();
+        Assert.False(WCFServerConnection.loggedIn);
+        Assert.Equal("Error Code: 11: Failed to connect to server for login!", errorCode.errorMessageDisp.text);
+        WCFServerConnection.FetchPlayerData();
+        tasks_done("LOAD_DATA");
+        Engine.RunFrame();
         Assert.Equal("Error Code: 11: Failed to connect to server for data!", errorCode.errorMessageDisp.text);
     }
 

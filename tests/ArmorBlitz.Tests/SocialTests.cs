@@ -54,6 +54,7 @@ public class SocialTests : IDisposable
         server.AddGift(UserData.userEmail, new Gift { msgName = "Reinforcements", msgDesc = "A tank for the front.", itemId = "M4_Sherman", itemQuantity = "5" });
         server.AddGift(UserData.userEmail, new Gift { msgName = "Supply Drop", msgDesc = "A new gun.", itemId = "Gun_T1", itemQuantity = "1" });
         come_back(game);
+        Assert.False(WCFServerConnection.gettingMailBox);
         MailBox.receive_mail(new MailBoxData { msgTitle = "News", msgContent = "The front is quiet.", expDate = new DateTime(2099, 1, 2), itemContent = "", itemQuantity = "0" });
         Engine.RunFrame();
         Assert.True(Navigation.menu.mailButton.transform.Find("Badge").gameObject.activeSelf);

@@ -31,7 +31,10 @@ public class WCFServerConnection : MonoBehaviour
 
         public void add_new_thread(string threadID, ThreadStart threadFunc, float timeOutDurIn)
         {
-            threadList.Add(threadFunc);
+            lock (threadList)
+            {
+                threadList.Add(threadFunc);
+            }
             timeOutDur = timeOutDurIn;
         }
 
@@ -60,14 +63,20 @@ public class WCFServerConnection : MonoBehaviour
                             NetworkErrorHandler.networkErr = true;
                             while (tempThread.IsAlive){}
 
-                            threadList.Insert(1,threadList[0]);
+                            lock (threadList)
+                            {
+                                threadList.Insert(1,threadList[0]);
+                            }
 
                             threadBlocker = true;
                             while(threadBlocker) { }
                         }
                     }
 
-                    threadList.RemoveAt(0);
+                    lock (threadList)
+                    {
+                        threadList.RemoveAt(0);
+                    }
                 }
                 Thread.Sleep(100);
             }
@@ -295,7 +304,15 @@ public class WCFServerConnection : MonoBehaviour
                 }
                 catch (Exception e)
                 {
-                    player_login();
+                    if (tryCount < 5)
+                    {
+                        tryCount++;
+                        player_login();
+                    }
+                    else
+                    {
+                        errMsg = "Failed to connect to server for login!";
+                    }
                     Debug.Log(e);
                 }
             }
@@ -408,7 +425,15 @@ public class WCFServerConnection : MonoBehaviour
         }
         catch (Exception)
         {
-            fetch_player_save();
+            if (tryCount < 5)
+            {
+                tryCount++;
+                fetch_player_save();
+            }
+            else
+            {
+                errMsg = "Failed to connect to server for data!";
+            }
         }
     }
 
@@ -541,7 +566,7 @@ public class WCFServerConnection : MonoBehaviour
                 copy_mail_to_user();
             }
             
-            gettingMailBox = true;
+            gettingMailBox = false;
         }
         catch(Exception e)
         {
@@ -743,6 +768,7 @@ public class WCFServerConnection : MonoBehaviour
         catch
         {
             Thread.Sleep(100 * PVELB_tryCtr);
+            PVELB_tryCtr++;
             PVELB_update_player_data();
         }
     }
