@@ -127,8 +127,8 @@ public class WCFServerConnection : MonoBehaviour
     public static bool loggedIn = false;
 
     public static string inputURL;
-    static string devBuildURL = "http://203.0.113.10:80/ArmorBlitzServerService/File%20Backup%20Service";
-    static string liveBuildURL = "http://www.relay-server.example:80/ArmorBlitzServerService/File%20Backup%20Service";
+    static string devBuildURL = "https://203.0.113.10:443/ArmorBlitzServerService/File%20Backup%20Service";
+    static string liveBuildURL = "https://www.relay-server.example:443/ArmorBlitzServerService/File%20Backup%20Service";
 
     //Use for backing up save file
     public static bool updateComplete = false;
@@ -258,6 +258,12 @@ public class WCFServerConnection : MonoBehaviour
         return true;
     }
 
+    //The binding follows the server address: transport security (TLS) for an https address
+    static BasicHttpBinding server_binding()
+    {
+        return new BasicHttpBinding(inputURL != null && inputURL.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None);
+    }
+
     /// <summary>
     /// Login player
     /// </summary>
@@ -284,7 +290,7 @@ public class WCFServerConnection : MonoBehaviour
                 try
                 {
 
-                    ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+                    ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
                     bool timeCheck = retrieveServer.LogInUser(UserData.userEmail, DateTime.UtcNow);
                     if (!timeCheck)
@@ -346,7 +352,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
             retrieveServer.UpdateSaveData(userEmail, UserData.userName, UserData.generals[0].equippedSaveData[0].tankID, UserData.generals[0].equippedSaveData[0].level, 20, saveData, UIScreenSwapper.playerIPAddress);
             saveInProgress = false;
@@ -372,7 +378,7 @@ public class WCFServerConnection : MonoBehaviour
 
     public static void SynchronousSaveData()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
         retrieveServer.UpdateSaveData(userEmail, UserData.userName, UserData.generals[0].equippedSaveData[0].tankID, UserData.generals[0].equippedSaveData[0].level, 20, UserData.convert_save_file_S_JSON(), UIScreenSwapper.playerIPAddress);
         saveInProgress = false;
@@ -418,7 +424,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
             fetchedSaveData = retrieveServer.GetPlayerSaveData(UserData.userEmail, UserData.userName, android_id, sdkVerName, UIScreenSwapper.playerIPAddress);
 
             retrieveServer.Close();
@@ -539,7 +545,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
             string playerMail = retrieveServer.GetPlayerMailBox(UserData.userEmail);
             retrieveServer.Close();
@@ -600,7 +606,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
             curUserFriendData = retrieveServer.GetUserFriendData(UserData.userName);
             gettingFrData = false;
 
@@ -628,7 +634,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
             requestResult = retrieveServer.SendFriendRequest(UserData.userName, friendIDReq);
             Debug.Log("Request result from call thread " + requestResult);
@@ -653,7 +659,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void reject_friend_request()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
         retrieveServer.RejectFriendRequest(UserData.userName, rejectID);
         retrieveServer.Close();
     }
@@ -670,7 +676,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void delete_friend_request()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
         retrieveServer.DeleteFriend(UserData.userName, deleteID);
         deleteID = null;
         retrieveServer.Close();
@@ -688,7 +694,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void confirm_friend_request()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
         confirmResult = retrieveServer.ConfirmFriendRequest(UserData.userName, friendConfirmID);
         friendConfirmID = null;
         retrieveServer.Close();
@@ -698,7 +704,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         if (networkActive && networkInitialized)
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
             bool signUpStatus = retrieveServer.CreateUserAccount(UserData.userEmail, userID);
             retrieveServer.Close();
@@ -759,7 +765,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
             retrieveServer.SendLeaderboardResult(PVELB_sendData);
             PVELB_updatePlayerData = false;
 
@@ -787,7 +793,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
             PVELB_retData = retrieveServer.GetLeaderboardData(UserData.userName);
         }
@@ -814,7 +820,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
             PVELB_retData = retrieveServer.ResetPlayerProgress(UserData.userName);
             retrieveServer.Close();
         }
@@ -842,7 +848,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
             PVELB_rankRetDat = retrieveServer.GetTopLeaderboardData(Convert.ToInt32(PVELB_rankSendDat));
             retrieveServer.Close();
@@ -867,7 +873,7 @@ public class WCFServerConnection : MonoBehaviour
     }
     static void PVELB_get_remaining_time()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
         PVELB_remainingTime = retrieveServer.GetLeaderboardRemainingTime();
         PVELB_getRemainingTime = false;
@@ -886,7 +892,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void PVELB_get_leaderboard_reward()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
 
         PVELB_leaderBoardReward = retrieveServer.GetLeaderboardReward(UserData.userName);
         retrieveServer.Close();
@@ -900,7 +906,7 @@ public class WCFServerConnection : MonoBehaviour
     /// <returns></returns>
     public static bool SETTINGS_GetPushNotificationOpt()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
         return retrieveServer.GetPlayerNotificationOpt(UserData.userEmail);
     }
 
@@ -911,7 +917,7 @@ public class WCFServerConnection : MonoBehaviour
     /// <param name="opt"></param>
     public static void SETTINGS_UpdatePushNotificationOpt(bool opt)
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
         retrieveServer.UpdatePushNotificationOpt(UserData.userEmail, opt);
     }
 
@@ -920,7 +926,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
             return retrieveServer.CheckFriendReqExists(UserData.userName);
         }
         catch (Exception e)
@@ -933,7 +939,7 @@ public class WCFServerConnection : MonoBehaviour
 
     public static void SendPurchaseReceipt(string transactionID, string receipt)
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
         retrieveServer.SendReceiptVerification(transactionID, UserData.userEmail, receipt);
         retrieveServer.Close();
     }
@@ -950,7 +956,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
             retrieveServer.SendExceptionReport(userID, exceptionDes, exceptionToSend);
         }
         catch(Exception e)
