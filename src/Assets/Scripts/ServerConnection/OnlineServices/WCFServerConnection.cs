@@ -259,7 +259,7 @@ public class WCFServerConnection : MonoBehaviour
     }
 
     //The binding follows the server address: transport security (TLS) for an https address
-    static BasicHttpBinding server_binding()
+    public static BasicHttpBinding server_binding()
     {
         return new BasicHttpBinding(inputURL != null && inputURL.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None);
     }
