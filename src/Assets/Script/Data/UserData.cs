@@ -921,12 +921,12 @@ public class UserData {
 
     public static void read_mail_box(JSONNode saveFileNode, int ctr)
     {
-        int tempYear = (int)saveFileNode["MailBox"][ctr]["ExpDate"]["Year"].AsInt;
-        int tempMonth = (int)saveFileNode["MailBox"][ctr]["ExpDate"]["Month"].AsInt;
-        int tempDate = (int)saveFileNode["MailBox"][ctr]["ExpDate"]["Date"].AsInt;
-        int tempHour = (int)saveFileNode["MailBox"][ctr]["ExpDate"]["Hour"].AsInt;
-        int tempMinute = (int)saveFileNode["MailBox"][ctr]["ExpDate"]["Minute"].AsInt;
-        int tempSecond = (int)saveFileNode["MailBox"][ctr]["ExpDate"]["Second"].AsInt;
+        int tempYear = saveFileNode["MailBox"][ctr]["ExpDate"]["Year"].AsInt;
+        int tempMonth = saveFileNode["MailBox"][ctr]["ExpDate"]["Month"].AsInt;
+        int tempDate = saveFileNode["MailBox"][ctr]["ExpDate"]["Date"].AsInt;
+        int tempHour = saveFileNode["MailBox"][ctr]["ExpDate"]["Hour"].AsInt;
+        int tempMinute = saveFileNode["MailBox"][ctr]["ExpDate"]["Minute"].AsInt;
+        int tempSecond = saveFileNode["MailBox"][ctr]["ExpDate"]["Second"].AsInt;
 
         MailBoxData newMailBox = new MailBoxData
         {
@@ -1413,20 +1413,20 @@ public class UserData {
 
             if (!GameData.forceUnitLevel)
             {
-                newTank.level = (int)saveFileNode["tankList"][ctr]["level"].AsInt;
+                newTank.level = saveFileNode["tankList"][ctr]["level"].AsInt;
             }
             else
             {
                 newTank.level = GameData.targetUnitLevel;
             }
-            newTank.experience = (int)saveFileNode["tankList"][ctr]["experience"].AsInt;
+            newTank.experience = saveFileNode["tankList"][ctr]["experience"].AsInt;
             newTank.tankDestroyed = saveFileNode["tankList"][ctr]["tankDestroyed"].AsBool;
-            newTank.repairFinishedTime.year = (int)saveFileNode["tankList"][ctr]["tankRepairTime"]["year"].AsInt;
-            newTank.repairFinishedTime.month = (int)saveFileNode["tankList"][ctr]["tankRepairTime"]["month"].AsInt;
-            newTank.repairFinishedTime.day = (int)saveFileNode["tankList"][ctr]["tankRepairTime"]["day"].AsInt;
-            newTank.repairFinishedTime.hour = (int)saveFileNode["tankList"][ctr]["tankRepairTime"]["hour"].AsInt;
-            newTank.repairFinishedTime.minute = (int)saveFileNode["tankList"][ctr]["tankRepairTime"]["minute"].AsInt;
-            newTank.repairFinishedTime.second = (int)saveFileNode["tankList"][ctr]["tankRepairTime"]["second"].AsInt;
+            newTank.repairFinishedTime.year = saveFileNode["tankList"][ctr]["tankRepairTime"]["year"].AsInt;
+            newTank.repairFinishedTime.month = saveFileNode["tankList"][ctr]["tankRepairTime"]["month"].AsInt;
+            newTank.repairFinishedTime.day = saveFileNode["tankList"][ctr]["tankRepairTime"]["day"].AsInt;
+            newTank.repairFinishedTime.hour = saveFileNode["tankList"][ctr]["tankRepairTime"]["hour"].AsInt;
+            newTank.repairFinishedTime.minute = saveFileNode["tankList"][ctr]["tankRepairTime"]["minute"].AsInt;
+            newTank.repairFinishedTime.second = saveFileNode["tankList"][ctr]["tankRepairTime"]["second"].AsInt;
 
             newTank.items = new ItemData[UserData.NUMITEMS];
 			List<string> tagList = new List<string>();
@@ -1495,14 +1495,14 @@ public class UserData {
 
             if (!GameData.forceUnitLevel)
             {
-                newDeck.level = (int)saveFileNode["deckList"][ctr]["level"].AsInt;
+                newDeck.level = saveFileNode["deckList"][ctr]["level"].AsInt;
             }
             else
             {
                 newDeck.level = GameData.targetUnitLevel;
             }
-            newDeck.experience = (int)saveFileNode["deckList"][ctr]["experience"].AsInt;
-            int numTanks = (int)saveFileNode["deckList"][ctr]["numberOfTanks"].AsInt;
+            newDeck.experience = saveFileNode["deckList"][ctr]["experience"].AsInt;
+            int numTanks = saveFileNode["deckList"][ctr]["numberOfTanks"].AsInt;
 
             newDeck.equippedSaveData = new List<TankSaveData>();
 
@@ -1514,21 +1514,21 @@ public class UserData {
 
                 if (!GameData.forceUnitLevel)
                 {
-                    newEquippedTank.level = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["level"].AsInt;
+                    newEquippedTank.level = saveFileNode["deckList"][ctr]["deckTankList"][i]["level"].AsInt;
                 }
                 else
                 {
                     newEquippedTank.level = GameData.targetUnitLevel;
                 }
 
-                newEquippedTank.experience = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["experience"].AsInt;
+                newEquippedTank.experience = saveFileNode["deckList"][ctr]["deckTankList"][i]["experience"].AsInt;
                 newEquippedTank.tankDestroyed = saveFileNode["deckList"][ctr]["deckTankList"][i]["tankDestroyed"].AsBool;
-                newEquippedTank.repairFinishedTime.year = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["year"].AsInt;
-                newEquippedTank.repairFinishedTime.month = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["month"].AsInt;
-                newEquippedTank.repairFinishedTime.day = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["day"].AsInt;
-                newEquippedTank.repairFinishedTime.hour = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["hour"].AsInt;
-                newEquippedTank.repairFinishedTime.minute = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["minute"].AsInt;
-                newEquippedTank.repairFinishedTime.second = (int)saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["second"].AsInt;
+                newEquippedTank.repairFinishedTime.year = saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["year"].AsInt;
+                newEquippedTank.repairFinishedTime.month = saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["month"].AsInt;
+                newEquippedTank.repairFinishedTime.day = saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["day"].AsInt;
+                newEquippedTank.repairFinishedTime.hour = saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["hour"].AsInt;
+                newEquippedTank.repairFinishedTime.minute = saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["minute"].AsInt;
+                newEquippedTank.repairFinishedTime.second = saveFileNode["deckList"][ctr]["deckTankList"][i]["tankRepairTime"]["second"].AsInt;
 
                 newEquippedTank.items = new ItemData[UserData.NUMITEMS];
 				List<string> tagList = new List<string>();
@@ -1867,7 +1867,7 @@ public class UserData {
             }
         }
 
-        int mailListCounter = (int)saveFileNode["MailBoxCtr"].AsInt;
+        int mailListCounter = saveFileNode["MailBoxCtr"].AsInt;
         mailBoxData = new List<MailBoxData>();
 
         for (int ctr = 0; ctr < mailListCounter; ctr++)
