@@ -957,8 +957,8 @@ public class UserData {
             saveFileNode["MailBox"][i]["ExpDate"]["Hour"] = mailBoxData[i].expDate.Hour.ToString();
             saveFileNode["MailBox"][i]["ExpDate"]["Minute"] = mailBoxData[i].expDate.Minute.ToString();
             saveFileNode["MailBox"][i]["ExpDate"]["Second"] = mailBoxData[i].expDate.Second.ToString();
-            saveFileNode["MailBox"][i]["Item"] = mailBoxData[i].itemContent.ToString();
-            saveFileNode["MailBox"][i]["Quantity"] = mailBoxData[i].itemQuantity.ToString();
+            saveFileNode["MailBox"][i]["Item"] = mailBoxData[i].itemContent;
+            saveFileNode["MailBox"][i]["Quantity"] = mailBoxData[i].itemQuantity;
             saveFileNode["MailBox"][i]["ItemType"] = mailBoxData[i].itemType.ToString();
         }
     }
