@@ -34,9 +34,9 @@ public class GDEventInfo
 		this.clearConditionDictionary = new Dictionary<string, GDEventBucket>();
 
 		int ctr = 0;
-		while (!string.IsNullOrEmpty(((object)parsedData["achievementEntry"][ctr]).ToString()))
+		while (!string.IsNullOrEmpty(parsedData["achievementEntry"][ctr].ToString()))
 		{
-			GDEventEntry tempEventEntry = new GDEventEntry (((object)parsedData ["achievementEntry"] [ctr]).ToString ());
+			GDEventEntry tempEventEntry = new GDEventEntry (parsedData ["achievementEntry"] [ctr].ToString ());
 			this.achievementEntry.Add (tempEventEntry);
 			if (!this.clearConditionDictionary.ContainsKey (tempEventEntry.conditionID)) 
 			{
@@ -205,7 +205,7 @@ public class GDEventEntry
 		if (this.rewardType == REWARD_TYPE.DROPTABLE) 
 		{
 			obj ["overrideDisplay"] = this.overrideDisplay.ToString ();
-			obj ["imageOverride"] = this.imageOverride.ToString ();
+			obj ["imageOverride"] = this.imageOverride;
 			obj ["quantityOverride"] = this.quantityOverride.ToString ();
 		}
 		else if ((this.rewardType == REWARD_TYPE.RESOURCE) || (this.rewardType == REWARD_TYPE.UNIT) || (this.rewardType == REWARD_TYPE.ITEM))
