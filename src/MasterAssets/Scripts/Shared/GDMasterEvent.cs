@@ -83,8 +83,7 @@ public class GDEventInfo
 
 	public GDEventTracker CreatePlayerTracker()
 	{
-		GDEventTracker returnVal = new GDEventTracker(this);
-		return returnVal;
+		return new GDEventTracker(this);
 	}
 }
 
