@@ -77,8 +77,7 @@ public class AssetBundleLoadManager : MonoBehaviour {
 
         if (assetBundle != null)
         {
-            UnityEngine.Object obj = assetBundle.LoadAsset(objName, typeof(GameObject));
-            return obj;
+            return assetBundle.LoadAsset(objName, typeof(GameObject));
         }
 
         return null;
@@ -124,9 +123,7 @@ public class AssetBundleLoadManager : MonoBehaviour {
 
         assetBundle = assetBundleDictionary[bundleName.ToLower()];
 
-        Sprite sprite = assetBundle.LoadAsset<Sprite>(objName);
-
-        return sprite;
+        return assetBundle.LoadAsset<Sprite>(objName);
     }
 
     public void unload_combat_object()
@@ -148,8 +145,7 @@ public class AssetBundleLoadManager : MonoBehaviour {
             combatObjName = bundleName;
         }
 
-        UnityEngine.Object obj = combatBundleObj.LoadAsset(objName, typeof(GameObject));
-        return obj;
+        return combatBundleObj.LoadAsset(objName, typeof(GameObject));
     }
 
     public UnityEngine.Object[] load_resource_obj_batch(string bundleName, string editorPath, string[] nameBatch)
