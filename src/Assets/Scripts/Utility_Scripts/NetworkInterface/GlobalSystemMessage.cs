@@ -83,7 +83,7 @@ public class GlobalSystemMessage
 			addMessage = new MessageStructure();
 			addMessage.messageID = messageTag;
 			using (MemoryStream outputStream = new MemoryStream ()) {
-				using (BinaryWriter streamWriter = new BinaryWriter ((Stream)outputStream)) {
+				using (BinaryWriter streamWriter = new BinaryWriter (outputStream)) {
 					streamWriter.Write(messageContent);
 				}
 				addMessage.messageContent = outputStream.ToArray ();
@@ -100,7 +100,7 @@ public class GlobalSystemMessage
 			addMessage = new MessageStructure();
 			addMessage.messageID = messageTag;
 			using (MemoryStream outputStream = new MemoryStream ()) {
-				using (BinaryWriter streamWriter = new BinaryWriter ((Stream)outputStream)) {
+				using (BinaryWriter streamWriter = new BinaryWriter (outputStream)) {
 					streamWriter.Write(messageContent);
 				}
 				addMessage.messageContent = outputStream.ToArray ();
