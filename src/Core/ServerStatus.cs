@@ -19,10 +19,10 @@ public class ServerStatus {
         try {
             string URL = "http://203.0.113.10:80/ArmorBlitzServerService/File%20Backup%20Service";
             //Operate web server communication
-            ArmorBlitzServerServicesClient clientSocket = new ArmorBlitzServerServicesClient(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(ServerURLSetting.map_url(URL)));
+            ArmorBlitzServerServicesClient serviceClient = new ArmorBlitzServerServicesClient(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(ServerURLSetting.map_url(URL)));
 
             //get server http data input.
-            string inputString = clientSocket.GetServerStatus ("MainServer");
+            string inputString = serviceClient.GetServerStatus ("MainServer");
             Debug.Log ("Server status data: " + inputString);
 
             //start resolving.
