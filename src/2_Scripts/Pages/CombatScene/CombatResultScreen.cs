@@ -315,7 +315,7 @@ public class CombatResultScreen : MonoBehaviour
 
 				float laterExp = (float)tankSaveDataTemp.experience/(float)BaseUnitStat.get_exp_value(tankSaveDataTemp.level, data.myData.rarity);
 
-				GameObject smallCardObject =	(GameObject)GameObject.Instantiate (smallCardPrefab, cardResultHolder.transform.position, Quaternion.identity);
+				GameObject smallCardObject =	GameObject.Instantiate (smallCardPrefab, cardResultHolder.transform.position, Quaternion.identity);
 				smallCardObject.transform.SetParent (cardResultHolder.transform);
 
 
@@ -327,7 +327,7 @@ public class CombatResultScreen : MonoBehaviour
 				smallCardObject.GetComponent<SmallCardDisplay>().enabled = false;
 				smallCardObject.GetComponent<SmallCardDisplay>().equippedIndicator.SetActive(false);
 			}else{
-				GameObject smallCardObject =	(GameObject)GameObject.Instantiate (smallCardPrefab, cardResultHolder.transform.position, Quaternion.identity);
+				GameObject smallCardObject =	GameObject.Instantiate (smallCardPrefab, cardResultHolder.transform.position, Quaternion.identity);
 				smallCardObject.transform.parent = cardResultHolder.transform;
 				smallCardObject.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
 				

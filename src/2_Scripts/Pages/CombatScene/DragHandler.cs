@@ -68,7 +68,7 @@ public class DragHandler : MonoBehaviour {
 	
 	
 	public void update_CD_bar(){
-		float cdVal = (playerLogic.ResourceAcc / (float)cardCost);
+		float cdVal = (playerLogic.ResourceAcc / cardCost);
 		
 		if(cdVal >= 1f){
 			cdVal = 1f;

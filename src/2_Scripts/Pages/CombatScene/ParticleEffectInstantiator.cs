@@ -7,6 +7,6 @@ public class ParticleEffectInstantiator : MonoBehaviour
 
     public GameObject instantiate_particle_effect()
     {
-        return (GameObject)Instantiate(particleEffect, transform.position, transform.rotation);
+        return Instantiate(particleEffect, transform.position, transform.rotation);
     }
 }
