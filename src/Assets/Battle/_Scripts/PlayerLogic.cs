@@ -100,13 +100,13 @@ public class PlayerLogic : BasePlayerLogic {
         baseBehavior.set_combat_data(cardData, tankSaveData.level, itemList);
         baseBehavior.unitCtr = unitCtr;
 
-        GameObject hpBarObj = (GameObject)Instantiate(hpBar, baseObject.transform.position + (Vector3.up * 9.6f), combatInfoCam.transform.rotation);
+        GameObject hpBarObj = Instantiate(hpBar, baseObject.transform.position + (Vector3.up * 9.6f), combatInfoCam.transform.rotation);
         hpBarObj.transform.SetParent(CombatInitializer.combatSceneObj.transform);
         hpBarObj.GetComponent<HPBar>().initialize_hp_bar(baseBehavior, combatInfoCam);
         hpBarObj.transform.Rotate(Vector3.up * 180, Space.World);
         baseObject.SetActive(false);
 
-        GameObject rangeIndicatorObj = (GameObject)Instantiate(rangeIndicator, baseObject.transform.position, Quaternion.identity);
+        GameObject rangeIndicatorObj = Instantiate(rangeIndicator, baseObject.transform.position, Quaternion.identity);
         rangeIndicatorObj.transform.parent = baseObject.transform;
         if (baseBehavior.combatData.targetingDegree != 0) {
             Debug.Log("Ranged indicator modified on " + baseBehavior);
@@ -126,7 +126,7 @@ public class PlayerLogic : BasePlayerLogic {
         cardUpdateData.tankType = cardData.myData.tankType;
         cardUpdateData.tankPortrait = cardData.TankFaceSprite;
 
-        GameObject returningCardObject = (GameObject)Instantiate((Object)cardPrefab);
+        GameObject returningCardObject = Instantiate(cardPrefab);
         returningCardObject.transform.SetParent(CombatInitializer.combatSceneObj.transform);
         returningCardObject.GetComponent<CombatTankCard>().update_unit(cardUpdateData);
         returningCardObject.GetComponent<DragHandler>().initialize_button(baseObject, this, spawnPt, cardUpdateData.cost);

@@ -25,7 +25,7 @@ public class ProjectileTracker : MonoBehaviour {
     Dictionary<GameObject, GlobalProjectileTracker> projectileDictionary;
 
     void generate_new_projectile(ref GlobalProjectileTracker projectileList, ProjectileGenerationData projectileData) {
-        GameObject tempObj = (GameObject)Instantiate(projectileList.projectilePrefab, projectileData.projectilePos, projectileData.rotation);
+        GameObject tempObj = Instantiate(projectileList.projectilePrefab, projectileData.projectilePos, projectileData.rotation);
         tempObj.GetComponent<BaseWarhead>().initialize_projectile(projectileData.owner, projectileData.target, 1f);
         projectileList.projectileInUse.Add(tempObj);
         tempObj.transform.parent = this.gameObject.transform;

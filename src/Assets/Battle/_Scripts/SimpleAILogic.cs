@@ -147,7 +147,7 @@ public class SimpleAILogic : BasePlayerLogic {
         Vector3 destination = new Vector3(spawnPos, 0f, spawnPt.transform.position.z + 5);
         float delayTimer = 0f;
 
-        GameObject meteor = (GameObject)Instantiate(meteorPrefab, meteorSpawn, Quaternion.identity);
+        GameObject meteor = Instantiate(meteorPrefab, meteorSpawn, Quaternion.identity);
 
         while (meteor.transform.position.y >= 0.3f) {
             delayTimer += Time.deltaTime;

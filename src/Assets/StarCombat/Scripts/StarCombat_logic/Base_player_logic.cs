@@ -190,7 +190,7 @@ public class BasePlayerLogic : MonoBehaviour
 	public void fill_deck(DeckData myDeckData)
 	{
 		curCost = 0;
-		costLimit = (int)10;
+		costLimit = 10;
 
 		GeneralData gData = generalDictionary.get_general_data(myDeckData.modifiedDeckData.genName);
 
