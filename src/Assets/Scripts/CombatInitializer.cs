@@ -103,7 +103,7 @@ public class CombatInitializer : MonoBehaviour
             battlePrefab = AutomatedBattleTester.battleData;
         }
 
-        GameObject battlePrefabClone = (GameObject)Instantiate(battlePrefab, Vector3.zero, Quaternion.identity);
+        GameObject battlePrefabClone = Instantiate(battlePrefab, Vector3.zero, Quaternion.identity);
         Debug.Log(battlePrefab.name);
         battlePrefabClone.transform.SetParent(this.transform.parent);
         combatScript = battlePrefabClone.GetComponent<CombatBaseScript>();
@@ -211,7 +211,7 @@ public class CombatInitializer : MonoBehaviour
                 //Create enemy deck to get avg equal to player's, with some randomness
                 for (int i = 0; i < 15; i++)
                 {
-                    float avgDeckVal = (float)indivDeckAvg / (i + 1);
+                    float avgDeckVal = indivDeckAvg / (i + 1);
                     int indivTankTier;
 
                     if (avgDeckVal < playerAvgDeck)

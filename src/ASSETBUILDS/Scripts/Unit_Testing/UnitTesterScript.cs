@@ -25,11 +25,11 @@ public class UnitTesterScript : MonoBehaviour {
             char2Obj = char1Obj;
         }
 
-        char1Model = ((GameObject)Instantiate(char1Obj, new Vector3(0f, 0f, -2f), Quaternion.identity)).GetComponent<CharacterBaseBehavior>();
+        char1Model = Instantiate(char1Obj, new Vector3(0f, 0f, -2f), Quaternion.identity).GetComponent<CharacterBaseBehavior>();
         char1Model.initialize_unit_testing();
         char1Model.set_combat_data(charUnitData, 5);
 
-        char2Model = ((GameObject)Instantiate(char2Obj, new Vector3(0f, 0f, 2f), Quaternion.identity)).GetComponent<CharacterBaseBehavior>();
+        char2Model = Instantiate(char2Obj, new Vector3(0f, 0f, 2f), Quaternion.identity).GetComponent<CharacterBaseBehavior>();
         char2Model.initialize_unit_testing();
         char2Model.set_combat_data(charUnitData, 5);
 

@@ -95,7 +95,7 @@ public class OfflineCombatTester : MonoBehaviour {
 			battlePrefab = (GameObject) AssetBundleLoadManager.bundleManager.load_resource_obj(curData.mapPackageName, "Assets/Prefabs/InGameObject/CombatMap", curData.mapObjectName);
         }
 
-        GameObject battlePrefabInstance = Instantiate(battlePrefab, Vector3.zero, Quaternion.identity) as GameObject; 
+        GameObject battlePrefabInstance = Instantiate(battlePrefab, Vector3.zero, Quaternion.identity); 
         Debug.Log(battlePrefab.name);
         battlePrefabInstance.transform.SetParent(transform);
         combatScript = battlePrefabInstance.GetComponent<CombatBaseScript>();
