@@ -13,7 +13,7 @@ public class CombatTimerDisplay : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        int second = (int)((int)(CombatBaseScript.battleTimer) - ((int)(CombatBaseScript.battleTimer / 60) * 60));
+        int second = (int)(CombatBaseScript.battleTimer) - ((int)(CombatBaseScript.battleTimer / 60) * 60);
 
         if (second / 10 > 0)
         {

@@ -38,7 +38,7 @@ public class AbilityIndicator : MonoBehaviour {
 				myUnitController = unitTracker.GetComponent<CharacterController>();
 			}
 			Vector3 unitTopCoord = myUnitController.bounds.center;
-			unitTopCoord.y += (float)myUnitController.height/2.0f;
+			unitTopCoord.y += myUnitController.height/2.0f;
 
 			Vector3 screenPos = Camera.main.WorldToScreenPoint (unitTopCoord);
 			Vector3 worldUIPos = uiCam.ScreenToWorldPoint (screenPos);

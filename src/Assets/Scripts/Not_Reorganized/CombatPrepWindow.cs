@@ -126,7 +126,7 @@ public class CombatPrepWindow : MonoBehaviour {
 		delete_existing_card ();
 		List<UserData.TankSaveData> deckData = UserData.generals [UserData.mainDeckNum].equippedSaveData;
 		for (int i = 0; i < deckData.Count; i++) {
-			GameObject tmpObj = (GameObject)Instantiate (cardPrefab, Vector3.zero, Quaternion.identity);
+			GameObject tmpObj = Instantiate (cardPrefab, Vector3.zero, Quaternion.identity);
 			tmpObj.GetComponent<SmallCardDisplay> ().initialize_unit_card (unitDictionary.get_unit_data (deckData [i].tankID), deckData [i].level, UserData.mainDeckNum, i);
 			tmpObj.GetComponent<SmallCardDisplay> ().equippedIndicator.SetActive (false);
 			tmpObj.transform.SetParent (cardHolder.transform);

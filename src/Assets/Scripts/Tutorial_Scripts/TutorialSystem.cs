@@ -59,7 +59,7 @@ public class TutorialSystem : MonoBehaviour
 
         // Start processes.
         combatScriptAcc.p1Logic.GetComponent<PlayerLogic>().start_lieutenant_ability_process();
-        ((MonoBehaviour)combatScriptAcc).enabled = true;
+        combatScriptAcc.enabled = true;
         combatScriptAcc.unitUpdateEnabled = false;
     }
 
