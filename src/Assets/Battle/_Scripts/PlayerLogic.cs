@@ -92,7 +92,7 @@ public class PlayerLogic : BasePlayerLogic {
         baseBehavior.enabled = false;
 
         List<UserData.ItemData> itemList = new List<UserData.ItemData>();
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < UserData.NUMITEMS; i++) {
             if(tankSaveData.items[i].itemID != "000000" && itemDictionary.check_item_exists(tankSaveData.items[i].itemID)) {                
                 itemList.Add(tankSaveData.items[i]);
             }
@@ -301,7 +301,7 @@ public class PlayerLogic : BasePlayerLogic {
             timeTracker -= Time.deltaTime;
         }
 
-        if (handList.Count == 7 || (deckList.Count == 0)) {
+        if (handList.Count == cardHandLimit || (deckList.Count == 0)) {
             if (firstPoll) {
                 firstPoll = false;
                 if (UserData.combatNameRef == "0_Tutorial Battle_0") {

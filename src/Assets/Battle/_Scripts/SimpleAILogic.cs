@@ -35,7 +35,7 @@ public class SimpleAILogic : BasePlayerLogic {
             
             if (firstPoll) timeTracker = 0.2f; else timeTracker = 4f;
 
-            if (handList.Count == 7) {
+            if (handList.Count == cardHandLimit) {
                 firstPoll = false;
             }
         } else {
