@@ -185,7 +185,7 @@ public class CombatInitializer : MonoBehaviour
 
         if (autoTestMode)
         {
-            combatState = 0;
+            combatState = CombatState.NORMAL;
             aiLogic.testDeckData = testDeck;
         }
         else
@@ -410,7 +410,7 @@ public class CombatInitializer : MonoBehaviour
             }
             else
             {
-                combatState = 0;
+                combatState = CombatState.NORMAL;
                 //Set enemy deck as AI deck
                 aiLogic.testDeckData = curData.EnemyDeck.GetComponent<DeckData>();
 
