@@ -336,7 +336,7 @@ public class ItemPopup : MonoBehaviour
             UserData.ItemData upgradedItem = UserData.fetch_item(itemType, slotRef);
 
             //Check for max upgrade count (15)
-            if (upgradedItem.upgradeCount != 15)
+            if (upgradedItem.upgradeCount != GameData.ITEM_UPGRADE_MAX)
             {
                 //add the new attribute
                 UserData.add_item_attribute(ref upgradedItem);
@@ -355,7 +355,7 @@ public class ItemPopup : MonoBehaviour
             UserData.ItemData upgradedItem = tankData.items[tankItemSlot];
 
             //Check for max upgrade count (15)
-            if (upgradedItem.upgradeCount != 15)
+            if (upgradedItem.upgradeCount != GameData.ITEM_UPGRADE_MAX)
             {
                 //add the new attribute
                 UserData.add_item_attribute(ref upgradedItem);
