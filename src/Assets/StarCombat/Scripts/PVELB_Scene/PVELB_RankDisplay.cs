@@ -30,9 +30,7 @@ public class PVELB_RankDisplay : MonoBehaviour
 			yield return null;
 		}
 
-		string retData = WCFServerConnection.PVELB_rankRetDat;
-
-		JSONNode jsonDat = JSON.Parse(retData);
+		JSONNode jsonDat = JSON.Parse(WCFServerConnection.PVELB_rankRetDat);
 
 		List<PVELB_UIController.PVELB_PlayerData> playerData = new List<PVELB_UIController.PVELB_PlayerData>();
 

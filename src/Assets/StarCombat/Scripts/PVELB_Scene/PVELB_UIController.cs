@@ -62,9 +62,7 @@ public class PVELB_UIController : MonoBehaviour
 			yield return null;
 		}
 
-		string retString = WCFServerConnection.PVELB_retData;
-
-		JSONNode jsonDat = JSON.Parse(retString);
+		JSONNode jsonDat = JSON.Parse(WCFServerConnection.PVELB_retData);
 
 		PVELB_PlayerData pData = new PVELB_PlayerData();
 		pData.userPt = jsonDat["userPt"].AsInt;
@@ -86,9 +84,7 @@ public class PVELB_UIController : MonoBehaviour
 			yield return null;
 		}
 
-		string retString = WCFServerConnection.PVELB_retData;
-
-		JSONNode jsonDat = JSON.Parse(retString);
+		JSONNode jsonDat = JSON.Parse(WCFServerConnection.PVELB_retData);
 
 		PVELB_PlayerData pData = new PVELB_PlayerData();
 		pData.userPt = jsonDat["userPt"].AsInt;
