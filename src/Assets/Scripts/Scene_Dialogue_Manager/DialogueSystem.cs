@@ -127,13 +127,13 @@ public class DialogueSystem : MonoBehaviour
 
                 temp.textLine = strList[count++];
 
-                int testCount = tempData.charList.FindIndex(x => x.charID == temp.characterID);
+                int charIndex = tempData.charList.FindIndex(x => x.charID == temp.characterID);
 
-                if (testCount >= 0)
+                if (charIndex >= 0)
                 {
-                    temp.characterPortrait = tempData.charList[testCount].charImage;
-                    temp.characterName = tempData.charList[testCount].charName[0];
-                    temp.slotPref = tempData.charList[testCount].preferSlot;
+                    temp.characterPortrait = tempData.charList[charIndex].charImage;
+                    temp.characterName = tempData.charList[charIndex].charName[0];
+                    temp.slotPref = tempData.charList[charIndex].preferSlot;
                 }
                 else
                     Debug.Log(temp.characterID + " not found! " + temp.characterID.Length);
