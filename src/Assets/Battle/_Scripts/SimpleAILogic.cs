@@ -67,8 +67,8 @@ public class SimpleAILogic : BasePlayerLogic {
 
     float changeNextCard = 0;
     private void assess_card_play_scenario() {
-        CombatBaseScript comboSwitch = CombatBaseScript.combatObj.GetComponent<CombatBaseScript>();
-        if ((comboSwitch.Player3List.Count - comboSwitch.Player1List.Count) < 1 || aiPlayerResponse) {
+        CombatBaseScript combatBase = CombatBaseScript.combatObj.GetComponent<CombatBaseScript>();
+        if ((combatBase.Player3List.Count - combatBase.Player1List.Count) < 1 || aiPlayerResponse) {
             for (int i = 0; i < handList.Count; ++i) {
                 if (i != cardAcc && (handList[i].GetComponent<CharacterBaseBehavior>().cost < nextCharToPlay.cost)) {
                     nextCharToPlay = handList[i].GetComponent<CharacterBaseBehavior>();
@@ -76,7 +76,7 @@ public class SimpleAILogic : BasePlayerLogic {
                     cardAcc = i;
                 }
             }
-        } else if ((comboSwitch.Player3List.Count - comboSwitch.Player1List.Count) >= 3) {
+        } else if ((combatBase.Player3List.Count - combatBase.Player1List.Count) >= 3) {
             for (int i = 0; i < handList.Count; ++i) {
                 if (i != cardAcc && (handList[i].GetComponent<CharacterBaseBehavior>().cost > nextCharToPlay.cost)) {
                     nextCharToPlay = handList[i].GetComponent<CharacterBaseBehavior>();
