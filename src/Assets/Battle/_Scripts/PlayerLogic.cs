@@ -381,17 +381,17 @@ public class PlayerLogic : BasePlayerLogic {
                 Vector3 Pos = uiCam.ScreenToWorldPoint(Input.mousePosition);
 
                 RaycastHit2D hit2 = Physics2D.Raycast(Pos, Vector2.zero, 0, 1 << LayerMask.NameToLayer("UI"));
-                DragHandler tryParse = null;
+                DragHandler touchedCard = null;
 
                 if (hit2.collider != null) {                    
-                    tryParse = hit2.collider.gameObject.GetComponent<DragHandler>();
+                    touchedCard = hit2.collider.gameObject.GetComponent<DragHandler>();
                 }
 
-                if (tryParse != null && playerDropProcessActive == false && unitDropActive == true) {
-                    bool success = tryParse.initialize_drag_drop();
+                if (touchedCard != null && playerDropProcessActive == false && unitDropActive == true) {
+                    bool success = touchedCard.initialize_drag_drop();
                     if (success) {
                         UIUnitIconAnimation.disableAnimation = true;
-                        unitWindowTouched = tryParse;
+                        unitWindowTouched = touchedCard;
                         if (GameData.rangeDisplayActive == true) {
                             combatScript.display_all_range();
                         }
