@@ -31,9 +31,9 @@ public class GeneralCombatInfo : MonoBehaviour
     {
         if(Camera.main != null && owner != null)
         {
-            Vector3 testPoint = Camera.main.WorldToScreenPoint(owner.GetComponent<Collider>().bounds.center);
-            Vector3 testPoint2 = uiCam.ScreenToWorldPoint(testPoint);
-            this.transform.position = testPoint2;
+            Vector3 screenPoint = Camera.main.WorldToScreenPoint(owner.GetComponent<Collider>().bounds.center);
+            Vector3 worldPoint = uiCam.ScreenToWorldPoint(screenPoint);
+            this.transform.position = worldPoint;
             this.transform.Translate(new Vector3(0, 0, 0)); 
         }
         else
