@@ -33,7 +33,7 @@ public class BattleStartButton : Button
 		}
 	}
 
-	bool check_if_unit_destroyed(){
+	bool check_if_unit_available(){
 		for (int i = 0; i < UserData.generals [UserData.mainDeckNum].equippedSaveData.Count; i++) {
 			if (!UserData.generals [UserData.mainDeckNum].equippedSaveData [i].tankDestroyed) {
 				return true;
@@ -59,14 +59,14 @@ public class BattleStartButton : Button
 	public override void OnPointerUp (PointerEventData eventData)
 	{
 		base.OnPointerUp (eventData);
-        bool isUnitDestroyed = check_if_unit_destroyed();
+        bool isUnitAvailable = check_if_unit_available();
 		if (UserData.oil.curResourceCount < GameData.resourceToUse) {
 			notEnoughOilWindow.SetActive (true);
 		}else if(check_max_unit_collection()){
 			collectionFullPopup.SetActive (true);
 		}else if(check_max_item_collection()){
 			itemFullPopup.SetActive (true);
-		}else if (!isUnitDestroyed){
+		}else if (!isUnitAvailable){
 			repairUnitPopup.SetActive (true);
 		}else if (!leaderboardBattle){
 			friendWindow.SetActive (true);
