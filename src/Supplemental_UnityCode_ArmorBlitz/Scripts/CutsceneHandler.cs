@@ -23,7 +23,7 @@ public class CutsceneHandler : MonoBehaviour
 
         if (EVENT != null)
         {
-            EVENT = (GameObject)Instantiate(EVENT, EVENT.transform.position, EVENT.transform.rotation);
+            EVENT = Instantiate(EVENT, EVENT.transform.position, EVENT.transform.rotation);
         }
     }
 

@@ -28,7 +28,7 @@ public class Exploder : MonoBehaviour
 
     void periodic_explosion()
     {
-        GameObject exp = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+        GameObject exp = Instantiate(explosion, transform.position, Quaternion.identity);
         Destroy(exp, linger);
     }
 

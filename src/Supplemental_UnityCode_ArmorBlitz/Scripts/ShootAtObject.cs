@@ -23,7 +23,7 @@ public class ShootAtObject : MonoBehaviour {
     void fire_bullet()
     {
         Debug.Log("Shot made");
-        GameObject shell = (GameObject)Instantiate(projectile, muzzle.transform.position, muzzle.transform.rotation);
+        GameObject shell = Instantiate(projectile, muzzle.transform.position, muzzle.transform.rotation);
         shell.transform.Translate(Vector3.forward * Time.deltaTime * projectileSpeed);
     }
 }
