@@ -26,7 +26,7 @@ public class AOEBlast : MonoBehaviour {
 
         if (particleEffect != null)
         {
-            GameObject particle = Instantiate(particleEffect, this.transform.position, Quaternion.identity) as GameObject;
+            GameObject particle = Instantiate(particleEffect, this.transform.position, Quaternion.identity);
             particle.transform.localScale = this.transform.localScale;
         }
     }

@@ -217,7 +217,7 @@ public class StatModifierTracker
                     AbilityIDList tmpData = abilityList[data.abilityID];
                     if (data.modifierParticle != null)
                     {
-                        tmpData.particleEffect = (GameObject)GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
+                        tmpData.particleEffect = GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
                         tmpData.particleEffect.transform.parent = characterBehavior.transform;
                         abilityList[data.abilityID] = tmpData;
                         abilityTracker[abilityTracker.FindIndex(x => x.abilityID == data.abilityID)] = tmpData;
@@ -232,7 +232,7 @@ public class StatModifierTracker
                     AbilityIDList tmpData = abilityList[data.abilityID];
                     if (data.modifierParticle != null)
                     {
-                        tmpData.particleEffect = (GameObject)GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
+                        tmpData.particleEffect = GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
                         tmpData.particleEffect.transform.parent = characterBehavior.transform;
                         abilityList[data.abilityID] = tmpData;
                         abilityTracker[abilityTracker.FindIndex(x => x.abilityID == data.abilityID)] = tmpData;
@@ -253,7 +253,7 @@ public class StatModifierTracker
             }
             if (data.modifierParticle != null)
             {
-                tmpStatus.particleEffect = (GameObject)GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
+                tmpStatus.particleEffect = GameObject.Instantiate(data.modifierParticle, characterBehavior.transform.position, Quaternion.identity);
                 tmpStatus.particleEffect.transform.parent = characterBehavior.transform;
                 abilityList[data.abilityID] = tmpStatus;
             }

@@ -35,7 +35,7 @@ public class MinePlacement : CharacterBaseBehavior {
 
     public override void update_unit() {
         if (targetQueue.Count > 0 || combatData.hp < 0) {
-            GameObject newHitEffect = (GameObject)Instantiate(hitEffect, transform.position, transform.rotation);
+            GameObject newHitEffect = Instantiate(hitEffect, transform.position, transform.rotation);
             if (playerOwner == (int)GameData.playerType.PLAYER1) {
                 newHitEffect.GetComponent<AOEBlast>().initialize_blast(blastRadius * 1.3f, (int)combatData.damage, (int)BaseWarhead.TankTeam.ALLY_ONLY);
             }else {

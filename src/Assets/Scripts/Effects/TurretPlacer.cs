@@ -7,6 +7,6 @@ public class TurretPlacer : MonoBehaviour
 
     public GameObject initialize_turret_start()
     {
-        return (GameObject)Instantiate(turretObj, transform.position, gameObject.transform.rotation);
+        return Instantiate(turretObj, transform.position, gameObject.transform.rotation);
     }
 }

@@ -28,7 +28,7 @@ public class AOEWarhead : BaseWarhead {
 	void Update()
 	{
 		if (transform.position.y <= 0.1f) {
-			GameObject curHitObj = (GameObject)Instantiate (hitEffect, transform.position, Quaternion.identity);
+			GameObject curHitObj = Instantiate (hitEffect, transform.position, Quaternion.identity);
 			if (transform.position.y < 0f) {
 				curHitObj.transform.position = new Vector3 (transform.position.x, 0.05f, transform.position.z);
 			}

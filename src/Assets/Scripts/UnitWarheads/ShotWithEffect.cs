@@ -29,7 +29,7 @@ public class ShotWithEffect : BaseWarhead {
 					if (target.GetComponent<BaseGeneral>() == null)
 					{
 						Debug.Log ("No GeneralData Found");
-						BaseAbilityEffect effObj = (BaseAbilityEffect)Instantiate (effectObject, target.transform.position, target.transform.rotation);
+						BaseAbilityEffect effObj = Instantiate (effectObject, target.transform.position, target.transform.rotation);
 						effObj.initialize_effect ();
 						effObj.install_effect (target);
 						effObj.transform.SetParent (target.transform);

@@ -142,7 +142,7 @@ public class CombatBaseScript : MonoBehaviour {
 			character.isPlayerUnit = false;
 		}
 		if (GameData.rangeDisplayActive) {
-			GameObject rangeDisplayObj = (GameObject)Instantiate (rangeFinder, character.transform.position, Quaternion.identity);
+			GameObject rangeDisplayObj = Instantiate (rangeFinder, character.transform.position, Quaternion.identity);
 			rangeFinderColor.a = 0;
 			rangeDisplayObj.GetComponent<Renderer> ().material.SetColor ("_TintColor", rangeFinderColor);
 			rangeDisplayObj.transform.localScale *= character.combatData.range;

@@ -61,7 +61,7 @@ public class StationaryTurret : CharacterBaseBehavior {
 	public override void update_unit(){
 		if (combatData.hp <= 0 && !unitDead){
 			if(deathExplosion != null){
-				GameObject explosionObj = (GameObject)Instantiate (deathExplosion, transform.position, Quaternion.identity);
+				GameObject explosionObj = Instantiate (deathExplosion, transform.position, Quaternion.identity);
 				explosionObj.transform.SetParent (CombatBaseScript.combatObj.transform);
 			}
 			unitDead = true;

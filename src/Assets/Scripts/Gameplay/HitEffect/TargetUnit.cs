@@ -16,7 +16,7 @@ public class TargetUnit : BaseHitEffect {
 		base.initialize_special_effect (hitEffect);
 		transform.localScale = transform.localScale * effectRadius;
 
-		GameObject targetObj =  Instantiate (targetIndicator) as GameObject;
+		GameObject targetObj =  Instantiate (targetIndicator);
 		targetObj.GetComponent<TargetedIcon> ().initialize_indicator (hitEffectStore.target.gameObject);
 
 		myAudio = GetComponent<AudioSource> ();
@@ -37,7 +37,7 @@ public class TargetUnit : BaseHitEffect {
 					if (charScript.combatData.hp > 0) {
 							if (charScript.playerOwner == hitEffectStore.ownerRef) {
 								if (hitEffectStore.target != null) {
-									GameObject attackerObj = Instantiate (attackerIndicator) as GameObject;
+									GameObject attackerObj = Instantiate (attackerIndicator);
 									attackerObj.GetComponent<TargetedIcon> ().initialize_indicator (charScript.gameObject);
 									if (!myAudio.isPlaying) {
 										myAudio.Play();

@@ -33,7 +33,7 @@ public class AOEStun : AOEBlast {
 						}
 
 						if (effectTarget.GetComponent<BaseGeneral> () == null) {
-							GameObject stunEffObj = (GameObject)Instantiate (stunEffect, effectTarget.gameObject.transform.position, Quaternion.identity);
+							GameObject stunEffObj = Instantiate (stunEffect, effectTarget.gameObject.transform.position, Quaternion.identity);
 							stunEffObj.transform.SetParent (effectTarget.gameObject.transform);
 							stunEffObj.GetComponent<StunEffect> ().install_effect (effectTarget);
 							stunEffObj.GetComponent<StunEffect> ().duration = stunDuration;

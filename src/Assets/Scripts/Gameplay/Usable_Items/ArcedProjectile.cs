@@ -53,7 +53,7 @@ public class ArcedProjectile : DamageModel {
 				}
 			}
 		}
-		GameObject curHitObj = (GameObject)Instantiate (hitEffect, transform.position, transform.rotation);
+		GameObject curHitObj = Instantiate (hitEffect, transform.position, transform.rotation);
 		curHitObj.GetComponent<AOEBlast>().initialize_blast(5f, (int)combatDataStore.damage, target.playerOwner);
 		Destroy (gameObject);
 	}
@@ -75,7 +75,7 @@ public class ArcedProjectile : DamageModel {
 
 
 		if (transform.position.y <= 0.1f || xVel <= 0) {
-			GameObject curHitObj = (GameObject)Instantiate (hitEffect, transform.position, transform.rotation);
+			GameObject curHitObj = Instantiate (hitEffect, transform.position, transform.rotation);
 			curHitObj.GetComponent<AOEBlast> ().initialize_blast (5f, (int)(combatDataStore.damage * 0.3f), target.playerOwner);
 			Destroy(gameObject);
 		}
