@@ -22,7 +22,7 @@ public class MultiLinearProjectiles : BaseAbilityEffect {
 		
 		for (int i = 0; i < muzzles.Count; i++) {
 			Instantiate (muzzlePoof, muzzles [i].transform.position, transform.rotation);
-			GameObject tempObj = (GameObject)Instantiate (projectile, muzzles[i].transform.position, muzzles[i].transform.rotation);
+			GameObject tempObj = Instantiate (projectile, muzzles[i].transform.position, muzzles[i].transform.rotation);
 			tempObj.GetComponent<BaseWarhead> ().initialize_projectile (1, charScript, 1.0f);
 		}
 

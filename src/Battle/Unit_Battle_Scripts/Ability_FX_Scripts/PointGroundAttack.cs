@@ -22,7 +22,7 @@ public class PointGroundAttack : BaseAbilityEffect {
 	}
 
 	public override bool run_effect(){
-		GameObject tempObj = (GameObject)Instantiate(projectile, muzzle.transform.position, muzzle.transform.rotation);
+		GameObject tempObj = Instantiate(projectile, muzzle.transform.position, muzzle.transform.rotation);
 		targetPos.y = 0.0f;
 		tempObj.GetComponent<BaseWarhead>().initialize_projectile(targetPos, character, 1.0f);
 

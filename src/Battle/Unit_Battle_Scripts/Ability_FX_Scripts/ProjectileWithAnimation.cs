@@ -38,11 +38,11 @@ public class ProjectileWithAnimation : BaseAbilityEffect {
 
 		for (int i = 0; i < muzzles.Count; i++) {
 			if (muzzlePoof != null) {
-				GameObject tempObj0 = (GameObject)Instantiate (muzzlePoof, muzzles [i].transform.position, transform.rotation);
+				GameObject tempObj0 = Instantiate (muzzlePoof, muzzles [i].transform.position, transform.rotation);
 			}
 
 			if (projectile != null) {
-				GameObject tempObj = (GameObject)Instantiate (projectile, muzzles [i].transform.position, muzzles [i].transform.rotation);
+				GameObject tempObj = Instantiate (projectile, muzzles [i].transform.position, muzzles [i].transform.rotation);
 				tempObj.GetComponent<BaseWarhead> ().initialize_projectile (1, charScript, 1.0f);
 				tempObj.transform.SetParent (charScript.transform);
 			}

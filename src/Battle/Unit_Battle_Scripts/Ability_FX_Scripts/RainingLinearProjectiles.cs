@@ -37,7 +37,7 @@ public class RainingLinearProjectiles : BaseAbilityEffect {
 	private void spawn_missiles()
 	{
 		GameObject muzzle = muzzles [spawnCtr++ % muzzles.Count];
-		GameObject tempObj = (GameObject)Instantiate (projectile,
+		GameObject tempObj = Instantiate (projectile,
 		                                              new Vector3 (muzzle.transform.position.x + Random.Range (-offsetRange, offsetRange), 
 		             muzzle.transform.position.y, muzzle.transform.position.z + Random.Range (-offsetRange, offsetRange)),
 		                                              muzzle.transform.rotation);

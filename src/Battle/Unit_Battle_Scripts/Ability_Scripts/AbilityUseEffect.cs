@@ -6,7 +6,7 @@ public class AbilityUseEffect : BaseAbilityEffect {
 	
 	public override void initialize_effect()
 	{
-		GameObject tempObj = (GameObject)Instantiate(abilityInitialzeEffect, character.transform.position, character.transform.rotation);
+		GameObject tempObj = Instantiate(abilityInitialzeEffect, character.transform.position, character.transform.rotation);
 		tempObj.transform.Translate(abilityEffectPosOffset);
 	}
 }

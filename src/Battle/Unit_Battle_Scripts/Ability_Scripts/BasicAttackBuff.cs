@@ -12,7 +12,7 @@ public class BasicAttackBuff : BaseAbility {
 
 	public override void install_ability(CharacterBaseBehavior baseCharIn) {
 		base.install_ability (baseCharIn);
-		powerUpEffect = (GameObject)Instantiate (powerUpEffect, baseChar.transform.position, powerUpEffect.transform.rotation);
+		powerUpEffect = Instantiate (powerUpEffect, baseChar.transform.position, powerUpEffect.transform.rotation);
 		powerUpEffect.transform.parent = baseChar.transform;
 		powerUpEffect.SetActive (false);
 	}

@@ -8,7 +8,7 @@ public class SelfBuffVisual : BaseAbilityEffect {
 		base.install_effect (baseCharacterBehavior);
 
 		if (powerUpEffect != null) {
-			powerUpEffect = (GameObject)Instantiate (powerUpEffect, character.transform.position, powerUpEffect.transform.rotation);
+			powerUpEffect = Instantiate (powerUpEffect, character.transform.position, powerUpEffect.transform.rotation);
 			powerUpEffect.transform.parent = character.transform;
 			powerUpEffect.SetActive (false);
 		}
