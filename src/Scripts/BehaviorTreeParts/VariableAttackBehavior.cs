@@ -38,7 +38,7 @@ public class VariableAttackBehavior : MonoBehaviour
         if(animationData.attackFrame)
         {
             //Create the projectile
-            GameObject tempProjectile = (GameObject)Instantiate(curAttack.projectile, curAttack.muzzle.transform.position, curAttack.muzzle.transform.rotation);
+            GameObject tempProjectile = Instantiate(curAttack.projectile, curAttack.muzzle.transform.position, curAttack.muzzle.transform.rotation);
 
             //Get the projectile script
             BaseWarhead projectileScript = tempProjectile.GetComponent<BaseWarhead>();
@@ -55,7 +55,7 @@ public class VariableAttackBehavior : MonoBehaviour
 
             if(curAttack.muzzleEffect != null)
             {   
-                GameObject tempObj = (GameObject)Instantiate(curAttack.muzzleEffect, curAttack.muzzle.transform.position, curAttack.muzzle.transform.rotation);
+                GameObject tempObj = Instantiate(curAttack.muzzleEffect, curAttack.muzzle.transform.position, curAttack.muzzle.transform.rotation);
                 tempObj.transform.SetParent(CombatBaseScript.combatObj.transform);
             }
         }

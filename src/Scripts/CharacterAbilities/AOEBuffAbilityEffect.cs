@@ -25,7 +25,7 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
 
         statModData.spriteRef = masterScript.buffIconDisplay;
 
-        GameObject modifierOBJ = Instantiate(modifierField.gameObject) as GameObject;
+        GameObject modifierOBJ = Instantiate(modifierField.gameObject);
 
         modifierOBJ.transform.position = character.transform.position;
         modifierOBJ.transform.SetParent(character.transform);

@@ -6,7 +6,7 @@ public class InstantProjectileFire : BaseAbilityEffect
 
     public override bool run_effect()
     {
-        GameObject projectileOBJ = Instantiate(projectile) as GameObject;
+        GameObject projectileOBJ = Instantiate(projectile);
 
         projectileOBJ.GetComponent<BaseWarhead>().initialize_projectile(Vector3.zero, character, 1.0f);
 

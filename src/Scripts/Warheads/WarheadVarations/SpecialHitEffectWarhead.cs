@@ -14,7 +14,7 @@ public class SpecialHitEffectWarhead : BaseWarhead
                 {
                     hitData.targetRef = 3;
                     hitData.target = targetCheck;
-                    customHitEffect = ((GameObject)Instantiate(customHitEffect.gameObject, transform.position, Quaternion.identity)).GetComponent<BaseHitEffect>();
+                    customHitEffect = Instantiate(customHitEffect.gameObject, transform.position, Quaternion.identity).GetComponent<BaseHitEffect>();
                     customHitEffect.initialize_special_effect(hitData);
                     Destroy(this.gameObject);
                 }

@@ -32,7 +32,7 @@ public class CarpetBombingProjectileEffect : BaseProjectileEffect
 
                 for (int x = 0; x < muzzleCount; x++)
                 {
-                    GameObject bullet = (GameObject)Instantiate(projectile, owner.HitData.owner.transform.TransformPoint(muzzlePos[x]), owner.HitData.owner.transform.rotation * muzzleRotations[x]);
+                    GameObject bullet = Instantiate(projectile, owner.HitData.owner.transform.TransformPoint(muzzlePos[x]), owner.HitData.owner.transform.rotation * muzzleRotations[x]);
                     bullet.GetComponent<BaseWarhead>().initialize_projectile(owner.HitData.owner.transform.TransformPoint(tempPositionModifier), owner.HitData.owner, 1.0f);
                     tempPositionModifier += sequentialMuzzleOffset;
                 }

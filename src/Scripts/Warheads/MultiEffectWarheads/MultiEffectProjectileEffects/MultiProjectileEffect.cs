@@ -22,7 +22,7 @@ public class MultiProjectileEffect : BaseProjectileEffect
             if (fireCountTracker > 0 && fireTimeTracker < Time.time)
             {
                 float randomDeg = UnityEngine.Random.Range(-degreeOffset, degreeOffset);
-                GameObject bullet = (GameObject)Instantiate(projectile, transform.position, transform.rotation);
+                GameObject bullet = Instantiate(projectile, transform.position, transform.rotation);
                         bullet.GetComponent<BaseWarhead>().initialize_projectile(owner.HitData.targetRef, owner.HitData.owner, 1.0f);
                 
                 bullet.transform.Rotate(Vector3.up * randomDeg);
