@@ -94,7 +94,7 @@ public class BasicAttack : BehaviorNode
 
             if (muzzleEffect != null)
             {
-                GameObject tempObj = (GameObject)Instantiate(muzzleEffect, muzzle.transform.position, muzzle.transform.rotation);
+                Instantiate(muzzleEffect, muzzle.transform.position, muzzle.transform.rotation);
             }
 
             for(int clownCar2 = 0; clownCar2 < additionalMuzzle.Count; clownCar2++)
@@ -111,7 +111,7 @@ public class BasicAttack : BehaviorNode
                 }
                 if (muzzleEffect != null)
                 {
-                    GameObject tempObj = (GameObject)Instantiate(muzzleEffect, additionalMuzzle[clownCar2].transform.position, additionalMuzzle[clownCar2].transform.rotation);
+                    Instantiate(muzzleEffect, additionalMuzzle[clownCar2].transform.position, additionalMuzzle[clownCar2].transform.rotation);
                 }
             }
 

@@ -38,7 +38,7 @@ public class ProjectileWithAnimation : BaseAbilityEffect {
 
 		for (int i = 0; i < muzzles.Count; i++) {
 			if (muzzlePoof != null) {
-				GameObject tempObj0 = Instantiate (muzzlePoof, muzzles [i].transform.position, transform.rotation);
+				Instantiate (muzzlePoof, muzzles [i].transform.position, transform.rotation);
 			}
 
 			if (projectile != null) {
