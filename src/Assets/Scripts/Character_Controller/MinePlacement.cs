@@ -37,9 +37,9 @@ public class MinePlacement : CharacterBaseBehavior {
         if (targetQueue.Count > 0 || combatData.hp < 0) {
             GameObject newHitEffect = Instantiate(hitEffect, transform.position, transform.rotation);
             if (playerOwner == (int)GameData.playerType.PLAYER1) {
-                newHitEffect.GetComponent<AOEBlast>().initialize_blast(blastRadius * 1.3f, (int)combatData.damage, (int)BaseWarhead.TankTeam.ALLY_ONLY);
+                newHitEffect.GetComponent<AOEBlast>().initialize_blast(blastRadius * 1.3f, combatData.damage, (int)BaseWarhead.TankTeam.ALLY_ONLY);
             }else {
-                newHitEffect.GetComponent<AOEBlast>().initialize_blast(blastRadius * 1.3f, (int)combatData.damage, (int)BaseWarhead.TankTeam.ENEMY_ONLY);
+                newHitEffect.GetComponent<AOEBlast>().initialize_blast(blastRadius * 1.3f, combatData.damage, (int)BaseWarhead.TankTeam.ENEMY_ONLY);
             }
             Destroy(gameObject);
         }

@@ -54,7 +54,7 @@ public class ArcedProjectile : DamageModel {
 			}
 		}
 		GameObject curHitObj = Instantiate (hitEffect, transform.position, transform.rotation);
-		curHitObj.GetComponent<AOEBlast>().initialize_blast(5f, (int)combatDataStore.damage, target.playerOwner);
+		curHitObj.GetComponent<AOEBlast>().initialize_blast(5f, combatDataStore.damage, target.playerOwner);
 		Destroy (gameObject);
 	}
 
