@@ -189,62 +189,62 @@ public class Item : MonoBehaviour {
 
         if (tankCombatData.hp != tankStatCopy.hp)
         {
-            statModifiedList[0] = true;
+            statModifiedList[(int)Stats.HP] = true;
         }
 
         if (tankCombatData.damage != tankStatCopy.damage)
         {
-            statModifiedList[1] = true;
+            statModifiedList[(int)Stats.DMG] = true;
         }
 
         if (tankCombatData.reloadTime != tankStatCopy.reloadTime)
         {
-            statModifiedList[2] = true;
+            statModifiedList[(int)Stats.RKE] = true;
         }
 
         if (tankCombatData.range != tankStatCopy.range)
         {
-            statModifiedList[4] = true;
+            statModifiedList[(int)Stats.RANGE] = true;
         }
 
         if (tankCombatData.armor != tankStatCopy.armor)
         {
-            statModifiedList[5] = true;
+            statModifiedList[(int)Stats.ARM] = true;
         }
 
         if (tankCombatData.evasion != tankStatCopy.evasion)
         {
-            statModifiedList[6] = true;
+            statModifiedList[(int)Stats.EVE] = true;
         }
 
         if (tankCombatData.moveSpeed != tankStatCopy.moveSpeed)
         {
-            statModifiedList[7] = true;
+            statModifiedList[(int)Stats.MOVE] = true;
         }
 
         if (tankCombatData.turnSpeed != tankStatCopy.turnSpeed)
         {
-            statModifiedList[8] = true;
+            statModifiedList[(int)Stats.TURN] = true;
         }
 
         if (tankCombatData.accuracy != tankStatCopy.accuracy)
         {
-            statModifiedList[9] = true;
+            statModifiedList[(int)Stats.ACC] = true;
         }
 
         if (tankCombatData.critRate != tankStatCopy.critRate)
         {
-            statModifiedList[10] = true;
+            statModifiedList[(int)Stats.CRC] = true;
         }
 
         if (tankCombatData.critHit != tankStatCopy.critHit)
         {
-            statModifiedList[11] = true;
+            statModifiedList[(int)Stats.CRH] = true;
         }
 
         if (tankCombatData.armorPen != tankStatCopy.armorPen)
         {
-            statModifiedList[12] = true;
+            statModifiedList[(int)Stats.PEN] = true;
         }
     }
 
