@@ -280,9 +280,9 @@ public class CharacterBaseBehavior : MonoBehaviour {
         if(unitData.myData.moveAnimationSpeedMod != 0) {
             GetComponent<CharacterAnimator>().change_move_speed(unitData.myData.moveAnimationSpeedMod);
         }
-        bool[] statusCheck = new bool[13];
+        bool[] statusCheck = new bool[(int)Stats.NUM_STATS];
         //Initalize
-        for(int i = 0; i < 13; i++) {
+        for(int i = 0; i < (int)Stats.NUM_STATS; i++) {
             statusCheck[i] = false;
         }
 
