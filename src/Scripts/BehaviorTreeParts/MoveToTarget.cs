@@ -9,7 +9,7 @@ public class MoveToTarget : BehaviorNode
             return true;
         Vector3 targetDir = baseCharacter.targetLockedOn.transform.position - baseCharacter.transform.position;
         Quaternion rot = Quaternion.LookRotation(targetDir.normalized);
-        baseCharacter.transform.rotation = Quaternion.Slerp(baseCharacter.transform.rotation, rot, baseCharacter.combatData.turnSpeed * 0.017453292f * Time.time);
+        baseCharacter.transform.rotation = Quaternion.Slerp(baseCharacter.transform.rotation, rot, baseCharacter.combatData.turnSpeed * Mathf.Deg2Rad * Time.time);
         return false;
     }
 

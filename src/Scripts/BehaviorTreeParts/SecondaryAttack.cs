@@ -34,7 +34,7 @@ public class SecondaryAttack : BehaviorNode
                 return true;
             Vector3 targetDir = myTarget.transform.position - turretPos;
             Quaternion rot = Quaternion.LookRotation(targetDir.normalized);
-            turret.transform.rotation = Quaternion.Slerp(turret.transform.rotation, rot, baseCharacter.combatData.turnSpeed * turnSpeedMultiplier * 0.017453292f * Time.deltaTime);
+            turret.transform.rotation = Quaternion.Slerp(turret.transform.rotation, rot, baseCharacter.combatData.turnSpeed * turnSpeedMultiplier * Mathf.Deg2Rad * Time.deltaTime);
         }
         return false;
     }
