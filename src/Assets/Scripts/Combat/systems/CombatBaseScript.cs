@@ -123,7 +123,7 @@ public class CombatBaseScript : MonoBehaviour {
 				characterGlow.material.SetColor ("_TintColor", p1Color);
 				rangeFinderColor = p1Color;
 			}
-			character.playerOwner = 1;
+			character.playerOwner = (int)GameData.playerType.PLAYER1;
 			character.isPlayerUnit = true;
 		} else if (playerSpawnZone == p2SpawnZone) {
 			player2List.Add (character);
@@ -138,7 +138,7 @@ public class CombatBaseScript : MonoBehaviour {
 				characterGlow.material.SetColor ("_TintColor", p3Color);
 				rangeFinderColor = p3Color;
 			}
-			character.playerOwner = 3;
+			character.playerOwner = (int)GameData.playerType.AI;
 			character.isPlayerUnit = false;
 		}
 		if (GameData.rangeDisplayActive) {
@@ -155,14 +155,14 @@ public class CombatBaseScript : MonoBehaviour {
 	public void set_general(BaseGeneral generalUnit, PlayerSpawnPt spawnZone){
 		if (spawnZone == p1SpawnZone) {
 			p1General = generalUnit;
-			generalUnit.playerOwner = 1;
+			generalUnit.playerOwner = (int)GameData.playerType.PLAYER1;
 			generalUnit.initialize_unit (this, player3List, p1Logic, p3Logic);
 			Renderer glowEffect = generalUnit.transform.FindChild ("effect_glowplane").GetComponent<Renderer> ();
 			glowEffect.material.SetColor ("_TintColor", p1Color);
 			generalUnit.gameObject.transform.SetParent (transform.parent);
 		} else if(spawnZone == p3SpawnZone){			
 			p3General = generalUnit;
-			generalUnit.playerOwner = 3;
+			generalUnit.playerOwner = (int)GameData.playerType.AI;
 			generalUnit.initialize_unit (this, player1List, p3Logic, p1Logic);
 			Renderer glowEffect = generalUnit.transform.FindChild ("effect_glowplane").GetComponent<Renderer> ();
 			glowEffect.material.SetColor ("_TintColor", p3Color);
