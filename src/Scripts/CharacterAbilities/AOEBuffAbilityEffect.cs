@@ -32,7 +32,7 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
 
         modifierOBJ.GetComponent<AOEStatModifier>().initialize_modifier_field(statModData, character.playerOwner);
 
-        if (character.playerOwner == 3)
+        if (character.playerOwner == (int)GameData.playerType.AI)
         {
             SimpleAILogic.aiUnitBuffActiveList.Add(masterScript.abilityID);
             aiBuffListed = true;
@@ -70,7 +70,7 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
     {
         base.deactivate_effect();
 
-        if (character.playerOwner == 3)
+        if (character.playerOwner == (int)GameData.playerType.AI)
         {
             int index = SimpleAILogic.aiUnitBuffActiveList.FindIndex(x => x == masterScript.abilityID);
 
@@ -84,7 +84,7 @@ public class AOEBuffAbilityEffect : BaseAbilityEffect
 
     void OnDestroy()
     {
-        if (character.playerOwner == 3)
+        if (character.playerOwner == (int)GameData.playerType.AI)
         {
             int index = SimpleAILogic.aiUnitBuffActiveList.FindIndex(x => x == masterScript.abilityID);
 
