@@ -163,13 +163,13 @@ public class BaseWarhead : MonoBehaviour
         set_projectile_data(owner, damageModifier);
         hitData.owner = owner;
         hitData.ownerRef = owner.playerOwner;
-        if(hitData.ownerRef == 1)
+        if(hitData.ownerRef == (int)GameData.playerType.PLAYER1)
         {
-            targetRef = 3;
+            targetRef = (int)GameData.playerType.AI;
         }
-        else if (hitData.ownerRef == 3)
+        else if (hitData.ownerRef == (int)GameData.playerType.AI)
         {
-            targetRef = 1;
+            targetRef = (int)GameData.playerType.PLAYER1;
         }
     }
 }

@@ -10,9 +10,9 @@ public class SpecialHitEffectWarhead : BaseWarhead
         {
             if(targetCheck != null)
             {
-                if(targetCheck.playerOwner == 3)
+                if(targetCheck.playerOwner == (int)GameData.playerType.AI)
                 {
-                    hitData.targetRef = 3;
+                    hitData.targetRef = (int)GameData.playerType.AI;
                     hitData.target = targetCheck;
                     customHitEffect = Instantiate(customHitEffect.gameObject, transform.position, Quaternion.identity).GetComponent<BaseHitEffect>();
                     customHitEffect.initialize_special_effect(hitData);
