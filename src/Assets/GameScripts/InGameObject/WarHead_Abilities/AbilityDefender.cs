@@ -30,13 +30,13 @@ public class AbilityDefender : AOEBlast
 
         checkCollision = true;
 
-        if (unitTypeIn == 1)
+        if (unitTypeIn == (int)GameData.playerType.PLAYER1)
         {
-            unitType = 3;
+            unitType = (int)GameData.playerType.AI;
         }
         else
         {
-            unitType = 1;
+            unitType = (int)GameData.playerType.PLAYER1;
         }
 
         timeIntervalTracker = timeInterval + Time.time;

@@ -30,13 +30,13 @@ public class AbilityHeal : AOEBlast
         checkCollision = true;
         healVal = (int)(healValIn * 1 * damageValMultiplier);
         //unittype is the ones that will collide
-        if (unitTypeIn == 3)
+        if (unitTypeIn == (int)GameData.playerType.AI)
         {
-            unitType = 1;
+            unitType = (int)GameData.playerType.PLAYER1;
         }
-        else if (unitTypeIn == 1)
+        else if (unitTypeIn == (int)GameData.playerType.PLAYER1)
         {
-            unitType = 3;
+            unitType = (int)GameData.playerType.AI;
         }
 
         timeIntervalTracker = timeInterval + Time.time;

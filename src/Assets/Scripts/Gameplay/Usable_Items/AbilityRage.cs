@@ -32,7 +32,7 @@ public class AbilityRage : AOEBlast {
 
 		checkCollision = true;
 
-		unitType = 1;
+		unitType = (int)GameData.playerType.PLAYER1;
 		timeIntervalTracker = timeInterval + Time.time;
 		transform.localScale = transform.localScale * radius;
 	}
