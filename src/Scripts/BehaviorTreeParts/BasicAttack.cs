@@ -68,10 +68,10 @@ public class BasicAttack : BehaviorNode
             if(bulletTracker > 0) bulletTracker--;
 
 
-            GameObject clownCar = null;
+            GameObject projectileObj = null;
             try
             {
-                clownCar = (GameObject)Instantiate(projectile, muzzle.transform.position, muzzle.transform.rotation);
+                projectileObj = (GameObject)Instantiate(projectile, muzzle.transform.position, muzzle.transform.rotation);
             }
             catch (System.Exception e)
             {
@@ -80,15 +80,15 @@ public class BasicAttack : BehaviorNode
                 Debug.LogError(e);
                 return;
             }
-            BaseWarhead myCapsule = clownCar.GetComponent<BaseWarhead>();
+            BaseWarhead projectileScript = projectileObj.GetComponent<BaseWarhead>();
             if(baseCharacter.passiveAbility != null)
-                myCapsule.statModificationData = baseCharacter.passiveAbility.get_stat_mod_data();
-            myCapsule.initialize_projectile(myTarget,baseCharacter, 1);
-            if(myCapsule.propulsionScript.isLinear)
+                projectileScript.statModificationData = baseCharacter.passiveAbility.get_stat_mod_data();
+            projectileScript.initialize_projectile(myTarget,baseCharacter, 1);
+            if(projectileScript.propulsionScript.isLinear)
             {
                 muzzle.transform.LookAt(myTarget.GetComponent<Collider>().bounds.center);
-                clownCar.transform.position = muzzle.transform.position;
-                clownCar.transform.rotation = muzzle.transform.rotation;
+                projectileObj.transform.position = muzzle.transform.position;
+                projectileObj.transform.rotation = muzzle.transform.rotation;
             }
 
 
@@ -97,21 +97,21 @@ public class BasicAttack : BehaviorNode
                 Instantiate(muzzleEffect, muzzle.transform.position, muzzle.transform.rotation);
             }
 
-            for(int clownCar2 = 0; clownCar2 < additionalMuzzle.Count; clownCar2++)
+            for(int i = 0; i < additionalMuzzle.Count; i++)
             {
-                clownCar = (GameObject)Instantiate(projectile, additionalMuzzle[clownCar2].transform.position, additionalMuzzle[clownCar2].transform.rotation);
-                myCapsule = clownCar.GetComponent<BaseWarhead>();
-                myCapsule.initialize_projectile(myTarget, baseCharacter, 1);
-                if (myCapsule.propulsionScript.isLinear)
+                projectileObj = (GameObject)Instantiate(projectile, additionalMuzzle[i].transform.position, additionalMuzzle[i].transform.rotation);
+                projectileScript = projectileObj.GetComponent<BaseWarhead>();
+                projectileScript.initialize_projectile(myTarget, baseCharacter, 1);
+                if (projectileScript.propulsionScript.isLinear)
                 {
-                    additionalMuzzle[clownCar2].transform.LookAt(myTarget.GetComponent<Collider>().bounds.center);
-                    clownCar.transform.position = additionalMuzzle[clownCar2].transform.position;
-                    clownCar.transform.rotation = additionalMuzzle[clownCar2].transform.rotation;
+                    additionalMuzzle[i].transform.LookAt(myTarget.GetComponent<Collider>().bounds.center);
+                    projectileObj.transform.position = additionalMuzzle[i].transform.position;
+                    projectileObj.transform.rotation = additionalMuzzle[i].transform.rotation;
 
                 }
                 if (muzzleEffect != null)
                 {
-                    Instantiate(muzzleEffect, additionalMuzzle[clownCar2].transform.position, additionalMuzzle[clownCar2].transform.rotation);
+                    Instantiate(muzzleEffect, additionalMuzzle[i].transform.position, additionalMuzzle[i].transform.rotation);
                 }
             }
 
