@@ -14,12 +14,11 @@ public class AbilityEffectAttackBuff : BaseAbilityEffect {
 	public override void initialize_effect()
 	{
 		TimeBasedAbility buffTimer = GetComponent<TimeBasedAbility> ();
-		float abilityDurationVal = buffTimer.abilityDuration;
 
 		PassiveAbility.StatModData tempMod;
 		tempMod = new PassiveAbility.StatModData ();
 		tempMod.abilityID = buffTimer.abilityID;
-		tempMod.abilityDuration = abilityDurationVal;
+		tempMod.abilityDuration = buffTimer.abilityDuration;
 		tempMod.stackCount = buffTimer.maxStackCount;
 		tempMod.spriteRef = buffTimer.buffIconDisplay;
 		tempMod.statList = new List<PassiveAbility.StatModifier> ();
