@@ -206,7 +206,7 @@ public class HPBar : MonoBehaviour
 			{
 				if (buffDisplayIconPrefab!= null && iconHolder != null)
 				{
-					GameObject newIcon = (GameObject)Instantiate(buffDisplayIconPrefab, curIconPos, this.iconHolder.rotation);
+					GameObject newIcon = Instantiate(buffDisplayIconPrefab, curIconPos, this.iconHolder.rotation);
 					newIcon.transform.parent = this.iconHolder;
 					newIcon.GetComponent<SpriteRenderer>().sprite = owner.statModifiedTracker.abilityTracker[i].spriteDisplay;
 					curIconPos.z -= iconOffset;

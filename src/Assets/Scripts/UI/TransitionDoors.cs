@@ -67,7 +67,7 @@ public class TransitionDoors : MonoBehaviour
         // activate effects from spark poles
         foreach(GameObject spark in sparkEffects)
         {
-            ((GameObject)Instantiate(spark, spark.transform.position, spark.transform.rotation)).SetActive(true);
+            Instantiate(spark, spark.transform.position, spark.transform.rotation).SetActive(true);
             spark.transform.localScale = new Vector3(1f, 1f, 1f);
         }
 

@@ -145,7 +145,7 @@ public class TankPageDisplay : CardManageWindow {
 		int cardCtr = 0;
 		while (cardCtr < cards.Count)
 		{
-			GameObject cardObj = (GameObject)GameObject.Instantiate(smallCardPrefab, Vector3.zero, Quaternion.identity);
+			GameObject cardObj = GameObject.Instantiate(smallCardPrefab, Vector3.zero, Quaternion.identity);
 			cardObj.transform.SetParent(gridRef.transform);
 			cardObj.transform.localScale = new Vector3(1, 1, 1);
 			var tempData = UnitDictionary.unitDictionaryRef.get_unit_data(cards[cardCtr].tankData.tankID);

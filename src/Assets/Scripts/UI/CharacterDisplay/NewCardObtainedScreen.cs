@@ -37,7 +37,7 @@ public class NewCardObtainedScreen : MonoBehaviour
     {
         screenActive = true;
         windowActivator.gameObject.SetActive(true);
-        GameObject particleObj = (GameObject)Instantiate(particles, Vector3.zero, Quaternion.identity);
+        GameObject particleObj = Instantiate(particles, Vector3.zero, Quaternion.identity);
         particleObj.transform.SetParent(windowActivator.transform);
         particleObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
         unitName.text = unitData.myData.unitName;

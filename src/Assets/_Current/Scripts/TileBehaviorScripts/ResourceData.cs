@@ -254,7 +254,7 @@ public class ResourceData : MonoBehaviour
 
     void spawn_res_particles(int amount, GameObject particle)
     {
-        GameObject newResourceNumber = (GameObject)GameObject.Instantiate(particle, this.transform.position, Quaternion.identity);
+        GameObject newResourceNumber = GameObject.Instantiate(particle, this.transform.position, Quaternion.identity);
         newResourceNumber.transform.SetParent(this.transform);
         newResourceNumber.transform.localPosition = new Vector3(0, 0, 0);
 
