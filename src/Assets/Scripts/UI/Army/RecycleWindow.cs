@@ -45,11 +45,7 @@ public class RecycleWindow : CardManageWindow
 			newCard.transform.SetParent(cardHolder.transform);
 			newCard.transform.localScale = new Vector3(1f, 1f, 1f);
 			SmallCardDisplay smallCard = newCard.GetComponent<SmallCardDisplay>();
-      UnitDictionary ud = UnitDictionary.unitDictionaryRef;
-      CardStorageEntry CSE = cardList[i];
-      UnitData data = ud.get_unit_data(CSE.tankData.tankID);
-      CardStorageEntry CSE2 = cardList[i];
-      smallCard.initialize_unit_card(data, CSE2.tankData.level, -1, cardList[i].i_cardRef);
+			smallCard.initialize_unit_card(UnitDictionary.unitDictionaryRef.get_unit_data(cardList[i].tankData.tankID), cardList[i].tankData.level, -1, cardList[i].i_cardRef);
 			newCard.GetComponent<RecycleCard>().initialize_recycle_card(cardList[i], this);
 			newCard.GetComponent<SmallCardButtonBehavior>().initialize_button_behavior(1);
 		}
