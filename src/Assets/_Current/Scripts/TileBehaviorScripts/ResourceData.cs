@@ -41,7 +41,7 @@ public class ResourceData : MonoBehaviour
 
     bool initialized;
 
-    float update_resource_count(System.DateTime timeRef)
+    float get_resource_ratio(System.DateTime timeRef)
     {
         System.TimeSpan timePassed = System.DateTime.UtcNow - timeRef;
         System.TimeSpan maxTimePassed = new System.TimeSpan(8, 0, 0);
@@ -59,7 +59,7 @@ public class ResourceData : MonoBehaviour
             gameObject.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = gameObject.transform.parent.parent.GetComponent<TileController>().regResourceDisplay;
 
             timeSpanDisplay.update_time(timeTracker.SystemTimeEnd - System.DateTime.UtcNow);
-            float resourceRatio = update_resource_count(timeTracker.SystemTimeStart);
+            float resourceRatio = get_resource_ratio(timeTracker.SystemTimeStart);
 
             if (myResourceType == ResourceType.OIL)
             {
