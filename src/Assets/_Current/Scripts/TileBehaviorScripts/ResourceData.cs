@@ -46,9 +46,7 @@ public class ResourceData : MonoBehaviour
         System.TimeSpan timePassed = System.DateTime.UtcNow - timeRef;
         System.TimeSpan maxTimePassed = new System.TimeSpan(8, 0, 0);
 
-        float resourceRatio = 1.0f * (float)timePassed.TotalSeconds / (float)maxTimePassed.TotalSeconds;
-
-        return resourceRatio;
+        return 1.0f * (float)timePassed.TotalSeconds / (float)maxTimePassed.TotalSeconds;
     }
 
     public void update_resource()
