@@ -42,15 +42,13 @@ public class PlayerInfoDisplay : MonoBehaviour
 		//We don't want to use less because if we do, resources will not show up when incremeting.
 		if (resourceBarDisplay != null)
 		{
-			float curRSC = (playerLogic.ResourceAcc * 1.0f) / 10.0f;
-			resourceBarDisplay.update_bar(curRSC);
+			resourceBarDisplay.update_bar((playerLogic.ResourceAcc * 1.0f) / 10.0f);
 		}
 		
 		//Can't always depend on a bar, but it is nice.
 		if (barTransform != null)
 		{
-			float barTrans = (float)(playerLogic.CurDeckHand * 1.0f) / (float)playerLogic.DeckMax;
-			barTransform.update_bar(barTrans);
+			barTransform.update_bar((playerLogic.CurDeckHand * 1.0f) / (float)playerLogic.DeckMax);
 		}
 	}
 }
