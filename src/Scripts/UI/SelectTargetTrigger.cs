@@ -46,7 +46,7 @@ public class SelectTargetTrigger :  MonoBehaviour
                  //See if it is an enemy
                  CharacterBaseBehavior enemyBehaviour = hit.collider.gameObject.GetComponent<CharacterBaseBehavior>();
                  //See if enemy is an actual character and is within range.
-                 if(enemyBehaviour != null && enemyBehaviour.playerOwner == 3
+                 if(enemyBehaviour != null && enemyBehaviour.playerOwner == (int)GameData.playerType.AI
                  && GameData.get_actual_dis(enemyBehaviour.gameObject, this.gameObject) <= characterBehavior.combatData.range)
                  {
                      enemySelectedCharacter = enemyBehaviour;
