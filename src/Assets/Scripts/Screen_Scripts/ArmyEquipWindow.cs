@@ -261,18 +261,18 @@ public class ArmyEquipWindow : CardManageWindow
 	{
 		UserData.GeneralData genData = UserData.generals[0];
 		genData.level++;
-		if (genData.level > 50)
+		if (genData.level > GameData.MAXLEVEL)
 		{
-			genData.level = 50;
+			genData.level = GameData.MAXLEVEL;
 		}
 		int i = genData.equippedSaveData.Count;
 		while (i-- > 0)
 		{
 			UserData.TankSaveData tankData = genData.equippedSaveData[i];
 			tankData.level++;
-			if (tankData.level > 50)
+			if (tankData.level > GameData.MAXLEVEL)
 			{
-				tankData.level = 50;
+				tankData.level = GameData.MAXLEVEL;
 			}
 			genData.equippedSaveData[i] = tankData;
 		}

@@ -138,7 +138,7 @@ public class TankDetails : MonoBehaviour {
             tankNormalName.text = string.Empty;
         }
 
-        upradeButton.interactable = (tankSave.level < 50);
+        upradeButton.interactable = (tankSave.level < GameData.MAXLEVEL);
 
         tankLevel.text = "Lv." + tankSave.level.ToString();
         rarity.sprite = tankRatingList[unitData.myData.rarity - 1];

@@ -37,7 +37,7 @@ public class ResearchLabCardInfo : MonoBehaviour {
 		tankType.sprite = typeRefs[(int)tankData.myData.tankType];
 		tankRarity.sprite = rarityRefs[tankData.myData.rarity - 1];
 		characterPic.sprite = tankData.TankPortraitXL;
-		BaseUnitStat.UnitStats tempStat = tankData.myData.unitScalingStat.get_scale_stat(50);
+		BaseUnitStat.UnitStats tempStat = tankData.myData.unitScalingStat.get_scale_stat(GameData.MAXLEVEL);
 		health.text =  tempStat.hp.ToString ();
 		armor.text =  tempStat.armor.ToString ();
 		damage.text =  tempStat.damage.ToString ();

@@ -18,7 +18,7 @@ public class RepairAllCardButton : MonoBehaviour
     {
         if(AmazonCognitoServices.developerBuild == true) return 0;
         BaseUnitStat.UnitStats maxStat = tankUnitData.myData.unitScalingStat.get_scale_stat(tankSaveData.level);
-        BaseUnitStat.UnitStats baseStat = tankUnitData.myData.unitScalingStat.get_scale_stat(50); // Max Level
+        BaseUnitStat.UnitStats baseStat = tankUnitData.myData.unitScalingStat.get_scale_stat(GameData.MAXLEVEL);
         int baseMetalCost = (int)(((float)maxStat.hp/(float)baseStat.hp) * tankUnitData.myData.repairCostMetal);
         System.TimeSpan finishTimeStruct = CustomTimer.convert_to_system_struct(tankSaveData.repairFinishedTime) - System.DateTime.UtcNow;
         return (int)(baseMetalCost * finishTimeStruct.TotalSeconds/600d);
@@ -28,7 +28,7 @@ public class RepairAllCardButton : MonoBehaviour
     {
         if(AmazonCognitoServices.developerBuild == true) return 0;
         BaseUnitStat.UnitStats maxStat = tankUnitData.myData.unitScalingStat.get_scale_stat(tankSaveData.level);
-        BaseUnitStat.UnitStats baseStat = tankUnitData.myData.unitScalingStat.get_scale_stat(50); // Max Level
+        BaseUnitStat.UnitStats baseStat = tankUnitData.myData.unitScalingStat.get_scale_stat(GameData.MAXLEVEL);
         int baseCurrencyCost = (int)(((float)maxStat.hp/(float)baseStat.hp) * tankUnitData.myData.repairCostCredit);
         System.TimeSpan finishTimeStruct = CustomTimer.convert_to_system_struct(tankSaveData.repairFinishedTime) - System.DateTime.UtcNow;
         return (int)(baseCurrencyCost * finishTimeStruct.TotalSeconds/600d);
