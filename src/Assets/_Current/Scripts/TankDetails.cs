@@ -120,7 +120,7 @@ public class TankDetails : MonoBehaviour {
             modified[statIter] = false;
         }
 
-        for (int itemIter = 0; itemIter < 3; itemIter++)
+        for (int itemIter = 0; itemIter < UserData.NUMITEMS; itemIter++)
         {
             if (tankSave.items[itemIter].itemID != "000000")
             {
@@ -249,7 +249,7 @@ public class TankDetails : MonoBehaviour {
 
     void initialize_equip_slots()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < UserData.NUMITEMS; i++)
         {
             if (!string.IsNullOrEmpty(tankSave.items[i].itemID) && tankSave.items[i].itemID != "000000")
             {
@@ -281,7 +281,7 @@ public class TankDetails : MonoBehaviour {
     {
         UserData.ItemData itemInfo = UserData.fetch_item(ItemMenu.itemIcon.ItemType, ItemMenu.itemIcon.ItemRef);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < UserData.NUMITEMS; i++)
         {
             if (i != equipSlotRef)
             {
