@@ -110,7 +110,7 @@ public class TankDetails : MonoBehaviour {
 
         displayTank = unitData;
 
-        UnitData.TankCombatData temp = UnitData.get_unit_combat_data(unitData, tankSave.level);
+        UnitData.TankCombatData combatData = UnitData.get_unit_combat_data(unitData, tankSave.level);
 
         //Item Stat modifications
         bool[] modified = new bool[(int)Stats.NUM_STATS];
@@ -124,7 +124,7 @@ public class TankDetails : MonoBehaviour {
         {
             if (tankSave.items[itemIter].itemID != "000000")
             {
-                Item.calculate_item_stat(ref temp, tankSave.items[itemIter], ref modified);
+                Item.calculate_item_stat(ref combatData, tankSave.items[itemIter], ref modified);
             }
         }
 
@@ -150,40 +150,40 @@ public class TankDetails : MonoBehaviour {
         barUpdate.update_bar(tankSave.experience / nextXPval);
         tankCost.text = "Cost " + displayTank.myData.tankCost.ToString();
 
-        range.text = System.Math.Round(temp.range, 2).ToString();
+        range.text = System.Math.Round(combatData.range, 2).ToString();
         set_color(range, modified[(int)Stats.RANGE]);
 
-        speed.text = System.Math.Round(temp.moveSpeed, 2).ToString();
+        speed.text = System.Math.Round(combatData.moveSpeed, 2).ToString();
         set_color(speed, modified[(int)Stats.MOVE]);
 
-        rotation.text = System.Math.Round(temp.turnSpeed, 2).ToString();
+        rotation.text = System.Math.Round(combatData.turnSpeed, 2).ToString();
         set_color(rotation, modified[(int)Stats.TURN]);
 
-        evasion.text = System.Math.Round(temp.evasion, 2).ToString() + '%';
+        evasion.text = System.Math.Round(combatData.evasion, 2).ToString() + '%';
         set_color(evasion, modified[(int)Stats.EVE]);
 
-        hp.text = temp.hp.ToString();
+        hp.text = combatData.hp.ToString();
         set_color(hp, modified[(int)Stats.HP]);
 
-        damage.text = temp.damage.ToString();
+        damage.text = combatData.damage.ToString();
         set_color(damage, modified[(int)Stats.DMG]);
 
-        fireRate.text = (System.Math.Round(1.0f / temp.reloadTime, 2)).ToString("F2");
+        fireRate.text = (System.Math.Round(1.0f / combatData.reloadTime, 2)).ToString("F2");
         set_color(fireRate, modified[(int)Stats.RKE]);
 
-        armor.text = temp.armor.ToString();
+        armor.text = combatData.armor.ToString();
         set_color(armor, modified[(int)Stats.ARM]);
 
-        accuracy.text = System.Math.Round(temp.accuracy, 2).ToString() + '%';
+        accuracy.text = System.Math.Round(combatData.accuracy, 2).ToString() + '%';
         set_color(accuracy, modified[(int)Stats.ACC]);
 
-        critRate.text = System.Math.Round(temp.critRate, 2).ToString() + '%';
+        critRate.text = System.Math.Round(combatData.critRate, 2).ToString() + '%';
         set_color(critRate, modified[(int)Stats.CRC]);
 
-        critHit.text = System.Math.Round(temp.critHit, 2).ToString() + '%';
+        critHit.text = System.Math.Round(combatData.critHit, 2).ToString() + '%';
         set_color(critHit, modified[(int)Stats.CRH]);
 
-        penetration.text = System.Math.Round(temp.armorPen, 2).ToString() + '%';
+        penetration.text = System.Math.Round(combatData.armorPen, 2).ToString() + '%';
         set_color(penetration, modified[(int)Stats.PEN]);
 
         if (displayTank.myData.abilityData != null)
