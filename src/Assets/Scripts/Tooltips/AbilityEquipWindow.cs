@@ -58,11 +58,11 @@ public class AbilityEquipWindow : MonoBehaviour
         cooldownDisplay.text = string.Empty;
         chargeDisplay.text = string.Empty;
 
-        GeneralData tmp = combatPrepWindowAcc.generalDictionary.get_general_data(UserData.generals[UserData.mainDeckNum].generalID);
+        GeneralData genData = combatPrepWindowAcc.generalDictionary.get_general_data(UserData.generals[UserData.mainDeckNum].generalID);
 
         for (int i = curStartVal; i < curStartVal + 5; i++)
         {
-            AimActivationAbility newAbility = get_ability_info(tmp, tmp.abilityList[i].abilityID);
+            AimActivationAbility newAbility = get_ability_info(genData, genData.abilityList[i].abilityID);
             abilityButtonCollection[i - curStartVal].initialize_button_selection(newAbility, i - curStartVal, i, curAbilitySlotAcc);
 
             if ((i - curStartVal > 0) && buttonUnlock[(i - curStartVal)-1])
@@ -73,7 +73,7 @@ public class AbilityEquipWindow : MonoBehaviour
 
         abilityButtonCollection[0].button_pressed();
 
-        if(curStartVal+5 == tmp.abilityList.Count)
+        if(curStartVal+5 == genData.abilityList.Count)
         {
             shiftRightButton.interactable = false;
         }
