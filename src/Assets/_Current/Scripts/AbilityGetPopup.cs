@@ -16,12 +16,12 @@ public class AbilityGetPopup : MonoBehaviour
     {
         GeneralData data = genData.generalDictionary.get_general_data(UserData.generals[UserData.mainDeckNum].generalID);
 
-        AimActivationAbility ability1 = equipData.get_ability_info(data, data.abilityList[abilityIndex].abilityID);
+        AimActivationAbility ability = equipData.get_ability_info(data, data.abilityList[abilityIndex].abilityID);
 
-        abilityName.text = ability1.abilityName;
-        abilityDesc.text = ability1.abilityDescription;
-        icon.sprite = ability1.abilityIcon;
-        cost.text = ability1.abilityCD.ToString();
+        abilityName.text = ability.abilityName;
+        abilityDesc.text = ability.abilityDescription;
+        icon.sprite = ability.abilityIcon;
+        cost.text = ability.abilityCD.ToString();
 
         gameObject.SetActive(true);
     }
