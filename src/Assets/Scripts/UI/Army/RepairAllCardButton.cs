@@ -43,12 +43,12 @@ public class RepairAllCardButton : MonoBehaviour
         {
             if(UserData.generals[UserData.mainDeckNum].equippedSaveData[i].tankDestroyed == true)
             {
-                UserData.TankSaveData CTST = UserData.generals[UserData.mainDeckNum].equippedSaveData[i];
-                UnitData tankRef = UnitDictionary.unitDictionaryRef.get_unit_data(CTST.tankID);
-                System.DateTime DT = CustomTimer.convert_to_system_struct(CTST.repairFinishedTime);
+                UserData.TankSaveData tankSave = UserData.generals[UserData.mainDeckNum].equippedSaveData[i];
+                UnitData tankRef = UnitDictionary.unitDictionaryRef.get_unit_data(tankSave.tankID);
+                System.DateTime DT = CustomTimer.convert_to_system_struct(tankSave.repairFinishedTime);
                 float secondsLeft = (float)(DT - System.DateTime.UtcNow).TotalSeconds;
-                totalCurrencyCost += get_repair_currency_cost(tankRef, CTST);
-                totalMetalCost += get_repair_metal_cost(tankRef, CTST);
+                totalCurrencyCost += get_repair_currency_cost(tankRef, tankSave);
+                totalMetalCost += get_repair_metal_cost(tankRef, tankSave);
 
             }
         }
@@ -83,9 +83,9 @@ public class RepairAllCardButton : MonoBehaviour
         {
             if(UserData.generals[UserData.mainDeckNum].equippedSaveData[i].tankDestroyed == true)
             {
-                UserData.TankSaveData CTST = UserData.generals[UserData.mainDeckNum].equippedSaveData[i];
-                CTST.tankDestroyed = false;
-                UserData.generals[UserData.mainDeckNum].equippedSaveData[i] = CTST;
+                UserData.TankSaveData tankSave = UserData.generals[UserData.mainDeckNum].equippedSaveData[i];
+                tankSave.tankDestroyed = false;
+                UserData.generals[UserData.mainDeckNum].equippedSaveData[i] = tankSave;
             }
         }
 
