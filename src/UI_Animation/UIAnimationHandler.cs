@@ -117,10 +117,10 @@ public class UIAnimatorQueue : MonoBehaviour
         while (animationQueue.Count > 0)
         {
             reset_position();
-            UIAnimationObject temp = animationQueue.Dequeue();
-            imageRef.sprite = temp.sprite;
-            titleRef.text = temp.title;
-            descRef.text = temp.description;
+            UIAnimationObject animObject = animationQueue.Dequeue();
+            imageRef.sprite = animObject.sprite;
+            titleRef.text = animObject.title;
+            descRef.text = animObject.description;
             yield return slide_in();
             yield return linger();
             yield return slide_out();
