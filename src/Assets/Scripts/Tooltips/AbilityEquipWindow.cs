@@ -44,8 +44,8 @@ public class AbilityEquipWindow : MonoBehaviour
 
     public AimActivationAbility get_ability_info(GeneralData genData, string abilityID)
     {
-        BaseAbility tmpAblObj = genData.abilityList.Find(x => x.abilityID == abilityID);
-        return tmpAblObj.GetComponent<AimActivationAbility>();
+        BaseAbility ability = genData.abilityList.Find(x => x.abilityID == abilityID);
+        return ability.GetComponent<AimActivationAbility>();
     }
 
     public int curAbilitySlotAcc;
