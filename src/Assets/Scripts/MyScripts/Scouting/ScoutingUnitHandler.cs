@@ -192,7 +192,7 @@ public class ScoutingUnitHandler : MonoBehaviour {
 
 		unitRarityDisplay.sprite = unitRaritySprites [questTankRef.myData.rarity - 1];
 
-                normalName = questTankRef.myData.normalName.ToString();
+                normalName = questTankRef.myData.normalName;
                 tanksName.text = (normalName + " - " + questTankRef.myData.unitName);
 
                 int[] calcVals = UnitData.calculate_benchmark_stats(tankData);
