@@ -12,9 +12,9 @@ public class ScoutingUnitHandler : MonoBehaviour {
 
 	//States: 0 = locked slot, 1 = available slot, additional states for scouting tanks
 	private int state;
-    public void update_state(int num)
+    public void update_state(int newState)
     {
-        state = num;
+        state = newState;
         UserData.scoutingList[scoutSlot].state = state;
     }
     public int get_state()
