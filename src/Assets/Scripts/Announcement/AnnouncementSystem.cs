@@ -91,7 +91,7 @@ public class AnnouncementSystem : MonoBehaviour {
         fileName = Application.persistentDataPath + "/AnnouncementShow.txt";
 
         if (CheckShowStatus()) {
-            ServerStatus u = new ServerStatus();
+            ServerStatus serverStatus = new ServerStatus();
             StartCoroutine(parse_announcement_json());
         } else {
             windowClosed = true;
