@@ -60,7 +60,7 @@ public class FullCardDisplay : MonoBehaviour {
     UnitData.TankCombatData unitCombat =
       UnitData.get_unit_combat_data(unitInfo, tankData.level);
 
-    for (int ctr = 0; ctr < 3; ctr++) {
+    for (int ctr = 0; ctr < UserData.NUMITEMS; ctr++) {
       // If item is not 0, it's equipped
       if (tankData.items[ctr].itemID != "000000") {
         Item.calculate_item_stat(ref unitCombat, tankData.items[ctr]);

@@ -85,7 +85,7 @@ public class SmallCardDisplay : MonoBehaviour {
       }
 
       // Item Indicator initialization
-      for(int i = 0; i < 3; i++){
+      for(int i = 0; i < UserData.NUMITEMS; i++){
         // If item is not 0, it's equipped
         if (tempSaveData.items[i].itemID != "000000"){
           Color temp = itemTypeColor[(int)ItemDictionary.curItemDictionary.
