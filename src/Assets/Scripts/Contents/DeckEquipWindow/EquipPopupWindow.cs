@@ -65,8 +65,8 @@ public class EquipPopupWindow : MonoBehaviour {
       UserData.generals[deck].equippedSaveData[slot] : UserData.tankList[slot];
     data.level++;
 
-    if (data.level > 50) {
-      data.level = 50;
+    if (data.level > GameData.MAXLEVEL) {
+      data.level = GameData.MAXLEVEL;
     }
     if (deck >= 0) UserData.generals[deck].equippedSaveData[slot] = data;
     else UserData.tankList[slot] = data;
