@@ -146,15 +146,15 @@ public class ScoutingEventHandler : MonoBehaviour
 
         switch (tankType)
         {
-            case 0:
+            case (int)UnitData.TankTypes.LIGHT_TANK:
                 return light_event();
-            case 1:
+            case (int)UnitData.TankTypes.MEDIUM_TANK:
                 return medium_event();
-            case 2:
+            case (int)UnitData.TankTypes.HEAVY_TANK:
                 return heavy_event();
-            case 3:
+            case (int)UnitData.TankTypes.TANK_DESTROYER:
                 return td_event();
-            case 4:
+            case (int)UnitData.TankTypes.ARTILLERY:
                 return artillery_event();
             default:
                 Debug.Log("ERROR: Shouldn't get here!");

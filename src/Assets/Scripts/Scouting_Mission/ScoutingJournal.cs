@@ -97,8 +97,8 @@ public class ScoutingJournal : MonoBehaviour
     {
         itemSlots[0].SetActive(true);
         itemSlots[1].SetActive(true);
-        itemSlots[2].SetActive(tankType == 1 || tankType == 2);
-        itemSlots[3].SetActive(tankType == 2);
+        itemSlots[2].SetActive(tankType == (int)UnitData.TankTypes.MEDIUM_TANK || tankType == (int)UnitData.TankTypes.HEAVY_TANK);
+        itemSlots[3].SetActive(tankType == (int)UnitData.TankTypes.HEAVY_TANK);
 
         while (nextItemSlot < (scoutingSlotRef.totalItemsFound))
         {
@@ -123,17 +123,17 @@ public class ScoutingJournal : MonoBehaviour
 
     bool check_open_itemslots()
     {
-        if (scoutingSlotRef.tankType == 1 && scoutingSlotRef.totalItemsFound >= 3)
+        if (scoutingSlotRef.tankType == (int)UnitData.TankTypes.MEDIUM_TANK && scoutingSlotRef.totalItemsFound >= 3)
         {
             return false;
         }
 
-        if (scoutingSlotRef.tankType == 2 && scoutingSlotRef.totalItemsFound >= 4)
+        if (scoutingSlotRef.tankType == (int)UnitData.TankTypes.HEAVY_TANK && scoutingSlotRef.totalItemsFound >= 4)
         {
             return false;
         }
 
-        if (scoutingSlotRef.tankType != 1 && scoutingSlotRef.tankType != 2 && scoutingSlotRef.totalItemsFound >= 2)
+        if (scoutingSlotRef.tankType != (int)UnitData.TankTypes.MEDIUM_TANK && scoutingSlotRef.tankType != (int)UnitData.TankTypes.HEAVY_TANK && scoutingSlotRef.totalItemsFound >= 2)
         {
             return false;
         }

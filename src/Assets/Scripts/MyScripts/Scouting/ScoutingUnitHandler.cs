@@ -72,7 +72,7 @@ public class ScoutingUnitHandler : MonoBehaviour {
 	//Temporarily save full tank image for start/goodbye scene
 	[HideInInspector]public Sprite fullImage;
 
-	[HideInInspector] public int tankType = 1;
+	[HideInInspector] public int tankType = (int)UnitData.TankTypes.MEDIUM_TANK;
 	[HideInInspector] public int cardCtr;
 	[HideInInspector]public string normalName;
 
@@ -413,10 +413,10 @@ public class ScoutingUnitHandler : MonoBehaviour {
         int maxItems;
         switch (tankType)
         {
-            case 1:
+            case (int)UnitData.TankTypes.MEDIUM_TANK:
                 maxItems = 3;
                 break;
-            case 2:
+            case (int)UnitData.TankTypes.HEAVY_TANK:
                 maxItems = 4;
                 break;
             default:
