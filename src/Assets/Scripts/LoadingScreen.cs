@@ -22,11 +22,6 @@ public class LoadingScreen : MonoBehaviour
     public TextMeshProUGUI tipSentence;
     private int screenIndex;
 
-    public LoadingScreen()
-    {
-
-    }
-
     public void initialize_loading_screen()
     {
         screenIndex = Random.Range(0, loadingScreenData.Length);

@@ -24,10 +24,6 @@ public class MailBoxGiftSlotObj : MonoBehaviour
     string itemRef;
     int itemQuantity;
 
-    public MailBoxGiftSlotObj()
-    {
-    }
-
     public void initialize_gift_slot(int inSlotCtr, MailBoxData inputData, MailBox window)
     {
         parentWindow = window;

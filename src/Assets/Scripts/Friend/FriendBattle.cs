@@ -13,10 +13,6 @@ public class FriendTankRentWindow : MonoBehaviour
 
     public GameObject windowDisplay;
 
-    public FriendTankRentWindow()
-    {
-    }
-
     public void parse_fr_json_data(string input)
     {
         friendList = new List<FriendWindow.LocalUserFriendData>();
