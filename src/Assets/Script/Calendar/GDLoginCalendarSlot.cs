@@ -19,7 +19,7 @@ public class GDLoginCalendarSlot : MonoBehaviour
 
     public void SetClearMostRecent()
     {
-        GameObject newPart = Object.Instantiate(clearParticle, clearIcon.transform.position, Quaternion.identity) as GameObject;
+        GameObject newPart = Object.Instantiate(clearParticle, clearIcon.transform.position, Quaternion.identity);
         newPart.transform.localScale = new Vector3(1, 1, 1);
         SetClearFlag(true);
     }
