@@ -125,7 +125,7 @@ public class GDMileageSystem : MonoBehaviour
     void update_mileage()
     {
         //Update UI
-        barDisplay.update_bar(mileagePt / (float)300);
+        barDisplay.update_bar(mileagePt / 300f);
 
         stage1Btn.interactable = (mileagePt >= 100);
         stage2Btn.interactable = (mileagePt >= 300);

@@ -40,7 +40,7 @@ public class DamageCalculator : MonoBehaviour {
             float critCheck = Random.Range(0f, 100f);
             if (critCheck < warheadData.get_projectile_data().critRate) {
                 Debug.Log("Crit applied with: " + critCheck);
-                option = option + (((float)1 * warheadData.get_projectile_data().critHit) / 100.0f);
+                option = option + ((1f * warheadData.get_projectile_data().critHit) / 100.0f);
                 characterBehavior.critActive = true;
             }
 
@@ -54,7 +54,7 @@ public class DamageCalculator : MonoBehaviour {
                 maxArmorVal = 0;
             }
 
-            int rawDamage = (int)(((float)1 * warheadData.get_projectile_data().damage) * maxArmorVal * option);
+            int rawDamage = (int)((1f * warheadData.get_projectile_data().damage) * maxArmorVal * option);
 
             //0 damage attack does not exist
             if(rawDamage == 0) {
@@ -94,7 +94,7 @@ public class DamageCalculator : MonoBehaviour {
             float critCheck = Random.Range(0f, 100f);
             if (critCheck < warheadData.Value.critRate) {
                 Debug.Log("Crit applied with: " + critCheck);
-                option = option + (((float)1 * warheadData.Value.critHit) / 100.0f);
+                option = option + ((1f * warheadData.Value.critHit) / 100.0f);
                 characterBehavior.critActive = true;
             }
 
@@ -108,7 +108,7 @@ public class DamageCalculator : MonoBehaviour {
                 maxArmorVal = 0;
             }
 
-            int rawDamage = (int)(((float)1 * warheadData.Value.damage) * maxArmorVal * option);
+            int rawDamage = (int)((1f * warheadData.Value.damage) * maxArmorVal * option);
 
             //0 damage attack does not exist
             if (rawDamage == 0) {
@@ -146,7 +146,7 @@ public class DamageCalculator : MonoBehaviour {
             maxArmorVal = 0;
         }
 
-        int rawDamage = (int)(((float)1 * damageVal) * maxArmorVal);
+        int rawDamage = (int)((1f * damageVal) * maxArmorVal);
 
         //0 damage does not exist
         if (rawDamage == 0) {
@@ -175,7 +175,7 @@ public class DamageCalculator : MonoBehaviour {
         if (maxArmorVal < 0 || damageVal < 0) {
             maxArmorVal = 0;
         }
-        int rawDamage = (int)(((float)1 * damageVal) * maxArmorVal);
+        int rawDamage = (int)((1f * damageVal) * maxArmorVal);
 
         //0 damage does not exist
         if (rawDamage == 0) {
