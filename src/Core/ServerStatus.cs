@@ -17,9 +17,9 @@ public class ServerStatus {
 
     public ServerStatus() {
         try {
-            string URL = "http://203.0.113.10:80/ArmorBlitzServerService/File%20Backup%20Service";
+            string URL = ServerURLSetting.map_url("http://203.0.113.10:80/ArmorBlitzServerService/File%20Backup%20Service");
             //Operate web server communication
-            ArmorBlitzServerServicesClient serviceClient = new ArmorBlitzServerServicesClient(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(ServerURLSetting.map_url(URL)));
+            ArmorBlitzServerServicesClient serviceClient = new ArmorBlitzServerServicesClient(WCFServerConnection.server_binding(URL), new System.ServiceModel.EndpointAddress(URL));
 
             //get server http data input.
             string inputString = serviceClient.GetServerStatus ("MainServer");

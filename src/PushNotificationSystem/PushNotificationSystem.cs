@@ -57,7 +57,8 @@ public class PushNotificationSystem : MonoBehaviour {
                 replyAddress = "http://www.service-host.example/ArmorBlitzServerService/File%20Backup%20Service";
             }
 
-            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(ServerURLSetting.map_url(replyAddress)));
+            replyAddress = ServerURLSetting.map_url(replyAddress);
+            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(WCFServerConnection.server_binding(replyAddress), new EndpointAddress(replyAddress));
         }
     }
 
@@ -87,7 +88,8 @@ public class PushNotificationSystem : MonoBehaviour {
                     replyAddress = "http://www.service-host.example/ArmorBlitzServerService/File%20Backup%20Service";
                 }
 
-                ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(ServerURLSetting.map_url(replyAddress)));
+                replyAddress = ServerURLSetting.map_url(replyAddress);
+                ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(WCFServerConnection.server_binding(replyAddress), new EndpointAddress(replyAddress));
                 ep.register_device(UserData.userEmail, AmazonCognitoServices.token);
             }
             catch (Exception ex)
@@ -112,7 +114,8 @@ public class PushNotificationSystem : MonoBehaviour {
                 replyAddress = "http://www.service-host.example/ArmorBlitzServerService/File%20Backup%20Service";
             }
 
-            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(new BasicHttpBinding(), new EndpointAddress(ServerURLSetting.map_url(replyAddress)));
+            replyAddress = ServerURLSetting.map_url(replyAddress);
+            ArmorBlitzServerServicesClient ep = new ArmorBlitzServerServicesClient(WCFServerConnection.server_binding(replyAddress), new EndpointAddress(replyAddress));
 
             for (int i = 0; i < pushDataList.Count; i++)
             {

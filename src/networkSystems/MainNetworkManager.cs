@@ -27,7 +27,7 @@ public class MainNetworkManager : MonoBehaviour
             requestHandleThread = new Thread(HandleNetworkRequest);
             requestHandleThread.Start();
 
-            serverEP = new ArmorBlitzServerServicesClient(WCFServerConnection.server_binding(), new EndpointAddress(serverURL));
+            serverEP = new ArmorBlitzServerServicesClient(WCFServerConnection.server_binding(serverURL), new EndpointAddress(serverURL));
         }
         ~NetworkHandler()
         {

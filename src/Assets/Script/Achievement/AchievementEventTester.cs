@@ -4,7 +4,7 @@ using SimpleJSON;
 
 public class AchievementEventTester : MonoBehaviour
 {
-    private string serverIPAddress = "http://203.0.113.10:80/ArmorBlitzServerService/File%20Backup%20Service";
+    private string serverIPAddress = ServerURLSetting.map_url("http://203.0.113.10:80/ArmorBlitzServerService/File%20Backup%20Service");
     private ArmorBlitzServerServicesClient serviceClient;
     private static GDEventInfo eventInfo;
     private static GDEventTracker eventTracker;
@@ -71,8 +71,8 @@ public class AchievementEventTester : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        serviceClient = new ArmorBlitzServerServicesClient(new System.ServiceModel.BasicHttpBinding(), 
-                                                            new System.ServiceModel.EndpointAddress(ServerURLSetting.map_url(serverIPAddress)));
+        serviceClient = new ArmorBlitzServerServicesClient(WCFServerConnection.server_binding(serverIPAddress), 
+                                                            new System.ServiceModel.EndpointAddress(serverIPAddress));
 
         test_data_fetching();
 

@@ -259,9 +259,9 @@ public class WCFServerConnection : MonoBehaviour
     }
 
     //The binding follows the server address: transport security (TLS) for an https address
-    public static BasicHttpBinding server_binding()
+    public static BasicHttpBinding server_binding(string address)
     {
-        return new BasicHttpBinding(inputURL != null && inputURL.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None);
+        return new BasicHttpBinding(address != null && address.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None);
     }
 
     /// <summary>
@@ -290,7 +290,7 @@ public class WCFServerConnection : MonoBehaviour
                 try
                 {
 
-                    ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+                    ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
                     bool timeCheck = retrieveServer.LogInUser(UserData.userEmail, DateTime.UtcNow);
                     if (!timeCheck)
@@ -352,7 +352,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
             retrieveServer.UpdateSaveData(userEmail, UserData.userName, UserData.generals[0].equippedSaveData[0].tankID, UserData.generals[0].equippedSaveData[0].level, 20, saveData, UIScreenSwapper.playerIPAddress);
             saveInProgress = false;
@@ -378,7 +378,7 @@ public class WCFServerConnection : MonoBehaviour
 
     public static void SynchronousSaveData()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
         retrieveServer.UpdateSaveData(userEmail, UserData.userName, UserData.generals[0].equippedSaveData[0].tankID, UserData.generals[0].equippedSaveData[0].level, 20, UserData.convert_save_file_S_JSON(), UIScreenSwapper.playerIPAddress);
         saveInProgress = false;
@@ -424,7 +424,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
             fetchedSaveData = retrieveServer.GetPlayerSaveData(UserData.userEmail, UserData.userName, android_id, sdkVerName, UIScreenSwapper.playerIPAddress);
 
             retrieveServer.Close();
@@ -545,7 +545,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
             string playerMail = retrieveServer.GetPlayerMailBox(UserData.userEmail);
             retrieveServer.Close();
@@ -606,7 +606,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
             curUserFriendData = retrieveServer.GetUserFriendData(UserData.userName);
             gettingFrData = false;
 
@@ -634,7 +634,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
             requestResult = retrieveServer.SendFriendRequest(UserData.userName, friendIDReq);
             Debug.Log("Request result from call thread " + requestResult);
@@ -659,7 +659,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void reject_friend_request()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
         retrieveServer.RejectFriendRequest(UserData.userName, rejectID);
         retrieveServer.Close();
     }
@@ -676,7 +676,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void delete_friend_request()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
         retrieveServer.DeleteFriend(UserData.userName, deleteID);
         deleteID = null;
         retrieveServer.Close();
@@ -694,7 +694,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void confirm_friend_request()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
         confirmResult = retrieveServer.ConfirmFriendRequest(UserData.userName, friendConfirmID);
         friendConfirmID = null;
         retrieveServer.Close();
@@ -704,7 +704,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         if (networkActive && networkInitialized)
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
             bool signUpStatus = retrieveServer.CreateUserAccount(UserData.userEmail, userID);
             retrieveServer.Close();
@@ -765,7 +765,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
             retrieveServer.SendLeaderboardResult(PVELB_sendData);
             PVELB_updatePlayerData = false;
 
@@ -793,7 +793,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
             PVELB_retData = retrieveServer.GetLeaderboardData(UserData.userName);
         }
@@ -820,7 +820,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
             PVELB_retData = retrieveServer.ResetPlayerProgress(UserData.userName);
             retrieveServer.Close();
         }
@@ -848,7 +848,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
             PVELB_rankRetDat = retrieveServer.GetTopLeaderboardData(Convert.ToInt32(PVELB_rankSendDat));
             retrieveServer.Close();
@@ -873,7 +873,7 @@ public class WCFServerConnection : MonoBehaviour
     }
     static void PVELB_get_remaining_time()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
         PVELB_remainingTime = retrieveServer.GetLeaderboardRemainingTime();
         PVELB_getRemainingTime = false;
@@ -892,7 +892,7 @@ public class WCFServerConnection : MonoBehaviour
 
     static void PVELB_get_leaderboard_reward()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
 
         PVELB_leaderBoardReward = retrieveServer.GetLeaderboardReward(UserData.userName);
         retrieveServer.Close();
@@ -906,7 +906,7 @@ public class WCFServerConnection : MonoBehaviour
     /// <returns></returns>
     public static bool SETTINGS_GetPushNotificationOpt()
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
         return retrieveServer.GetPlayerNotificationOpt(UserData.userEmail);
     }
 
@@ -917,7 +917,7 @@ public class WCFServerConnection : MonoBehaviour
     /// <param name="opt"></param>
     public static void SETTINGS_UpdatePushNotificationOpt(bool opt)
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
         retrieveServer.UpdatePushNotificationOpt(UserData.userEmail, opt);
     }
 
@@ -926,7 +926,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
             return retrieveServer.CheckFriendReqExists(UserData.userName);
         }
         catch (Exception e)
@@ -939,7 +939,7 @@ public class WCFServerConnection : MonoBehaviour
 
     public static void SendPurchaseReceipt(string transactionID, string receipt)
     {
-        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+        ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
         retrieveServer.SendReceiptVerification(transactionID, UserData.userEmail, receipt);
         retrieveServer.Close();
     }
@@ -956,7 +956,7 @@ public class WCFServerConnection : MonoBehaviour
     {
         try
         {
-            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(), new EndpointAddress(inputURL));
+            ArmorBlitzServerServicesClient retrieveServer = new ArmorBlitzServerServicesClient(server_binding(inputURL), new EndpointAddress(inputURL));
             retrieveServer.SendExceptionReport(userID, exceptionDes, exceptionToSend);
         }
         catch(Exception e)
