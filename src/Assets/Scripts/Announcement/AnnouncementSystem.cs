@@ -76,13 +76,17 @@ public class AnnouncementSystem : MonoBehaviour {
 
         if (!File.Exists(fileName)) return true;
         int date = System.Convert.ToInt32(File.ReadAllText(fileName));
-        return (date != System.Convert.ToInt32(DateTime.UtcNow.ToString("yyyyMMdd")));
+        return (date != Today());
         
     }
 
     void DontShowAgain() {
-        int date = System.Convert.ToInt32(DateTime.UtcNow.ToString("yyyyMMdd"));
-        File.WriteAllText(fileName, date.ToString());
+        File.WriteAllText(fileName, Today().ToString());
+    }
+
+    //Today's date as the number kept in the file: yyyyMMdd
+    static int Today() {
+        return System.Convert.ToInt32(DateTime.UtcNow.ToString("yyyyMMdd"));
     }
 
     void Start() {
